@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace ValtaTo.DataTransferObjects
+{
+    public class Response_GetMetaDataValueList : ServiceResponse
+    {
+        /// <summary>
+        /// Unlike the metadata list replies, never initialized here, so null until assigned.
+        /// </summary>
+        public List<DTO_MetaDataValue> ValueList { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ValtaTo.PresentationLayer
+{
+    public partial class page_error
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl page_initial_content;
+        protected global::System.Web.UI.HtmlControls.HtmlAnchor link_contact;
+    }
+}
