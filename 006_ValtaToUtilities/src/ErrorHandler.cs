@@ -21,7 +21,8 @@ namespace ValtaTo.Utilities
             /// </summary>
             HLAppLog = 100,
             HLDataLog = 200,
-            HLUILog = 300
+            HLUILog = 300,
+            From_Global_asax = 400
         }
 
         #endregion

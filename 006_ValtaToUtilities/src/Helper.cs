@@ -79,6 +79,12 @@ namespace ValtaTo.Utilities
         {
             HTMLEncode = 1,
             URLEncode = 2,
+            html = HTMLEncode,
+            HtmlEncode = HTMLEncode,
+            HtmlEncodeAll = HTMLEncode,
+            HtmlEncoded = HTMLEncode,
+            EncodeAllHTMLEx = HTMLEncode,
+            TextEncode = HTMLEncode,
         }
 
         public enum DecodeType
@@ -87,7 +93,7 @@ namespace ValtaTo.Utilities
             URLDecode = 2,
         }
 
-        public static string Encode(string encodeStr, EncodeType encodeType)
+        public static string Encode(this string encodeStr, EncodeType encodeType)
         {
             string encodedString = string.Empty;
 
@@ -151,6 +157,7 @@ namespace ValtaTo.Utilities
             Dynamic = 1,
             QueryString = 2,
             FormPost = 3,
+            Form = FormPost,
         }
 
         public static string GetRequestFieldValue(string fieldName, RequestMethodType requestMethodType)
@@ -272,6 +279,24 @@ namespace ValtaTo.Utilities
             SmtpUseCcEmail,
             SmtpCcEmailLabel,
             SmtpCcEmailAddress,
+            SendEmails_Flag = SmtpSendEmail,
+            SmtpAuthUserName = SmtpServerAuthUserName,
+            SmtpAuthUserPass = SmtpServerAuthUserPassword,
+            SmtpServerSSL = SmtpServerEnableSSL,
+            Support_FromEmailAddress = SmtpFromEmailAddress,
+            Support_FromDisplayName = SmtpFromEmailLabel,
+            Support_ToEmailAddress = SmtpToEmailAddress,
+            Support_ToDisplayName = SmtpToEmailLabel,
+            DevelopmentEmailTesting = SmtpUseTestAccount,
+            Support_DevTestEmailAddress = SmtpTestEmailAddress,
+            Support_DevDisplayName = SmtpTestEmailLabel,
+            CustomerGuid = AppCustomerGuid,
+            Connection_String_Customer = AppCustomerDatabaseName,
+            Environment = ApplicationStatus,
+            SiteRoot = ApplicationFullURL,
+            PublicSiteRoot = MainWebsiteFullURL,
+            LandingURL = MainWebsiteFullURL,
+            applicationUrl = MainWebsiteFullURL,
         }
 
         /// <summary>
@@ -991,6 +1016,7 @@ namespace ValtaTo.Utilities
             MapSingleQuote = 32,
             MapDoubleQuote = 64,
             UrlEncode = 128,
+            MessageEncode = EscapeSingleQuote | MapNewLine,
         }
 
         public static string Replace(string valueToReplace, ReplaceType type)
@@ -1205,6 +1231,30 @@ namespace ValtaTo.Utilities
             C_4M_1X_and_1Y = 11,
             C_5M_1X_or_1Y = 12,
             C_5M_1X_and_1Y = 13,
+            SingleCategorySingleMeasure = C_1M_1X_or_1Y,
+            OneDimOneMeasure0Breaks = C_1M_1X_or_1Y,
+            SingleCategorySingleMeasureSingleSideCategory_Filtered = C_1M_1X_and_1Y,
+            OneDimOneMeasure1Break = C_1M_1X_and_1Y,
+            TwoCategorySingleMeasure = C_1M_2X_or_2Y,
+            TwoDimOneMeasure0Breaks = C_1M_2X_or_2Y,
+            TwoDimOneMeasure1Break = C_1M_2X_and_1Y,
+            TwoDimOneMeasure2Breaks = C_1M_1X_and_2Y,
+            SingleCategoryMultipleMeasures_UseCursor = C_2M_1X_or_1Y,
+            OneDimTwoMeasures0Breaks = C_2M_1X_or_1Y,
+            SingleCategoryMultipleMeasures_DoNotUseCursor = C_3M_1X_or_1Y,
+            OneDimThreeMeasures0Breaks = C_3M_1X_or_1Y,
+            SingleCategoryMultipleMeasures_Clustered_UseCursor = C_4M_1X_or_1Y,
+            OneDimFourMeasures0Breaks = C_4M_1X_or_1Y,
+            SingleCategoryMultipleMeasures_Clustered_DoNotUseCursor = C_5M_1X_or_1Y,
+            OneDimFiveMeasures0Breaks = C_5M_1X_or_1Y,
+            SingleCategorySingleFilterMultipleMeasures_UseCursor = C_2M_1X_and_1Y,
+            OneDimTwoMeasures1Break = C_2M_1X_and_1Y,
+            SingleCategorySingleFilterMultipleMeasures_DoNotUseCursor = C_3M_1X_and_1Y,
+            OneDimThreeMeasures1Break = C_3M_1X_and_1Y,
+            SingleCategorySingleFilterMultipleMeasures_Clustered_UseCursor = C_4M_1X_and_1Y,
+            OneDimFourMeasures1Break = C_4M_1X_and_1Y,
+            SingleCategorySingleFilterMultipleMeasures_Clustered_DoNotUseCursor = C_5M_1X_and_1Y,
+            OneDimFiveMeasures1Break = C_5M_1X_and_1Y,
         }
 
         public enum DashBoardShareType
@@ -1234,6 +1284,7 @@ namespace ValtaTo.Utilities
             Maximum = 2,
             Minimum = 3,
             Total = 4,
+            Distinct_Count = 5,
         }
 
         public enum HLDataType
@@ -1253,6 +1304,15 @@ namespace ValtaTo.Utilities
             HLText = 12,
             HLRadiationDose = 13,
             HLNumber = 14,
+            Duration = HLDuration,
+            Money = HLMoney,
+            RadiationDose = HLRadiationDose,
+            Measure = HLNumber,
+            Number = HLNumber,
+            Text = HLText,
+            Date = HLDate,
+            Time = HLTime,
+            DateTime = 15,
         }
 
         public enum HLFilterValueType
@@ -1272,6 +1332,7 @@ namespace ValtaTo.Utilities
             Default = 0,
             Filter = 1,
             UserSetting = 2,
+            ReturnPersonalizedValue = UserSetting,
         }
 
         public enum HLOperation
@@ -1290,6 +1351,24 @@ namespace ValtaTo.Utilities
             VisualUnit_Add = 11,
             VisualUnit_Edit = 12,
             VisualUnit_Delete = 13,
+            AdminTaskGrid = AdminTasks,
+            manage_admin_dashboard = AdminTasks,
+            Admin_User_Manage = AdminTasks_ManageUsers,
+            RoleRead = 14,
+            Add = 15,
+            Edit = 16,
+            Delete = 17,
+            View = 18,
+            AddTrainer = 19,
+            EditTrainer = 20,
+            DeleteTrainer = 21,
+            ViewTrainer = 22,
+            AddLocation = 23,
+            EditLocation = 24,
+            DeleteLocation = 25,
+            ViewLocation = 26,
+            ViewClient = 27,
+            ViewReports = 28,
         }
 
         public enum ListenerType
@@ -1300,6 +1379,12 @@ namespace ValtaTo.Utilities
             ICS = 3,
             XLS = 4,
             XML = 5,
+            EXE_HL7 = HL7,
+            FILE_Csv = CSV,
+            FILE_Ics = ICS,
+            FILE_Excel = XLS,
+            FILE_Xml = XML,
+            EXE_WellsoftEms = 6,
         }
 
         public enum NotificationRefType
@@ -1318,6 +1403,7 @@ namespace ValtaTo.Utilities
             Unknown = 0,
             AddNote = 1,
             AddHLList = 2,
+            ListValueChanged = AddHLList,
         }
 
         public enum RubricRangeType
@@ -1325,6 +1411,8 @@ namespace ValtaTo.Utilities
             Higher = 1,
             Between = 2,
             Lower = 3,
+            Above = Higher,
+            Below = Lower,
         }
 
         public enum SortOrder
@@ -1337,6 +1425,9 @@ namespace ValtaTo.Utilities
         {
             Table = 0,
             Chart = 1,
+            Ascending = 2,
+            Descending = 3,
+            ByMeasureCalc = 4,
         }
 
         public enum SqlDataType
@@ -1347,6 +1438,7 @@ namespace ValtaTo.Utilities
             Text = 3,
             Date = 4,
             Time = 5,
+            DateTime = 6,
         }
 
         public enum SqlJoinType
@@ -1370,6 +1462,10 @@ namespace ValtaTo.Utilities
             StayUnder = 1,
             StayCloseTo = 2,
             AimToExceed = 3,
+            None = NotSet,
+            Minimize = StayUnder,
+            Bullseye = StayCloseTo,
+            Maximize = AimToExceed,
         }
 
         public enum UserPreference
@@ -1381,6 +1477,7 @@ namespace ValtaTo.Utilities
             EmailNewNotes = 4,
             EmailNewDictValues = 5,
             EmailListenerActivity = 6,
+            DashBoardId = CurrentDashBoardId,
         }
 
         public enum UserStatus
@@ -1390,6 +1487,7 @@ namespace ValtaTo.Utilities
             Approved = 3,
             Rejected = 4,
             Deleted = 5,
+            Pending = Confirmed,
         }
 
         public enum UserType
@@ -1399,6 +1497,16 @@ namespace ValtaTo.Utilities
             CustomerAdmin = 2,
             PowerUser = 3,
             SimpleUser = 4,
+            None = InvalidUser,
+            Unknown = InvalidUser,
+            NA = InvalidUser,
+            Root = SystemAdmin,
+            SuperAdmin = SystemAdmin,
+            Superuser = SystemAdmin,
+            Admin = CustomerAdmin,
+            Basic = SimpleUser,
+            LabAdmin = 5,
+            Trainer = 6,
         }
 
         public enum VisualUnitViewerType
@@ -1410,6 +1518,17 @@ namespace ValtaTo.Utilities
             Chart_Bar = 4,
             Chart_Line = 5,
             Chart_StackedBar = 6,
+            grid = Table,
+            HorizontalCardinal = SVU,
+            Piechart = Chart_Pie,
+            Bar = Chart_Bar,
+            ColumnChart = Chart_Bar,
+            barChart = Chart_Bar,
+            Line = Chart_Line,
+            LineChart = Chart_Line,
+            StackedBarChart = Chart_StackedBar,
+            BarTwoAxis = 7,
+            LineTwoAxis = 8,
         }
 
     }

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using ValtaTo.Utilities;
+using Xunit;
+
+namespace ValtaTo.Tests
+{
+    public class UtilitiesTests
+    {
+        private static string LogText()
+        {
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs/tests.log");
+            return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
+        }
+
+        [Fact]
+        public void AppSettingIsReadUnderAJoinedName()
+        {
+            Assert.Equal("http://127.0.0.1:8080", Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+            Assert.Equal("test", Helper.GetConfigurationAppSetting(Helper.AppSetting.Environment));
+        }
+
+        [Fact]
+        public void MissingAppSettingIsEmptyAndTraced()
+        {
+            Assert.Equal(string.Empty, Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpCcEmailLabel));
+            Assert.Contains("[HLTraceLog] Invalid App Setting: SmtpCcEmailLabel", LogText());
+        }
+
+        [Fact]
+        public void ExceptionHandedToErrorHandlerEndsInTheLog()
+        {
+            string marker = Guid.NewGuid().ToString();
+            ErrorHandler.Instance.UIHandleError(new InvalidOperationException(marker));
+            Assert.Contains("[HLUILog] System.InvalidOperationException: " + marker, LogText());
+        }
+    }
+}
