@@ -4,6 +4,8 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
 dotnet build ValtaTo.slnx -nologo -v q
+bash scripts/db.sh
+bash scripts/smtp.sh
 runner="$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
 mono "$runner" tests/ValtaTo.Tests/bin/Debug/net48/ValtaTo.Tests.dll -noshadow | tee .run-tests.log

@@ -74,8 +74,8 @@ namespace ValtaTo.DataLayer
 		#region "Methods"
 
 		/// <summary>
-		/// The userId argument is written, not the UserId property. The session id written is the
-		/// SessionId property. CreatedDateTime is always the current local time, not the property.
+		/// The userId and sessionId arguments are written, not the UserId and SessionId properties.
+		/// CreatedDateTime is always the current local time, not the property.
 		/// </summary>
 		public int InsertLog(int userId, string sessionId)
 		{
@@ -87,7 +87,7 @@ namespace ValtaTo.DataLayer
 			
 			DbCommand dbCommand = database.GetSqlStringCommand(strSQL);
 			database.AddInParameter(dbCommand, "@UserId", DbType.Int32, userId);
-			database.AddInParameter(dbCommand, "@SessionId", DbType.String, this.SessionId);
+			database.AddInParameter(dbCommand, "@SessionId", DbType.String, sessionId);
 			database.AddInParameter(dbCommand, "@ErrorType", DbType.String, this.ErrorType);
 			database.AddInParameter(dbCommand, "@Exception", DbType.String, this.Exception);
 			database.AddInParameter(dbCommand, "@ErrorMessage", DbType.String, this.ErrorMessage);

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 
-using ValtaTo.DTO;
-
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 namespace ValtaTo.DataLayer {

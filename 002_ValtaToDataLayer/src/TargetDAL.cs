@@ -174,19 +174,21 @@ namespace ValtaTo.DataLayer
             return (int)database.ExecuteScalar(dbCommand);
         }
 
-        public int UpdateUserVisualUnitTarget(int visualUnitId, int metaDataId, string aggregateFunction, int targetId)
+        public int UpdateUserVisualUnitTarget(int userId, int visualUnitId, int metaDataId, string aggregateFunction, int targetId)
         {
             Database database = DatabaseFactory.CreateDatabase();
 
             string sqlCommand = @"UPDATE UserVisualUnitTarget SET 
 							TargetId = @TargetId 
-							WHERE VisualUnitId = @VisualUnitId 
+							WHERE UserId = @UserId 
+							AND VisualUnitId = @VisualUnitId 
 							AND MetaDataId = @MetaDataId 
 							AND AggregateFunction = @AggregateFunction";
 
             DbCommand dbCommand = database.GetSqlStringCommand(sqlCommand);
 
             database.AddInParameter(dbCommand, "@TargetId", DbType.Int32, targetId);
+            database.AddInParameter(dbCommand, "@UserId", DbType.Int32, userId);
             database.AddInParameter(dbCommand, "@VisualUnitId", DbType.Int32, visualUnitId);
             database.AddInParameter(dbCommand, "@MetaDataId", DbType.Int32, metaDataId);
             database.AddInParameter(dbCommand, "@AggregateFunction", DbType.String, aggregateFunction);

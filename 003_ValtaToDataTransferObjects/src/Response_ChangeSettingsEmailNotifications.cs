@@ -1,5 +1,3 @@
-using ValtaTo.DataObjectsInterfaces;
-
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>

@@ -18,6 +18,10 @@ namespace ValtaTo.DataTransferObjects
 
     }
 
+    public class Response_GetUsers_UserStatus : ServiceResponse
+    {
+    }
+
     public class Request_GetUsers_UserStatus
     {
         /// <summary>

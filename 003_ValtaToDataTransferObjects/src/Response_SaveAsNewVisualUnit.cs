@@ -1,4 +1,4 @@
-using ValtaTo.Utilities.Helper;
+using static ValtaTo.Utilities.Helper;
 
 namespace ValtaTo.DataTransferObjects
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -183,6 +184,26 @@ namespace ValtaTo.PresentationLayer
                 ErrorHandler.Instance.UIHandleError(exception);
             }
 	    }
+
+        /// <summary>
+        /// Sign Out link Event: ends the user's session and goes back to the sign-in page.
+        /// </summary>
+        /// <param name="sender">Reference to the object sender.</param>
+        /// <param name="e">EventArgs object that contains no event data.</param>
+        protected void LinkSignOut_OnClick(object sender, EventArgs e)
+        {
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.UserSignOut(new Request_UserSignOut());
+                FormsAuthentication.SignOut();
+            }
+            catch (System.Exception exception)
+            {
+                ErrorHandler.Instance.UIHandleError(exception);
+            }
+            Response.Redirect("~/account/signin.aspx", true);
+        }
 
         #endregion
     }

@@ -6,7 +6,6 @@ using ValtaTo.DataTransferObjects;
 using ValtaTo.Utilities;
 using ValtaTo.ServiceLayer;
 using System.Runtime.Serialization.Json;
-using ValtaTo.UserControls;
 
 namespace ValtaTo.PresentationLayer
 {

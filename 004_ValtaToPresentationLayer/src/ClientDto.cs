@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Web.Services;
 
-using ValtaToDataTransferObjects;
+using ValtaTo.DataTransferObjects;
 
 
 namespace ValtaTo.PresentationLayer

@@ -3,9 +3,9 @@ using System.Data;
 using System.Collections.Generic;
 
 using ValtaTo.DataTransferObjects;
-using ValtaTo.Utilities.Helper;
+using static ValtaTo.Utilities.Helper;
 
-using ClientDto = ValtaTo.PresentationLayer.ClientDtoObject;
+using ClientDto = ValtaTo.PresentationLayer.ClientDto;
 
 namespace ValtaTo.PresentationLayer
 {

@@ -1,4 +1,5 @@
 using System.ServiceModel;
+using ValtaTo.DataTransferObjects;
 
 
 namespace ValtaTo.PresentationLayer
@@ -10,6 +11,6 @@ namespace ValtaTo.PresentationLayer
     public interface IFileWebServices
     {
         [OperationContract]
-        UploadFileResponse UploadFile(UploadFileRequest request);
+        Response_UploadFile UploadFile(Request_UploadFile request);
     }
 }

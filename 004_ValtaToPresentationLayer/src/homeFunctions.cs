@@ -206,7 +206,7 @@ namespace ValtaTo.PresentationLayer
                         // 'Visual Unit' Params
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_params_{0}' class='dashboard-vu-params hide'></div>", visualUnitId);
 
-                        if (collapsed.Equals("N"))
+                        if (string.IsNullOrEmpty(collapsed) || collapsed.Equals("N"))
                         {
                             // add a place to show progress
                             sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_refresh_{0}' class='dashboard-vu-refresh {1}'></div>", visualUnitId, (refreshInterval > 0 ? "" : "hide"));
@@ -315,7 +315,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         case Helper.HLDataType.Date:
                         case Helper.HLDataType.DateTime:
-                            dtoFilterable.FilterValue = Helper.FormatDisplayString(dtoFilterable.FilterDisplayText, 300, "...");
+                            dtoFilterable.FilterDisplayText = Helper.FormatDisplayString(dtoFilterable.FilterDisplayText, 300, "...");
                             break;
                     }
 

@@ -1,11 +1,5 @@
-using ClientDto;
-using ValtaTo.BusinessLogicLayer;
-using ValtaTo.CustomExceptions;
 using ValtaTo.DataTransferObjects;
-using ValtaTo.DataTransferObjects.Reports;
-using ValtaTo.UIGeneration;
 using ValtaTo.Utilities;
-using ValtaTo.Utilities.APIClient;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -23,7 +17,6 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Channels;
 using Newtonsoft.Json;
-using Svg;
 
 namespace ValtaTo.PresentationLayer
 {

@@ -344,7 +344,7 @@ namespace ValtaTo.PresentationLayer
                     // Setup the file path
                     long timestamp = DateTime.Now.Ticks;
                     string fileName = string.Format("valtato_export_{0}_{1}.csv", vuTempId != -1 ? vuTempId : vuId, timestamp);
-                    string filePath = Path.Combine(HttpContext.Current.Request.PhysicalApplicationPath, @"app\export");
+                    string filePath = Path.Combine(HttpContext.Current.Request.PhysicalApplicationPath, "app", "export");
                     Helper.CreateDirectoriesInPath(filePath);
                     string fileNameFull = Path.Combine(filePath, fileName);
                     string fileNameFullRelativePath = string.Format("{0}/app/export/{1}", Helper.GetFullyQualifiedApplicationPath(), fileName);

@@ -16,7 +16,6 @@ using ValtaTo.ServiceLayer;
 using ValtaTo.Utilities;
 
 using Newtonsoft.Json;
-using Svg;
 using System.Drawing.Imaging;
 using System.Diagnostics;
 
@@ -28,8 +27,6 @@ namespace ValtaTo.PresentationLayer
 {
 	public partial class webservices : System.Web.Services.WebService
 	{
-		private const string VUCacheKey = "Cache_RunVU_";
-
 
 		protected List<VisualUnitViewerType> GetAvailableChartTypes(DTO_VisualUnit dtoVisualUnit, ref ChartVariationType chartVariationType)
 		{
@@ -181,7 +178,7 @@ namespace ValtaTo.PresentationLayer
 				reqRunVisualUnit.ViewerType = viewerType;
 				reqRunVisualUnit.ChartSwitch = clientDtoRequest.chartSwitch;
 
-				int activeVisualUnitId = reqRunVisualUnit.VisualUnitId;
+				string activeVisualUnitId = serviceClient.SignedInUserContext.SignedInUserId + "_" + reqRunVisualUnit.VisualUnitId; // each user's runs are cached apart
 				Response_RunVisualUnitWithId respRunVisualUnit = null;
 
 				// Get cached version of VU being run if forceRefresh has not been specified

@@ -24,7 +24,7 @@ namespace ValtaTo.PresentationLayer
     [System.Web.Services.WebService(Namespace = "https://services.example/app/homewebservices")]
     [System.Web.Services.WebServiceBinding(ConformsTo = System.Web.Services.WsiProfiles.BasicProfile1_1)]
     [System.Web.Script.Services.ScriptService]
-    public class webservices : System.Web.Services.WebService
+    public partial class webservices : System.Web.Services.WebService
     {
         /// <summary>
         /// This is a cache key prefix. It must not collide with other keys kept in the same cache.

@@ -640,9 +640,11 @@ namespace ValtaTo.ServiceLayer
         // Constructor
         public ServiceClient()
         {
-            // A new UserContext holds no signed-in user until the host fills it in or replaces the
-            // field.
+            // The signed-in user is found again from the auth key cookie that sign-in wrote; with
+            // no cookie, or a session that has ended, the context stays empty.
             SignedInUserContext = new UserContext();
+            UserBL bl = new UserBL();
+            bl.FindSignedInUser(Helper.GetAuthKey("ValtaTo_AuthKey"), SignedInUserContext);
             if (SignedInUserContext == null)
             {
                 Exception exception = new Exception("Service not available, maybe your session has expired?");

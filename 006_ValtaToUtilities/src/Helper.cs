@@ -832,20 +832,17 @@ namespace ValtaTo.Utilities
             {
                 if (HttpContext.Current != null)
                 {
-                    // This writes to the request cookie collection, not the response. The change
-                    // is only seen by later reads in the same request and is not sent to the
-                    // browser.
-                    HttpCookie cookie = HttpContext.Current.Request.Cookies[cookieName];
+                    HttpCookie cookie = HttpContext.Current.Response.Cookies[cookieName];
 
                     if (cookie == null)
                     {
                         HttpCookie newCookie = new HttpCookie(cookieName, cookieValue);
                         
-                        HttpContext.Current.Request.Cookies.Add(newCookie);
+                        HttpContext.Current.Response.Cookies.Add(newCookie);
                     }
                     else
                     {
-                        HttpContext.Current.Request.Cookies[cookieName].Value = cookieValue;
+                        HttpContext.Current.Response.Cookies[cookieName].Value = cookieValue;
                     }
                 }
             }

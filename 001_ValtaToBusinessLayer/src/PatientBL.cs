@@ -1,0 +1,44 @@
+// Custom includes
+#region CodeFiles
+using ValtaTo.DataTransferObjects;
+using ValtaTo.DataLayer;
+using ValtaTo.Utilities;
+using System;
+
+#endregion
+
+namespace ValtaTo.BusinessLayer
+{
+    /// <summary>
+    /// Business layer for the patient look-up from a drill-through row.
+    /// </summary>
+    public class PatientBL
+    {
+        #region PatientLookup
+
+        /// <summary>
+        /// Method to retrieve the exams of a patient, found by MRN, accession number, patient key
+        /// or filler order key.
+        /// </summary>
+        /// <param name="request">Request parameter object</param>
+        /// <param name="userContext">Service request parameter object</param>
+        /// <returns>Response_PatientLookup</returns>
+        public Response_PatientLookup PatientLookup(Request_PatientLookup request, ServiceRequest userContext)
+        {
+            Response_PatientLookup response = new Response_PatientLookup();
+            try
+            {
+                response.PatientData = new PatientDAL().PatientLookup(request.PatientMRN, request.AccessionNumber, request.PatientKey, request.FillerOrderKey);
+                response.Status.OperationStatus = ValtaTo.DataTransferObjects.MessageStatus.StatusType.Success;
+            }
+            catch (Exception err)
+            {
+                ErrorHandler.Instance.AppHandleError(err);
+                throw;
+            }
+            return response;
+        }
+
+        #endregion
+    }
+}

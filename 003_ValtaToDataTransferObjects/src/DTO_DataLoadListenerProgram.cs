@@ -1,0 +1,18 @@
+namespace ValtaTo.DataTransferObjects
+{
+    /// <summary>
+    /// One program of a listener and the folders it loads from and to.
+    /// </summary>
+    public class DTO_DataLoadListenerProgram
+    {
+        public int Id { get; set; }
+        public int ListenerId { get; set; }
+        public string Guid { get; set; }
+        public string Available { get; set; }
+        public string IsDefault { get; set; }
+        public string LoadFileSourcePath { get; set; }
+        public string LoadLogFileSourcePath { get; set; }
+        public string LoadFileDownloadPath { get; set; }
+        public string LoadFileProcessPath { get; set; }
+    }
+}

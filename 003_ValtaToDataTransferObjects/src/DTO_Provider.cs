@@ -1,0 +1,9 @@
+namespace ValtaTo.DataTransferObjects
+{
+    /// <summary>
+    /// One provider found by a provider search.
+    /// </summary>
+    public class DTO_Provider
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValtaTo.DataTransferObjects
+{
+    /// <summary>
+    /// Asks for one dashboard.
+    /// </summary>
+    public class Request_GetDashBoard
+    {
+        public int DashBoardId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValtaTo.DataTransferObjects
+{
+    /// <summary>
+    /// Invites one person again.
+    /// </summary>
+    public class Request_ReInvite
+    {
+        public DTO_Invitee Invitee { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Data;
+
+namespace ValtaTo.DataTransferObjects
+{
+    /// <summary>
+    /// The dashboard found.
+    /// </summary>
+    public class Response_GetDashBoard : ServiceResponse
+    {
+        public DataSet DashBoard { get; set; }
+    }
+}

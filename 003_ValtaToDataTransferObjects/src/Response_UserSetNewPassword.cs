@@ -1,0 +1,9 @@
+namespace ValtaTo.DataTransferObjects
+{
+    /// <summary>
+    /// Declares no members of its own, only what ServiceResponse defines.
+    /// </summary>
+    public class Response_UserSetNewPassword : ServiceResponse
+    {
+    }
+}

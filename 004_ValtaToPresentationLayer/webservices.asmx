@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="src/webservices.cs" Class="ValtaTo.PresentationLayer.webservices" %>
