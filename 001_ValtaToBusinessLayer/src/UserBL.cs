@@ -6,6 +6,7 @@ using ValtaTo.Utilities;
 using Microsoft.Practices.EnterpriseLibrary.Validation;
 using Microsoft.Practices.EnterpriseLibrary.Validation.Validators;
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Transactions;
@@ -55,9 +56,9 @@ namespace ValtaTo.BusinessLayer
             {
                 results.AddResult(new ValidationResult("First name cannot be empty.", this, "FirstName", "FirstName", null));
             }
-            else if (this.FirstName.Length > 50)
+            else if (this.FirstName.Length > 100)
             {
-                results.AddResult(new ValidationResult("First name cannot be more than 50 characters.", this, "FirstName", "FirstName", null));
+                results.AddResult(new ValidationResult("First name cannot be more than 100 characters.", this, "FirstName", "FirstName", null));
             }
         }
 
@@ -69,9 +70,9 @@ namespace ValtaTo.BusinessLayer
             {
                 results.AddResult(new ValidationResult("Last name cannot be empty.", this, "LastName", "LastName", null));
             }
-            else if (this.LastName.Length > 50)
+            else if (this.LastName.Length > 100)
             {
-                results.AddResult(new ValidationResult("Last name cannot be more than 50 characters.", this, "LastName", "LastName", null));
+                results.AddResult(new ValidationResult("Last name cannot be more than 100 characters.", this, "LastName", "LastName", null));
             }
         }
 
@@ -692,6 +693,46 @@ namespace ValtaTo.BusinessLayer
             {
                 UserDAL userDAL = new UserDAL();
                 response.Users = userDAL.GetUsers_Share(request.DashBoardId, userContext.SignedInUserId, (int)Helper.UserStatus.Approved);
+                response.Status.OperationStatus = MessageStatus.StatusType.Success;
+            }
+            catch (Exception err)
+            {
+                ErrorHandler.Instance.AppHandleError(err);
+                throw;
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// The fields users can be given attribute values for, and the values each field takes.
+        /// </summary>
+        public Response_GetUserAttributes GetUserAttributes(Request_GetUserAttributes request, ServiceRequest userContext)
+        {
+            Response_GetUserAttributes response = new Response_GetUserAttributes();
+            try
+            {
+                MetaDataBL metaDataBL = new MetaDataBL();
+                Response_GetMetaDataUserAttributesList responseFields = metaDataBL.GetMetaDataUserAttributesList(new Request_GetMetaDataUserAttributesList());
+                if (responseFields.Status.OperationStatus == MessageStatus.StatusType.Fail)
+                {
+                    return response;
+                }
+
+                List<DTO_GetUserAttributesValues> valueLists = new List<DTO_GetUserAttributesValues>();
+                foreach (DTO_MetaData metaData in responseFields.MetaDataList)
+                {
+                    Request_GetMetaDataValueList requestValues = new Request_GetMetaDataValueList();
+                    requestValues.MetaDataId = metaData.FieldKey;
+                    requestValues.FilterValueText = string.Empty;
+
+                    DTO_GetUserAttributesValues values = new DTO_GetUserAttributesValues();
+                    values.MetaDataId = metaData.FieldKey;
+                    values.ValueList = metaDataBL.GetValueList(requestValues).ValueList;
+                    valueLists.Add(values);
+                }
+
+                response.UserAttributesFieldList = responseFields.MetaDataList;
+                response.UserAttributesValueList = valueLists;
                 response.Status.OperationStatus = MessageStatus.StatusType.Success;
             }
             catch (Exception err)

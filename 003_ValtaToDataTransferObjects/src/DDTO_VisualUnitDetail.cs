@@ -44,7 +44,7 @@ namespace ValtaTo.DataTransferObjects
         private const string FieldNamePlaceHolder = "[FieldName]";
 
         /// <summary>
-        /// The field's column as read from its table, e.g. "MO.ModalityCode", or its function
+        /// The field's column as read from its table, e.g. "PR.FullName", or its function
         /// (FunctionName, FunctionNameText in a drill-through) with {0} and {1} for its two
         /// columns.
         /// </summary>

@@ -7,7 +7,11 @@ namespace ValtaTo.DataTransferObjects
     /// </summary>
     public class DTO_MetaData
     {
+        public int FieldKey { get; set; }
+        public string CategoryName { get; set; }
         public string FieldName { get; set; }
+        public string FieldDesc { get; set; }
+        public string FieldType { get; set; }
         public Helper.HLDataType DataType { get; set; }
     }
 }

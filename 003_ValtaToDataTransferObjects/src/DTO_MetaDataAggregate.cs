@@ -1,3 +1,5 @@
+using ValtaTo.Utilities;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace ValtaTo.DataTransferObjects
     /// </summary>
     public class DTO_MetaDataAggregate
     {
+        public int Id { get; set; }
+        public Helper.HLDataType DataType { get; set; }
+        public string AggregateFunction { get; set; }
+        public bool Default { get; set; }
     }
 }

@@ -10,5 +10,6 @@ namespace ValtaTo.DataTransferObjects
         public int Id { get; set; }
         public string Name { get; set; }
         public Helper.SqlDataType SqlDataType { get; set; }
+        public string FieldNameSuffix { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace ValtaTo.DataTransferObjects
     /// </summary>
     public class DTO_Provider
     {
+        public int ProviderId { get; set; }
+        public string FullName { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace ValtaTo.DataTransferObjects
     /// </summary>
     public class DTO_Rubric
     {
+        public int Id { get; set; }
         public string Name { get; set; }
         public int UserId { get; set; }
         public int MetaDataId { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ValtaTo.Utilities;
 
 namespace ValtaTo.DataTransferObjects
 {
@@ -13,6 +14,7 @@ namespace ValtaTo.DataTransferObjects
         public string Description { get; set; }
         public int UserId { get; set; }
         public int RefreshInterval { get; set; }
+        public Helper.VisualUnitViewerType ViewerType { get; set; }
         public DateTime CreatedOn { get; set; }
         public DateTime LastUpdatedOn { get; set; }
         public List<DTO_VisualUnitDetail> XAxisList { get; set; }

@@ -21,6 +21,7 @@ namespace ValtaTo.DataTransferObjects
         public DTO_Target DefaultTarget { get; set; }
         public string FilterValue { get; set; }
         public string FilterDisplayText { get; set; }
+        public int FilterValueListId { get; set; }
         public bool IsSelected { get; set; }
         public int DrillThruSetId { get; set; }
 

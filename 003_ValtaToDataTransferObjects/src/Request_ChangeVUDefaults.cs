@@ -1,9 +1,13 @@
+using ValtaTo.Utilities;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// New default viewer of one visual unit.
     /// </summary>
     public class Request_ChangeVUDefaults
     {
+        public int VisualUnitId { get; set; }
+        public Helper.VisualUnitViewerType ViewerType { get; set; }
     }
 }

@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks who else uses one visual unit before it is edited.
     /// </summary>
     public class Request_CheckEditVisualUnit
     {
+        public int VisualUnitId { get; set; }
     }
 }

@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks to delete one user.
     /// </summary>
     public class Request_DeleteUser
     {
+        public int UserId { get; set; }
     }
 }

@@ -1,9 +1,17 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// An administrator's changes to one user; UserNewStatus 0 keeps the status.
     /// </summary>
     public class Request_EditUser
     {
+        public int UserId { get; set; }
+        public int RoleId { get; set; }
+        public int GroupId { get; set; }
+        public int UserNewStatus { get; set; }
+        public string OrganizationName { get; set; }
+        public string NationalProviderID { get; set; }
+        public bool AllowPatientLookup { get; set; }
+        public bool AllowDataExport { get; set; }
     }
 }

@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks for the short description of one visual unit.
     /// </summary>
     public class Request_GetBriefVisualUnitInfo
     {
+        public int VisualUnitId { get; set; }
     }
 }

@@ -1,9 +1,12 @@
+using ValtaTo.Utilities;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks for the aggregate functions of one data type.
     /// </summary>
     public class Request_GetMetaDataAggregateList
     {
+        public Helper.HLDataType DataType { get; set; }
     }
 }

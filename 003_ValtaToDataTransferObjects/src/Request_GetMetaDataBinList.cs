@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks for the bins of one field.
     /// </summary>
     public class Request_GetMetaDataBinList
     {
+        public int MetaDataId { get; set; }
     }
 }

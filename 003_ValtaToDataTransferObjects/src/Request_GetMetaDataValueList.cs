@@ -1,9 +1,11 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks for the values of one field whose text contains FilterValueText.
     /// </summary>
     public class Request_GetMetaDataValueList
     {
+        public int MetaDataId { get; set; }
+        public string FilterValueText { get; set; }
     }
 }

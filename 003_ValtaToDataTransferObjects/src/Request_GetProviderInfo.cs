@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks for one provider.
     /// </summary>
     public class Request_GetProviderInfo
     {
+        public int ProviderId { get; set; }
     }
 }

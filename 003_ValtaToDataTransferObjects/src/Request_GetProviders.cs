@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks for the providers whose name contains FindText.
     /// </summary>
     public class Request_GetProviders
     {
+        public string FindText { get; set; }
     }
 }

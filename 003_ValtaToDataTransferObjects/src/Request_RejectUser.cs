@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks to reject one registered user.
     /// </summary>
     public class Request_RejectUser
     {
+        public int UserId { get; set; }
     }
 }

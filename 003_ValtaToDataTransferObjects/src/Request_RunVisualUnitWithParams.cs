@@ -1,9 +1,13 @@
+using ValtaTo.Utilities;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Runs a visual unit defined in the request, in a viewer.
     /// </summary>
     public class Request_RunVisualUnitWithParams
     {
+        public DTO_VisualUnit VisualUnit { get; set; }
+        public Helper.VisualUnitViewerType ViewerType { get; set; }
     }
 }

@@ -1,9 +1,13 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// The signed-in user's own account details.
     /// </summary>
     public class Request_SettingsUserAccount
     {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string OrganizationName { get; set; }
+        public string NationalProviderID { get; set; }
     }
 }

@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Confirms a registration by the guid the e-mail carried.
     /// </summary>
     public class Request_UserConfirmRegistration
     {
+        public string ConfirmGuid { get; set; }
     }
 }

@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Asks for a password reset e-mail.
     /// </summary>
     public class Request_UserInitiateResetPassword
     {
+        public string EmailAddress { get; set; }
     }
 }

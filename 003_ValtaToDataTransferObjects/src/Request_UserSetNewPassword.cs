@@ -1,9 +1,12 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// A new password, with the guid the reset e-mail carried.
     /// </summary>
     public class Request_UserSetNewPassword
     {
+        public string ResetGuid { get; set; }
+        public string Password { get; set; }
+        public string ReenterPassword { get; set; }
     }
 }

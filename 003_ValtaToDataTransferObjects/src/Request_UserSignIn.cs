@@ -1,9 +1,11 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// The e-mail address and password a user signs in with.
     /// </summary>
     public class Request_UserSignIn
     {
+        public string EmailAddress { get; set; }
+        public string Password { get; set; }
     }
 }

@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// Checks the guid a reset e-mail carried.
     /// </summary>
     public class Request_UserVerifyResetPassword
     {
+        public string ResetGuid { get; set; }
     }
 }

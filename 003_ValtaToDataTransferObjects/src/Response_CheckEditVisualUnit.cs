@@ -1,9 +1,11 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// How many other users and how many dashboards use the visual unit.
     /// </summary>
     public class Response_CheckEditVisualUnit : ServiceResponse
     {
+        public int UsersUsingVUs { get; set; }
+        public int DashBoardsUsingVUs { get; set; }
     }
 }

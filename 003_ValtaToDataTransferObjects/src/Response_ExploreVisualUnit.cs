@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The id of the preview visual unit created to explore.
     /// </summary>
     public class Response_ExploreVisualUnit : ServiceResponse
     {
+        public int TempVisualUnitId { get; set; }
     }
 }

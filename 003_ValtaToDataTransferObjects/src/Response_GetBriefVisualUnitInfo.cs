@@ -1,9 +1,12 @@
+using System.Data;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The short description of the visual unit.
     /// </summary>
     public class Response_GetBriefVisualUnitInfo : ServiceResponse
     {
+        public DataSet VisualUnitInfo { get; set; }
     }
 }

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The values found.
     /// </summary>
     public class Response_GetFilterSearchListMetaDataValue : ServiceResponse
     {
+        public List<DTO_MetaDataValue> ValueList { get; set; }
     }
 }

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The bins of the field.
     /// </summary>
     public class Response_GetMetaDataBinList : ServiceResponse
     {
+        public List<DTO_MetaDataBin> BinList { get; set; }
     }
 }

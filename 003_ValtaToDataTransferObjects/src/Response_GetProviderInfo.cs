@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The provider found.
     /// </summary>
     public class Response_GetProviderInfo : ServiceResponse
     {
+        public DTO_Provider Provider { get; set; }
     }
 }

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The providers found.
     /// </summary>
     public class Response_GetProviders : ServiceResponse
     {
+        public List<DTO_Provider> Providers { get; set; }
     }
 }

@@ -1,9 +1,13 @@
+using System.Collections.Generic;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The user attribute fields and the values each can take.
     /// </summary>
     public class Response_GetUserAttributes : ServiceResponse
     {
+        public List<DTO_MetaData> UserAttributesFieldList { get; set; }
+        public List<DTO_GetUserAttributesValues> UserAttributesValueList { get; set; }
     }
 }

@@ -20,6 +20,7 @@ namespace ValtaTo.DataTransferObjects
 
     public class Response_GetUsers_UserStatus : ServiceResponse
     {
+        public System.Data.DataSet Users { get; set; }
     }
 
     public class Request_GetUsers_UserStatus

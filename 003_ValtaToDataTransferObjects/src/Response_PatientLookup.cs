@@ -1,9 +1,12 @@
+using System.Data;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The patient and order found.
     /// </summary>
     public class Response_PatientLookup : ServiceResponse
     {
+        public DataSet PatientData { get; set; }
     }
 }

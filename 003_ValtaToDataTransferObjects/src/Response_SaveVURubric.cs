@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The id of the rubric saved.
     /// </summary>
     public class Response_SaveVURubric : ServiceResponse
     {
+        public int RubricId { get; set; }
     }
 }

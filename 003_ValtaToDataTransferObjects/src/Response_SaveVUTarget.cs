@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Declares no members of its own, only what ServiceResponse defines.
+    /// The id of the target saved.
     /// </summary>
     public class Response_SaveVUTarget : ServiceResponse
     {
+        public int TargetId { get; set; }
     }
 }

@@ -16,7 +16,6 @@
         <p><label>National Provider ID</label> <input type="text" id="text_npi" runat="server" /> <span id="valmsg_text_npi" runat="server" class="validation-message"></span></p>
         <p><input type="checkbox" id="check_terms_of_service" runat="server" />
             <label id="label_terms_of_service" runat="server">I agree to the <a id="link_tos" runat="server">Terms of Service</a></label>
-            <asp:CustomValidator runat="server" OnServerValidate="Validate_TermsOfService" EnableClientScript="false" Display="None" />
             <span id="valmsg_check_terms_of_service" runat="server" class="validation-message"></span></p>
         <p><input type="submit" id="button_register" runat="server" value="Register" onserverclick="ButtonRegister_OnClick" /></p>
     </div>

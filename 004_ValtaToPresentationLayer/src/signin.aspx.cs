@@ -33,8 +33,9 @@ namespace ValtaTo.PresentationLayer
                 Response_UserSignIn responseUserSignIn = serviceClient.UserSignIn(requestUserSignIn);
                 if (responseUserSignIn.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
-                    // On to the app: the page asked for, else the forms defaultUrl of Web.config.
-                    FormsAuthentication.RedirectFromLoginPage(requestUserSignIn.EmailAddress, false);
+                    // On to the app: the forms defaultUrl of Web.config.
+                    FormsAuthentication.SetAuthCookie(requestUserSignIn.EmailAddress, false);
+                    Response.Redirect(FormsAuthentication.DefaultUrl, false);
                 }
                 else
                 {
