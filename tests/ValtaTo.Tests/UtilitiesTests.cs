@@ -3,6 +3,10 @@ using System.IO;
 using ValtaTo.Utilities;
 using Xunit;
 
+// System.Web swaps the configuration system under Mono when a web request is made (SignedIn.cs):
+// test classes running in parallel would then read empty settings.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ValtaTo.Tests
 {
     public class UtilitiesTests
