@@ -7,8 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Transactions;
-using System.Net.Mail;
-using System.Net;
 
 #endregion
 
@@ -156,98 +154,23 @@ namespace ValtaTo.BusinessLayer
         #region SendInviteEmail
 
         /// <summary>
-        /// Send an invitation email to one invitee, with a link to the registration page.
-        /// Returns false when sending is switched off or when any step throws.
+        /// Send an invitation email to one invitee, with a link to the registration page, through
+        /// the same frame as the other user emails. Returns false when sending is switched off or fails.
         /// </summary>
         private bool SendInviteEmail(DTO_Invitee invitee, string emailMessage, ServiceRequest userContext)
         {
-            bool bResult = false;
-            try
+            string inviter = userContext.userObject.FirstName + " " + userContext.userObject.LastName;
+            StringBuilder strMessage = new StringBuilder();
+            strMessage.AppendFormat("{0} has invited you to ValtaTo.", Helper.Encode(inviter, Helper.EncodeType.TextEncode));
+            if (!String.IsNullOrEmpty(emailMessage))
             {
-                // If send emails are disabled, just return
-                if (!Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SendEmails_Flag)))
-                {
-                    return bResult;
-                }
-
-                string inviter = userContext.userObject.FirstName + " " + userContext.userObject.LastName;
-
-                StringBuilder strBody = new StringBuilder();
-                strBody.Append("<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.0 Transitional//EN\">");
-                strBody.Append("<html>");
-                strBody.Append("<head>");
-                strBody.Append("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" />");
-                strBody.Append("<title>ValtaTo - Invitation</title>");
-                strBody.Append("</head>");
-                strBody.Append("<body>");
-
-                strBody.Append("<div style=\"border: solid 1px #C0E0F9; width: 600px; font-size: 14px; font-family: Helvetica, Arial, 'Lucida Sans'\">");
-                strBody.Append("<div style=\"padding: 10px;\">");
-                strBody.Append("<div style=\"font-size: 18px; color: #1F75CC; font-weight: bold; border-bottom: dotted 1px #BBC0F0; padding-bottom: 8px;\">");
-                strBody.Append("ValtaTo &ndash; Invitation");
-                strBody.Append("</div>");
-
-                strBody.AppendFormat("<p style=\"line-height: 18px; padding: 8px 0 8px 0; margin: 0;\">Dear {0} {1},<br /><br />{2} has invited you to ValtaTo.</p>",
-                    Helper.Encode(invitee.FirstName, Helper.EncodeType.TextEncode),
-                    Helper.Encode(invitee.LastName, Helper.EncodeType.TextEncode),
-                    Helper.Encode(inviter, Helper.EncodeType.TextEncode));
-
-                if (!String.IsNullOrEmpty(emailMessage))
-                {
-                    strBody.AppendFormat("<p style=\"line-height: 18px; padding: 8px 0 8px 0; margin: 0;\">{0}</p>",
-                        Helper.ConvertBreaks(Helper.Encode(emailMessage, Helper.EncodeType.TextEncode)));
-                }
-
-                strBody.AppendFormat("<p style=\"line-height: 18px; padding: 8px 0 8px 0; margin: 0;\"><a href='{0}/account/register.aspx'>Register</a> to join.</p>",
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
-
-                strBody.Append("<p style=\"font-size: 12px; color: #706666; margin-bottom: 0;\">");
-                strBody.Append("Note: This email was automatically generated. Please do not respond to this email address.");
-                strBody.Append("</p>");
-                strBody.Append("</div>");
-                strBody.Append("</div>");
-
-                strBody.Append("</body>");
-                strBody.Append("</html>");
-
-                SendEmail sendEmail = new SendEmail();
-                sendEmail.SmtpServerName = Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerName);
-                sendEmail.SmtpServerPort = Convert.ToInt32(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerPort));
-                sendEmail.AppSmtpClient.Credentials = new NetworkCredential(
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpAuthUserName),    // SMTP user name
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpAuthUserPass));   // SMTP user password
-                sendEmail.AppSmtpClient.EnableSsl = Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerSSL));
-
-                sendEmail.FromEmailAddress = new MailAddress(
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_FromEmailAddress),
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_FromDisplayName)
-                    );
-
-                // When development testing is on, the email goes to the test address instead of
-                // the invitee.
-                if (Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.DevelopmentEmailTesting)))
-                {
-                    sendEmail.ToEmailAddress = new MailAddress(
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_DevTestEmailAddress),
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_DevDisplayName)
-                        );
-                }
-                else
-                {
-                    sendEmail.ToEmailAddress = new MailAddress(invitee.EmailAddress, invitee.FirstName + " " + invitee.LastName);
-                }
-
-                sendEmail.Subject = "ValtaTo - Invitation from " + inviter;
-                sendEmail.Body = strBody.ToString();
-                sendEmail.Send();
-                bResult = true;
+                strMessage.AppendFormat("<br /><br />{0}", Helper.ConvertBreaks(Helper.Encode(emailMessage, Helper.EncodeType.TextEncode)));
             }
-            catch (Exception err)
-            {
-                // Logged but not rethrown, so the method returns false.
-                ErrorHandler.Instance.AppHandleError(err);
-            }
-            return bResult;
+            strMessage.AppendFormat("<br /><br /><a href='{0}/account/register.aspx'>Register</a> to join.",
+                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+
+            return UserBL.SendUserEmail(invitee.EmailAddress, invitee.FirstName + " " + invitee.LastName,
+                "ValtaTo - Invitation from " + inviter, strMessage.ToString());
         }
 
         #endregion

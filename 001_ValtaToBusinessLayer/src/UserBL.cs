@@ -422,7 +422,7 @@ namespace ValtaTo.BusinessLayer
         {
             string confirmUrl = string.Format("{0}/account/confirm-registration.aspx?id={1}",
                 Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot), confirmGuid);
-            return this.SendUserEmail(emailAddress, fullName, "ValtaTo - Confirm Registration",
+            return SendUserEmail(emailAddress, fullName, "ValtaTo - Confirm Registration",
                 string.Format("Thank you for registering with ValtaTo. Please confirm your email address by opening this link: <a href=\"{0}\">{0}</a>",
                     Helper.Encode(confirmUrl, Helper.EncodeType.HTMLEncode)));
         }
@@ -457,7 +457,7 @@ namespace ValtaTo.BusinessLayer
                 {
                     string resetUrl = string.Format("{0}/account/reset-password.aspx?id={1}",
                         Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot), resetGuid);
-                    this.SendUserEmail(Helper.GetDataSetFieldValue(user, "EmailAddress"),
+                    SendUserEmail(Helper.GetDataSetFieldValue(user, "EmailAddress"),
                         Helper.GetDataSetFieldValue(user, "FirstName") + " " + Helper.GetDataSetFieldValue(user, "LastName"),
                         "ValtaTo - Reset Password",
                         string.Format("To set a new password for ValtaTo, open this link: <a href=\"{0}\">{0}</a>",
@@ -886,7 +886,7 @@ namespace ValtaTo.BusinessLayer
         /// Sends one e-mail to a user through the SMTP server the settings name, in the same frame
         /// as the contact support e-mail. Returns false when sending is switched off or fails.
         /// </summary>
-        private bool SendUserEmail(string emailAddress, string fullName, string subject, string message)
+        internal static bool SendUserEmail(string emailAddress, string fullName, string subject, string message)
         {
             bool bResult = false;
             try
