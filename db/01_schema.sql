@@ -2,8 +2,8 @@
 -- lower_case_table_names=1: every table, view and procedure that the SQL of 002_ValtaToDataLayer
 -- names on the default connection. Keys named Id are identities read back by
 -- HelperDAL.ScopeIdentitySql(). Flags are CHAR(1) 'Y'/'N'; enums are stored by name in VARCHAR
--- columns, except ViewerType, TargetType and RangeType, stored as INT. Ids of -1 or 0 mean "none",
--- so they carry no foreign keys.
+-- columns, except ViewerType, TargetType, RangeType and the user Status, stored as INT. Ids of -1
+-- or 0 mean "none", so they carry no foreign keys.
 
 -- Accounts
 CREATE TABLE Roles (
@@ -21,10 +21,52 @@ CREATE TABLE Users (
 	Id INT AUTO_INCREMENT PRIMARY KEY,
 	FirstName VARCHAR(100),
 	LastName VARCHAR(100),
-	EmailAddress VARCHAR(100),
+	EmailAddress VARCHAR(100) UNIQUE,
 	RoleId INT,
 	GroupId INT,
-	LastNotificationVisitOn DATETIME(3) NULL
+	LastNotificationVisitOn DATETIME(3) NULL,
+	PasswordHash VARCHAR(100) NULL,
+	PasswordSalt VARCHAR(50) NULL,
+	Status INT NOT NULL DEFAULT 1,
+	OrganizationName VARCHAR(100) NULL,
+	NationalProviderID VARCHAR(50) NULL,
+	AgreeTOS CHAR(1) NOT NULL DEFAULT 'N',
+	AllowPatientLookup CHAR(1) NOT NULL DEFAULT 'N',
+	AllowDataExport CHAR(1) NOT NULL DEFAULT 'N',
+	ConfirmGuid VARCHAR(36) NULL,
+	ResetGuid VARCHAR(36) NULL,
+	CreatedOn DATETIME(3) NULL
+);
+
+-- Helper.UserStatus, Id = the enum value.
+CREATE TABLE UserStatus (
+	Id INT PRIMARY KEY,
+	Name VARCHAR(20) NOT NULL
+);
+
+-- The key travels in the ValtaTo_AuthKey cookie.
+CREATE TABLE UserSession (
+	Id INT AUTO_INCREMENT PRIMARY KEY,
+	SessionKey VARCHAR(36) NOT NULL UNIQUE,
+	UserId INT NOT NULL,
+	StartedOn DATETIME(3) NOT NULL,
+	EndedOn DATETIME(3) NULL
+);
+
+CREATE TABLE Audit (
+	Id INT AUTO_INCREMENT PRIMARY KEY,
+	UserId INT NOT NULL,
+	AuditType VARCHAR(50) NOT NULL,
+	AuditMessage VARCHAR(1000),
+	AuditedOn DATETIME(3) NOT NULL,
+	INDEX (AuditedOn)
+);
+
+CREATE TABLE UserPreference (
+	UserId INT NOT NULL,
+	Name VARCHAR(50) NOT NULL,
+	Value VARCHAR(1000),
+	PRIMARY KEY (UserId, Name)
 );
 
 CREATE TABLE AppSetting (
@@ -315,9 +357,11 @@ CREATE TABLE MetaDataAggregate (
 	DefaultFunction CHAR(1) NOT NULL DEFAULT 'N'
 );
 
+-- A drill-through set belongs to a measure.
 CREATE TABLE MetaDataDrillThruSet (
 	Id INT AUTO_INCREMENT PRIMARY KEY,
-	SetName VARCHAR(100)
+	SetName VARCHAR(100),
+	MetaDataId INT
 );
 
 CREATE TABLE MetaDataDrillThruSetColumn (

@@ -66,7 +66,7 @@ namespace ValtaTo.BusinessLayer
                     foreach (DTO_Invitee invitee in request.Invitees)
                     {
                         invitee.EmailGuid = Guid.NewGuid();
-                        if (inviteDAL.SendInvite(userContext.SignedInUserId, ToDALInvitee(invitee)) > 0)          // INSERT
+                        if (inviteDAL.SendInvite(userContext.SignedInUserId, invitee) > 0)          // INSERT
                         {
                             iStored++;
                         }
@@ -110,9 +110,11 @@ namespace ValtaTo.BusinessLayer
             try
             {
                 InviteDAL inviteDAL = new InviteDAL();
+                // The data part fills in the re-invited status when none is given.
+                request.Invitee.Status = null;
                 using (TransactionScope ts = new TransactionScope())
                 {
-                    if (inviteDAL.ReInvite(userContext.SignedInUserId, ToDALInvitee(request.Invitee)) > 0)          // UPDATE
+                    if (inviteDAL.ReInvite(userContext.SignedInUserId, request.Invitee) > 0)          // UPDATE
                     {
                         ts.Complete();
                         response.Status.OperationStatus = ValtaTo.DataTransferObjects.MessageStatus.StatusType.Success;
@@ -130,23 +132,6 @@ namespace ValtaTo.BusinessLayer
                 throw;
             }
             return response;
-        }
-
-        #endregion
-
-        #region ToDALInvitee
-
-        /// <summary>
-        /// The data layer takes its own invitee type.
-        /// </summary>
-        private static DAL_Invitee ToDALInvitee(DTO_Invitee invitee)
-        {
-            DAL_Invitee dalInvitee = new DAL_Invitee();
-            dalInvitee.EmailAddress = invitee.EmailAddress;
-            dalInvitee.EmailGuid = invitee.EmailGuid;
-            dalInvitee.FirstName = invitee.FirstName;
-            dalInvitee.LastName = invitee.LastName;
-            return dalInvitee;
         }
 
         #endregion

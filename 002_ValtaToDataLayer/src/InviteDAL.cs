@@ -74,7 +74,7 @@ namespace ValtaTo.DataLayer
         /// </summary>
         /// <param name="invite">Invitee</param>
         /// <returns>Int</returns>
-        public int SendInvite(int userId, DAL_Invitee invite)
+        public int SendInvite(int userId, ValtaTo.DataTransferObjects.DTO_Invitee invite)
         {
             int returnValue = -1;
 
@@ -113,7 +113,7 @@ namespace ValtaTo.DataLayer
         /// </summary>
         /// <param name="invite">Invitee</param>
         /// <returns>Int</returns>
-        public int ReInvite(int userId, DAL_Invitee invite)
+        public int ReInvite(int userId, ValtaTo.DataTransferObjects.DTO_Invitee invite)
         {
             Database db = DatabaseFactory.CreateDatabase();
 

@@ -644,7 +644,7 @@ namespace ValtaTo.ServiceLayer
             // no cookie, or a session that has ended, the context stays empty.
             SignedInUserContext = new UserContext();
             UserBL bl = new UserBL();
-            bl.FindSignedInUser(Helper.GetAuthKey("ValtaTo_AuthKey"), SignedInUserContext);
+            bl.FindSignedInUser(Helper.GetAuthKey(UserBL.AuthKeyCookie), SignedInUserContext);
             if (SignedInUserContext == null)
             {
                 Exception exception = new Exception("Service not available, maybe your session has expired?");

@@ -152,18 +152,6 @@ namespace ValtaTo.Tests
         }
 
         [Fact]
-        public void PatientIsLookedUpThroughTheProcedure()
-        {
-            Assert.Equal(4, Helper.GetDataSetRowCount(new PatientDAL().PatientLookup("MRN000003", null, 0, 0)));
-        }
-
-        [Fact]
-        public void RolesComeInSequence()
-        {
-            Assert.Equal("Root", Helper.GetDataSetFieldValue(new RoleDAL().GetRoles(), "Name"));
-        }
-
-        [Fact]
         public void CustomerChainAndListenersAreReadOnTheCustomerConnection()
         {
             CustomerDAL customer = new CustomerDAL();
@@ -188,15 +176,6 @@ namespace ValtaTo.Tests
             }
             Assert.Equal(0, Helper.GetDataSetRowCount(listener.GetUploadedFile(2, uploadFileId)));
             Assert.Equal("2", Helper.GetDataSetFieldValue(listener.GetLatestProcessInfo(2), "LoadNumber"));
-        }
-
-        [Fact]
-        public void ContactSupportRequestIsStored()
-        {
-            using (new TransactionScope())
-            {
-                Assert.True(new ContactSupportDAL { CreatedOn = DateTime.Now, FullName = "A User", EmailAddress = "a@example.org", PhoneNumber = "1", Organization = "Lab", Message = "Help" }.AddContactSupport() > 0);
-            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Web;
 using ValtaTo.DataTransferObjects;
 using ValtaTo.ServiceLayer;
@@ -17,17 +16,7 @@ namespace ValtaTo.Tests
     /// </summary>
     public static class SignedIn
     {
-        /// <summary>
-        /// Runs the static constructor below when the test assembly loads, before any test of any
-        /// class reads a setting, because System.Web swaps the configuration system for a moment.
-        /// </summary>
-        [ModuleInitializer]
-        internal static void InitializeWebRequests()
-        {
-            RuntimeHelpers.RunClassConstructor(typeof(SignedIn).TypeHandle);
-        }
-
-        /// <summary>The password of every seeded user (db/accounts.sql).</summary>
+        /// <summary>The password of every seeded user (db/03_seed.sql).</summary>
         public const string Password = "ValtaTo1!";
         /// <summary>Seeded users: Root (all rights, user 1) and Basic (user 2), both in group 1.</summary>
         public const string Root = "root@valtato.local";
@@ -86,16 +75,5 @@ namespace ValtaTo.Tests
             }
             HttpContext.Current = new HttpContext(request, new HttpResponse(new StringWriter()));
         }
-    }
-}
-
-namespace System.Runtime.CompilerServices
-{
-    /// <summary>
-    /// The attribute C# module initializers need, which .NET Framework 4.8 does not define.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
-    internal sealed class ModuleInitializerAttribute : Attribute
-    {
     }
 }

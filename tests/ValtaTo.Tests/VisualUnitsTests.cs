@@ -13,7 +13,7 @@ namespace ValtaTo.Tests
 {
     /// <summary>
     /// Visual units, metadata, drill-through, rubrics, targets and the patient look-up, through
-    /// ServiceClient with Root signed in, over the seed exams (db/03_seed.sql, db/visualunits.sql).
+    /// ServiceClient with Root signed in, over the seed exams (db/03_seed.sql).
     /// The engine's aggregates are checked against SQL of their own over the same rows.
     /// </summary>
     public class VisualUnitsTests
