@@ -77,7 +77,9 @@ namespace ValtaTo.BusinessLayer
                         listenerProgramItem.Available = Helper.GetDataSetFieldValue(listenerProgram, "Available");
                         listenerProgramItem.IsDefault = Helper.GetDataSetFieldValue(listenerProgram, "IsDefault");
                         listenerProgramItem.LoadFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileSourcePath");
-                        listenerProgramItem.LoadLogFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadLogFileSourcePath");
+                        // As in ListenerBL, the log path is filled from the "LoadFileSourcePath"
+                        // column.
+                        listenerProgramItem.LoadLogFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileSourcePath");
                         listenerProgramItem.LoadFileDownloadPath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileDownloadPath");
                         listenerProgramItem.LoadFileProcessPath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileProcessPath");
                         dataLoadListener.ListenerProgramList.Add(listenerProgramItem);

@@ -13,23 +13,106 @@ namespace ValtaTo.DataLayer
     /// </summary>
     public class UserDAL
     {
+        #region Private Fields
+        private int id;
+        private string firstName;
+        private string lastName;
+        private string emailAddress;
+        private string passwordHash;
+        private string passwordSalt;
+        private int roleId;
+        private int groupId;
+        private int status;
+        private string organizationName;
+        private string nationalProviderID;
+        private string agreeTOS;
+        private string allowPatientLookup;
+        private string allowDataExport;
+        private string confirmGuid;
+        private DateTime createdOn;
+        #endregion Private Fields
+
         #region Public Properties
-        public int Id { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
-        public string EmailAddress { get; set; }
-        public string PasswordHash { get; set; }
-        public string PasswordSalt { get; set; }
-        public int RoleId { get; set; }
-        public int GroupId { get; set; }
-        public int Status { get; set; }
-        public string OrganizationName { get; set; }
-        public string NationalProviderID { get; set; }
-        public string AgreeTOS { get; set; }
-        public string AllowPatientLookup { get; set; }
-        public string AllowDataExport { get; set; }
-        public string ConfirmGuid { get; set; }
-        public DateTime CreatedOn { get; set; }
+        public int Id
+        {
+            get { return id; }
+            set { id = value; }
+        }
+        public string FirstName
+        {
+            get { return firstName; }
+            set { firstName = value; }
+        }
+        public string LastName
+        {
+            get { return lastName; }
+            set { lastName = value; }
+        }
+        public string EmailAddress
+        {
+            get { return emailAddress; }
+            set { emailAddress = value; }
+        }
+        public string PasswordHash
+        {
+            get { return passwordHash; }
+            set { passwordHash = value; }
+        }
+        public string PasswordSalt
+        {
+            get { return passwordSalt; }
+            set { passwordSalt = value; }
+        }
+        public int RoleId
+        {
+            get { return roleId; }
+            set { roleId = value; }
+        }
+        public int GroupId
+        {
+            get { return groupId; }
+            set { groupId = value; }
+        }
+        public int Status
+        {
+            get { return status; }
+            set { status = value; }
+        }
+        public string OrganizationName
+        {
+            get { return organizationName; }
+            set { organizationName = value; }
+        }
+        public string NationalProviderID
+        {
+            get { return nationalProviderID; }
+            set { nationalProviderID = value; }
+        }
+        public string AgreeTOS
+        {
+            get { return agreeTOS; }
+            set { agreeTOS = value; }
+        }
+        public string AllowPatientLookup
+        {
+            get { return allowPatientLookup; }
+            set { allowPatientLookup = value; }
+        }
+        public string AllowDataExport
+        {
+            get { return allowDataExport; }
+            set { allowDataExport = value; }
+        }
+        public string ConfirmGuid
+        {
+            get { return confirmGuid; }
+            set { confirmGuid = value; }
+        }
+        public DateTime CreatedOn
+        {
+            get { return createdOn; }
+            set { createdOn = value; }
+        }
         #endregion Public Properties
 
         // The columns every single-user lookup returns; UserStatus and RoleName are names.

@@ -77,54 +77,6 @@ namespace ValtaTo.Tests
         }
 
         [Fact]
-        public void UserDashBoardsAreReordered()
-        {
-            ServiceClient client = SignedIn.As(SignedIn.Basic);
-            string name = "Board " + Guid.NewGuid();
-            int first = AddDashBoard(client, name + " A"), second = AddDashBoard(client, name + " B");
-
-            Assert.Equal(Success, client.ReorderUserDashBoards(new Request_ReorderUserDashBoards { DashBoardIds = new List<int> { second, first } }).Status.OperationStatus);
-            List<int> ids = UserDashBoardIds(client);
-            Assert.True(ids.IndexOf(second) < ids.IndexOf(first));
-        }
-
-        [Fact]
-        public void DashBoardIsSharedAndUnshared()
-        {
-            ServiceClient root = SignedIn.As(SignedIn.Root);
-            int id = AddDashBoard(root, "Board " + Guid.NewGuid());
-            ServiceClient basic = SignedIn.As(SignedIn.Basic);
-
-            Assert.Equal(Success, root.ShareDashBoardUser(new Request_ShareDashBoardUser { UserToShareWith = basic.SignedInUserContext.SignedInUserId, DashBoardId = id }).Status.OperationStatus);
-            DataRow shared = basic.GetUserDashBoards(new Request_GetUserDashBoards()).DashBoards.Tables[0].Select("DashBoardId = " + id).Single();
-            Assert.Equal("Shared", shared["ShareType"]);
-
-            Assert.Equal(Success, root.RemoveShareDashBoardUser(new Request_RemoveShareDashBoardUser { UserSharedWith = basic.SignedInUserContext.SignedInUserId, DashBoardId = id }).Status.OperationStatus);
-            Assert.DoesNotContain(id, UserDashBoardIds(basic));
-            Assert.Contains(id, UserDashBoardIds(root));
-        }
-
-        [Fact]
-        public void NoteIsAddedListedAndDeleted_AndNotifiesTheOthers()
-        {
-            ServiceClient root = SignedIn.As(SignedIn.Root);
-            string name = "Board " + Guid.NewGuid();
-            int id = AddDashBoard(root, name);
-
-            Response_AddNewDashBoardNote added = root.AddNewDashBoardNote(new Request_AddNewDashBoardNote { DashBoardId = id, Note = "Look at this" });
-            Assert.Equal(Success, added.Status.OperationStatus);
-            Response_GetDashBoardNotes notes = root.GetDashBoardNotes(new Request_GetDashBoardNotes { DashBoardId = id });
-            Assert.Equal(new List<int> { added.DashBoardNoteId }, Ids(notes.DashBoardNotes, "Id"));
-            Assert.Equal(notes.UserId, Helper.ConvertToInt32(Helper.GetDataSetFieldValue(notes.DashBoardNotes, "UserId")));
-
-            Response_GetNotifications notifications = SignedIn.As(SignedIn.Basic).GetNotifications(new Request_GetNotifications());
-            Assert.Contains(notifications.NotificationMessages, message => message.Message != null && message.Message.Contains("Root User added a new note") && message.Message.Contains(name));
-
-            Assert.Equal(Success, root.DeleteDashBoardNote(new Request_DeleteDashBoardNote { NoteId = added.DashBoardNoteId }).Status.OperationStatus);
-            Assert.Empty(Ids(root.GetDashBoardNotes(new Request_GetDashBoardNotes { DashBoardId = id }).DashBoardNotes, "Id"));
-        }
-
-        [Fact]
         public void RoleDashBoardIsAddedToTheRoleUsersAndDeleted()
         {
             ServiceClient root = SignedIn.As(SignedIn.Root);

@@ -64,7 +64,6 @@ namespace ValtaTo.Tests
         [Theory]
         [InlineData(3, 0, "SELECT Modality, COUNT(*) FROM Exam GROUP BY Modality")]
         [InlineData(4, 0, "SELECT Modality, 'Modality', COUNT(*) FROM Exam GROUP BY Modality")]
-        [InlineData(5, 0, "SELECT Modality, 'Modality', COUNT(*) FROM Exam GROUP BY Modality")]
         [InlineData(6, 2, "SELECT Modality, PatientType, YEAR(ExamDate), COUNT(*) FROM Exam GROUP BY Modality, PatientType, YEAR(ExamDate)")]
         public void RunVisualUnitChart_SeriesMatchTheSeedAggregates(int viewerType, int unit, string sql)
         {

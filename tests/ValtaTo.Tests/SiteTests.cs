@@ -185,10 +185,12 @@ namespace ValtaTo.Tests
         public void ContactSupport_SendsTheMessage()
         {
             Browser browser = new Browser();
-            string page = browser.Submit(browser.Send("/pages/contact-support.aspx"), "buttonSubmit", "TextBoxFullName", "Ada Byron",
-                "TextBoxEmailAddress", "ada@example.org", "TextBoxPhoneNumber", "555-123-4567", "TextBoxOrganization", "Clinic", "TextBoxMessage", "The reports are slow.");
+            string fullName = "Ada " + Guid.NewGuid().ToString("N");
+            string page = browser.Submit(browser.Send("/pages/contact-support.aspx"), "buttonSubmit", "TextBoxFullName", fullName,
+                "TextBoxEmailAddress", "Ada@Example.org", "TextBoxPhoneNumber", "555-123-4567", "TextBoxOrganization", "Clinic", "TextBoxMessage", "The reports are slow.");
             Assert.Contains("page_success_content", page);
             Assert.DoesNotContain("page_initial_content", page);
+            Assert.Contains(Mailbox.To("support@example.org"), mail => mail.Contains(fullName) && mail.Contains("ada@example.org"));
         }
 
         [Fact]

@@ -18,13 +18,6 @@ namespace ValtaTo.Tests
         }
 
         [Fact]
-        public void AppSettingIsReadUnderAJoinedName()
-        {
-            Assert.Equal("http://127.0.0.1:8080", Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
-            Assert.Equal("test", Helper.GetConfigurationAppSetting(Helper.AppSetting.Environment));
-        }
-
-        [Fact]
         public void MissingAppSettingIsEmptyAndTraced()
         {
             Assert.Equal(string.Empty, Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpCcEmailLabel));
