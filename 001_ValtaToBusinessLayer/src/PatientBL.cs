@@ -18,7 +18,7 @@ namespace ValtaTo.BusinessLayer
 
         /// <summary>
         /// Method to retrieve the exams of a patient, found by MRN, accession number, patient key
-        /// or filler order key.
+        /// or filler order key. A user whose AllowPatientLookup does not hold gets a failure status.
         /// </summary>
         /// <param name="request">Request parameter object</param>
         /// <param name="userContext">Service request parameter object</param>
@@ -28,6 +28,10 @@ namespace ValtaTo.BusinessLayer
             Response_PatientLookup response = new Response_PatientLookup();
             try
             {
+                if (userContext.userObject == null || !userContext.userObject.AllowPatientLookup)
+                {
+                    return response;
+                }
                 response.PatientData = new PatientDAL().PatientLookup(request.PatientMRN, request.AccessionNumber, request.PatientKey, request.FillerOrderKey);
                 response.Status.OperationStatus = ValtaTo.DataTransferObjects.MessageStatus.StatusType.Success;
             }

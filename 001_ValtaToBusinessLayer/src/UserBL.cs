@@ -42,6 +42,12 @@ namespace ValtaTo.BusinessLayer
         /// </summary>
         public const string AuthKeyCookie = "ValtaTo_AuthKey";
 
+        /// <summary>
+        /// The cookie BaseAppPage's new-browser-session check reads: the session id that
+        /// Helper.GetSession gives at sign-in, emptied at sign-out.
+        /// </summary>
+        public const string SessionKeyCookie = "ValtaTo_SessionKey";
+
         public const string Ruleset_UserRegister = "UserRegister";
         public const string Ruleset_UserAccount = "UserAccount";
         public const string Ruleset_Password = "Password";
@@ -191,6 +197,7 @@ namespace ValtaTo.BusinessLayer
                 if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     Helper.SetCookie(AuthKeyCookie, sessionKey);
+                    Helper.SetCookie(SessionKeyCookie, Helper.GetSession(SessionKeyCookie));
                     this.FillUserContext(user, userContext);
                 }
             }
@@ -222,6 +229,7 @@ namespace ValtaTo.BusinessLayer
                     }
                 }
 
+                Helper.SetCookie(SessionKeyCookie, "");
                 userContext.SignedInUserId = 0;
                 userContext.SignedInUserType = Helper.UserType.NA;
                 userContext.userObject = null;

@@ -131,7 +131,8 @@ namespace ValtaTo.BusinessLayer
         #region RunVisualUnitWithParams
 
         /// <summary>
-        /// Method to run a visual unit definition that is not stored.
+        /// Method to run a visual unit definition that is not stored; a measure without an
+        /// aggregate takes the default aggregate of its data type, as a stored one does.
         /// </summary>
         /// <param name="request">Request parameter object</param>
         /// <param name="userContext">Service request parameter object</param>
@@ -141,6 +142,11 @@ namespace ValtaTo.BusinessLayer
             Response_RunVisualUnitWithParams response = new Response_RunVisualUnitWithParams();
             try
             {
+                foreach (DTO_VisualUnitDetail measure in request.VisualUnit.MeasureList.Where(m => m.AggregateFunction == Helper.HLAggregateFunction.None))
+                {
+                    measure.AggregateFunction = GetDefaultAggregateFunction(measure.MetaDataId);
+                    measure.AggregateFunctionName = measure.AggregateFunction.ToString();
+                }
                 DDTO_RunVisualUnitResult result = new VisualUnitDAL().RunVisualUnitWithParams(GetVisualUnitDef(request.VisualUnit, request.ViewerType, userContext.SignedInUserId), false);
                 response.VisualUnitData = result.VisualUnitData;
                 response.ViewerType = result.ViewerType;
@@ -769,12 +775,21 @@ namespace ValtaTo.BusinessLayer
         }
 
         /// <summary>
+        /// The default aggregate of the field's data type; None when the type has none.
+        /// </summary>
+        private Helper.HLAggregateFunction GetDefaultAggregateFunction(int metaDataId)
+        {
+            MetaDataDAL metaDataDAL = new MetaDataDAL();
+            DDTO_MetaDataAggregate aggregate = metaDataDAL.GetMetaDataAggregateList(metaDataDAL.GetMetaData(metaDataId).DataType).FirstOrDefault(a => a.Default);
+            return aggregate == null ? Helper.HLAggregateFunction.None : Helper.EnumParse<Helper.HLAggregateFunction>(aggregate.AggregateFunction);
+        }
+
+        /// <summary>
         /// Inserts the details of a visual unit in list order; a measure without an aggregate
         /// takes the default aggregate of its data type.
         /// </summary>
         private void CreateVisualUnitDetails(int visualUnitId, DTO_VisualUnit visualUnit)
         {
-            MetaDataDAL metaDataDAL = new MetaDataDAL();
             VisualUnitDetailDAL visualUnitDetailDAL = new VisualUnitDetailDAL();
             var details = visualUnit.XAxisList.Select(d => new { AxisType = 'X', Detail = d })
                 .Concat(visualUnit.YAxisList.Select(d => new { AxisType = 'Y', Detail = d }))
@@ -794,8 +809,7 @@ namespace ValtaTo.BusinessLayer
                 ddtoDetail.AggregateFunction = item.Detail.AggregateFunction;
                 if (item.AxisType == 'M' && ddtoDetail.AggregateFunction == Helper.HLAggregateFunction.None)
                 {
-                    DDTO_MetaDataAggregate aggregate = metaDataDAL.GetMetaDataAggregateList(metaDataDAL.GetMetaData(item.Detail.MetaDataId).DataType).FirstOrDefault(a => a.Default);
-                    ddtoDetail.AggregateFunction = aggregate == null ? Helper.HLAggregateFunction.None : Helper.EnumParse<Helper.HLAggregateFunction>(aggregate.AggregateFunction);
+                    ddtoDetail.AggregateFunction = GetDefaultAggregateFunction(item.Detail.MetaDataId);
                 }
                 ddtoDetail.DisplayOrder = displayOrder++;
                 ddtoDetail.RubricId = item.Detail.Rubric.Id;

@@ -51,14 +51,14 @@ namespace ValtaTo.Tests
     /// </summary>
     public class Browser
     {
-        private readonly CookieContainer cookies = new CookieContainer();
+        public readonly CookieContainer Cookies = new CookieContainer();
         /// <summary>The path and query where the last request ended, after redirects.</summary>
         public string Url;
 
         public string Send(string path, string contentType = null, byte[] body = null)
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:8080" + path);
-            request.CookieContainer = cookies;
+            request.CookieContainer = Cookies;
             request.Timeout = 120000;
             if (body != null)
             {
@@ -220,6 +220,17 @@ namespace ValtaTo.Tests
             string page = browser.Submit(browser.Send("/account/signin.aspx"), "button_signin", "text_email_address", SignedIn.Root, "text_password", "wrong");
             Assert.Equal("/account/signin.aspx", browser.Url);
             Assert.Contains("sign in failed", Text(page, "status_message"));
+        }
+
+        [Fact]
+        public void SignIn_SetsTheSessionKey_AndANewBrowserSessionWithItIsSignedOut()
+        {
+            CookieCollection cookies = Browser.SignedIn(SignedIn.Root).Cookies.GetCookies(new Uri("http://127.0.0.1:8080/"));
+            Assert.Equal(cookies["ASP.NET_SessionId"].Value, cookies["ValtaTo_SessionKey"].Value);
+            Browser restarted = new Browser();
+            foreach (Cookie cookie in cookies) if (cookie.Name != "ASP.NET_SessionId") restarted.Cookies.Add(cookie);
+            restarted.Send("/app/invite-colleagues.aspx");
+            Assert.Equal("/account/signin.aspx?ref=new_session", restarted.Url);
         }
 
         [Fact]

@@ -196,5 +196,25 @@ namespace ValtaTo.Tests
             Assert.Equal(Success, lookup.Status.OperationStatus);
             Assert.Equal(Seed("SELECT FillerOrderKey FROM Exam WHERE PatientKey = 1"), Rows(lookup.PatientData.Tables[0], "FillerOrderKey"));
         }
+
+        [Fact]
+        public void PatientLookup_IsRefusedToAUserWithoutTheRight()
+        {
+            Response_PatientLookup lookup = SignedIn.As(SignedIn.Basic).PatientLookup(new Request_PatientLookup { PatientMRN = "MRN000001" });
+            Assert.Equal(MessageStatus.StatusType.Fail, lookup.Status.OperationStatus);
+            Assert.Null(lookup.PatientData);
+        }
+
+        [Fact]
+        public void RunVisualUnitWithParams_AMeasureWithoutAggregateTakesTheDefaultAsWhenSaved()
+        {
+            ServiceClient client = SignedIn.As(SignedIn.Root);
+            DTO_VisualUnit visualUnit = new DTO_VisualUnit { Name = "VU " + Guid.NewGuid().ToString("N") };
+            visualUnit.MeasureList.Add(new DTO_VisualUnitDetail { MetaDataId = TurnaroundTime });
+            int id = client.SaveAsNewVisualUnit(new Request_SaveAsNewVisualUnit { VisualUnit = visualUnit }).NewVisualUnitId;
+            DataTable saved = client.RunVisualUnitWithId(new Request_RunVisualUnitWithId { VisualUnitId = id, ViewerType = Helper.VisualUnitViewerType.Table }).VisualUnitData.Tables[0];
+            DataTable withParams = client.RunVisualUnitWithParams(new Request_RunVisualUnitWithParams { VisualUnit = visualUnit }).VisualUnitData.Tables[0];
+            Assert.Equal(Rows(saved, "Average Turnaround Time"), Rows(withParams, "Average Turnaround Time"));
+        }
     }
 }
