@@ -470,6 +470,59 @@ namespace ValtaTo.PresentationLayer
             return JsonConvert.SerializeObject(clientDtoResponse);
         }
 
+        /// <summary>
+        /// Runs the visual unit and writes the page of its rows asked for to a CSV file in
+        /// app/export, as ExportVUDrillThruData does for the rows behind a cell.
+        /// </summary>
+        [WebMethod]
+        public string ExportVUData(ClientDtoRequestObject.ExportVUData clientDtoRequest)
+        {
+            ClientDtoResponseObject.ExportVUData clientDtoResponse = new ClientDtoResponseObject.ExportVUData();
+
+            try
+            {
+                ServiceClient serviceClient = new ServiceClient();
+                serviceClient.AssertContext();
+
+                Request_RunVisualUnitWithId serviceRequest = new Request_RunVisualUnitWithId();
+                serviceRequest.VisualUnitId = clientDtoRequest.vuId;
+                serviceRequest.ViewerType = Helper.VisualUnitViewerType.Table;
+
+                Response_RunVisualUnitWithId response = serviceClient.RunVisualUnitWithId(serviceRequest);
+
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
+                {
+                    DataSet dataSet = response.VisualUnitData;
+
+                    // Setup the file path
+                    string fileName = string.Format("valtato_export_{0}_{1}.csv", clientDtoRequest.vuId, DateTime.Now.Ticks);
+                    string filePath = Path.Combine(HttpContext.Current.Request.PhysicalApplicationPath, "app", "export");
+                    Helper.CreateDirectoriesInPath(filePath);
+
+                    // Write the column names, then the rows of the page
+                    using (StreamWriter streamWriter = new StreamWriter(Path.Combine(filePath, fileName), false, Encoding.UTF8))
+                    {
+                        streamWriter.NewLine = "\r\n";
+                        streamWriter.WriteLine(string.Join(",", Helper.GetDataSetColumns(dataSet).Cast<DataColumn>().Select(column => HelperUI.EscapeData(column.ColumnName))));
+                        foreach (DataRow row in Helper.GetDataSetRows(dataSet).Cast<DataRow>().Skip(clientDtoRequest.pageSize * (clientDtoRequest.pageNumber - 1)).Take(clientDtoRequest.pageSize))
+                        {
+                            streamWriter.WriteLine(string.Join(",", row.ItemArray.Select(value => HelperUI.EscapeData(value))));
+                        }
+                    }
+
+                    clientDtoResponse.rowCount = Helper.GetDataSetRowCount(dataSet);
+                    clientDtoResponse.relativePathFileName = string.Format("{0}/app/export/{1}", Helper.GetFullyQualifiedApplicationPath(), fileName);
+                    clientDtoResponse.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(clientDtoResponse);
+        }
+
         protected Type GetColumnType(DTO_VisualUnitDetail dtoVUDetail)
         {
             Type columnType = typeof(string);

@@ -784,5 +784,959 @@ namespace ValtaTo.PresentationLayer
 
             return JsonConvert.SerializeObject(responseData);
         }
+
+        [WebMethod]
+        public string AddNewDashBoard(ClientDtoRequestObject.AddNewDashBoard clientDtoRequest)
+        {
+            ClientDtoResponseObject.AddNewDashBoard responseData = new ClientDtoResponseObject.AddNewDashBoard();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_AddNewDashBoard request = new Request_AddNewDashBoard();
+                request.DashBoardName = clientDtoRequest.dashBoardName;
+                request.DashBoardDescription = clientDtoRequest.dashBoardDescription;
+
+                Response_AddNewDashBoard response = client.AddNewDashBoard(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.dashBoardGuid = response.DashBoardGuid;
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+                else
+                {
+                    // A taken name comes back with its field and message.
+                    responseData.status = response.Status;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string EditDashBoard(ClientDtoRequestObject.EditDashBoard clientDtoRequest)
+        {
+            ClientDtoResponseObject.EditDashBoard responseData = new ClientDtoResponseObject.EditDashBoard();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_EditDashBoard request = new Request_EditDashBoard();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+                request.DashBoardName = clientDtoRequest.dashBoardName;
+                request.DashBoardDescription = clientDtoRequest.dashBoardDescription;
+
+                Response_EditDashBoard response = client.EditDashBoard(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+                else
+                {
+                    responseData.status = response.Status;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string GetDashBoard(ClientDtoRequestObject.GetDashBoard clientDtoRequest)
+        {
+            ClientDtoResponseObject.GetDashBoard responseData = new ClientDtoResponseObject.GetDashBoard();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_GetDashBoard request = new Request_GetDashBoard();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+
+                Response_GetDashBoard response = client.GetDashBoard(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.dashBoardName = Helper.GetDataSetFieldValue(response.DashBoard, "Name");
+                    responseData.dashBoardDescription = Helper.GetDataSetFieldValue(response.DashBoard, "Description");
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Makes the dashboard the user's current one (the preference that GetUserDashBoards
+        /// reads) and returns its guid.
+        /// </summary>
+        [WebMethod]
+        public string ViewDashBoard(ClientDtoRequestObject.ViewDashBoard clientDtoRequest)
+        {
+            ClientDtoResponseObject.ViewDashBoard responseData = new ClientDtoResponseObject.ViewDashBoard();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_GetDashBoard request = new Request_GetDashBoard();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+
+                Response_GetDashBoard response = client.GetDashBoard(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok && Helper.GetDataSetRowCount(response.DashBoard) > 0
+                    && HelperUI.SetUserPreference(typeof(int), Helper.UserPreference.DashBoardId, clientDtoRequest.dashBoardId, client))
+                {
+                    responseData.dashBoardGuid = Helper.GetDataSetFieldValue(response.DashBoard, "DashBoardGuid");
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Counts the other users who hold the dashboard, so the client can warn before deleting.
+        /// </summary>
+        [WebMethod]
+        public string CheckDeleteDashBoard(ClientDtoRequestObject.CheckDeleteDashBoard clientDtoRequest)
+        {
+            ClientDtoResponseObject.CheckDeleteDashBoard responseData = new ClientDtoResponseObject.CheckDeleteDashBoard();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_GetUsers_Share request = new Request_GetUsers_Share();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+
+                Response_GetUsers_Share response = client.GetUsers_Share(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    // Users who do not hold the dashboard have no ShareType.
+                    responseData.deleteUserDashBoardsCount = Helper.GetDataSetRows(response.Users).Cast<DataRow>().Count(row => !string.IsNullOrEmpty(Helper.GetDataRowFieldValue(row, "ShareType")));
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string DeleteDashBoard(ClientDtoRequestObject.DeleteDashBoard clientDtoRequest)
+        {
+            ClientDtoResponseObject.DeleteDashBoard responseData = new ClientDtoResponseObject.DeleteDashBoard();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_DeleteDashBoard request = new Request_DeleteDashBoard();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+
+                Response_DeleteDashBoard response = client.DeleteDashBoard(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string AddExistingVisualUnit(ClientDtoRequestObject.AddExistingVisualUnit clientDtoRequest)
+        {
+            ClientDtoResponseObject.AddExistingVisualUnit responseData = new ClientDtoResponseObject.AddExistingVisualUnit();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_AddVisualUnitToDashBoard request = new Request_AddVisualUnitToDashBoard();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+
+                Response_AddVisualUnitToDashBoard response = client.AddVisualUnitToDashBoard(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    string visualUnitInfoAsHtml;
+                    responseData.isSingleVU = GetVisualUnitInfoAsHtml(clientDtoRequest.visualUnitId, client, out visualUnitInfoAsHtml);
+                    responseData.visualUnitInfoAsHtml = visualUnitInfoAsHtml;
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+                else
+                {
+                    // e.g. the visual unit is already on the dashboard
+                    responseData.addVisualUnit_Message = response.Status.OperationResult.Message;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// The workspace HTML of a visual unit: the single-value container when it has no
+        /// dimensions (returns true), else the report container.
+        /// </summary>
+        protected bool GetVisualUnitInfoAsHtml(int visualUnitId, ServiceClient client, out string visualUnitInfoAsHtml)
+        {
+            visualUnitInfoAsHtml = homeFunctions.BuildSingleVisualUnitInfo(visualUnitId, client);
+            if (!string.IsNullOrEmpty(visualUnitInfoAsHtml))
+            {
+                return true;
+            }
+            visualUnitInfoAsHtml = homeFunctions.BuildVisualUnitInfo(visualUnitId, client);
+            return false;
+        }
+
+        [WebMethod]
+        public string RemoveVisualUnitFromDashBoard(ClientDtoRequestObject.RemoveVisualUnitFromDashBoard clientDtoRequest)
+        {
+            ClientDtoResponseObject.RemoveVisualUnitFromDashBoard responseData = new ClientDtoResponseObject.RemoveVisualUnitFromDashBoard();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_RemoveVisualUnitFromDashBoard request = new Request_RemoveVisualUnitFromDashBoard();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+
+                Response_RemoveVisualUnitFromDashBoard response = client.RemoveVisualUnitFromDashBoard(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// The dashboard's visual units as items of the reorder list, in their display order.
+        /// </summary>
+        [WebMethod]
+        public string GetReorderDashBoardVUs(ClientDtoRequestObject.GetReorderDashBoardVUs clientDtoRequest)
+        {
+            ClientDtoResponseObject.GetReorderDashBoardVUs responseData = new ClientDtoResponseObject.GetReorderDashBoardVUs();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_GetDashBoardVisualUnits request = new Request_GetDashBoardVisualUnits();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+
+                Response_GetDashBoardVisualUnits response = client.GetDashBoardVisualUnits(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    StringBuilder sbResult = new StringBuilder();
+                    foreach (DataRow row in Helper.GetDataSetRows(response.DashBoardVUs))
+                    {
+                        sbResult.Append(homeFunctions.BuildVisualUnitReorderInfo(Helper.ConvertToInt32(row["VisualUnitId"]), client));
+                    }
+
+                    responseData.vuDataAsHtml = sbResult.ToString();
+                    responseData.vuCount = Helper.GetDataSetRowCount(response.DashBoardVUs);
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string ReorderDashBoardVUs(ClientDtoRequestObject.ReorderDashBoardVUs clientDtoRequest)
+        {
+            ClientDtoResponseObject.ReorderDashBoardVUs responseData = new ClientDtoResponseObject.ReorderDashBoardVUs();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_ReorderDashBoardVUs request = new Request_ReorderDashBoardVUs();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+                request.VisualUnitIds = clientDtoRequest.visualUnitIds;
+
+                Response_ReorderDashBoardVUs response = client.ReorderDashBoardVUs(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Makes the user's new preview visual unit (the default measure by the default
+        /// dimension) and returns its id and workspace HTML.
+        /// </summary>
+        [WebMethod]
+        public string CreateVisualUnit(ClientDtoRequestObject.CreateVisualUnit clientDtoRequest)
+        {
+            ClientDtoResponseObject.CreatVisualUnit responseData = new ClientDtoResponseObject.CreatVisualUnit();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_CreateVisualUnit request = new Request_CreateVisualUnit();
+
+                Response_CreateVisualUnit response = client.CreateVisualUnit(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    string visualUnitInfoAsHtml;
+                    responseData.newVisualUnitId = response.TempVisualUnitId;
+                    responseData.isSingleVU = GetVisualUnitInfoAsHtml(response.TempVisualUnitId, client, out visualUnitInfoAsHtml);
+                    responseData.visualUnitInfoAsHtml = visualUnitInfoAsHtml;
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Runs a stored visual unit (the temporary one when tempVisualUnitId is given) and
+        /// returns it as a table with its paging, and its viewer-type actions.
+        /// </summary>
+        [WebMethod]
+        public string RunVisualUnitWithId(ClientDtoRequestObject.RunVisualUnitWithId clientDtoRequest)
+        {
+            ClientDtoResponseObject.RunVisualUnitWithId responseData = new ClientDtoResponseObject.RunVisualUnitWithId();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_RunVisualUnitWithId request = new Request_RunVisualUnitWithId();
+                request.VisualUnitId = clientDtoRequest.tempVisualUnitId == -1 ? clientDtoRequest.visualUnitId : clientDtoRequest.tempVisualUnitId;
+                request.ViewerType = Helper.EnumParse<Helper.VisualUnitViewerType>(clientDtoRequest.viewerType);
+
+                Response_RunVisualUnitWithId response = client.RunVisualUnitWithId(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    Helper.ChartVariationType chartVariationType = 0;
+                    List<Helper.VisualUnitViewerType> availableChartTypeList = GetAvailableChartTypes(response.VisualUnit, ref chartVariationType);
+
+                    DTO_BuildVisualUnitDataOutput output = BuildVisualUnitData(GetBuildVisualUnitDataInput(clientDtoRequest, response.VisualUnit, response.VisualUnitData, response.ViewerType), clientDtoRequest, responseData);
+
+                    responseData.vuDetails = response.VisualUnit;
+                    responseData.dataDisplayAsHtml = output.DataDisplayAsHtml;
+                    responseData.totalRows = output.TotalRows;
+                    responseData.totalPages = output.TotalPages;
+                    responseData.isSingleVU = output.IsSingleVU;
+                    responseData.viewerType = response.ViewerType;
+                    responseData.pageNumber = clientDtoRequest.pageNumber;
+                    responseData.pageSize = clientDtoRequest.pageSize;
+                    responseData.chartVariationType = chartVariationType.ToString();
+                    responseData.availableChartTypes = availableChartTypeList;
+                    responseData.actionsDisplayAsHtml = GetActionsDisplaySection(response.VisualUnit, clientDtoRequest.visualUnitId, client.SignedInUserContext, response.ViewerType,
+                                                                                 availableChartTypeList, output.TotalRows, new DTO_ChartSwitch(), "N").ToString();
+                    responseData.paramsActionsDisplayAsHtml = GetParamsActionsDisplaySection(response.VisualUnit, clientDtoRequest.visualUnitId, clientDtoRequest.tempVisualUnitId, client.SignedInUserContext,
+                                                                                             response.ViewerType, availableChartTypeList, output.TotalRows, new DTO_ChartSwitch()).ToString();
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// The input of BuildVisualUnitData for one run: the displayed unit's id and the paging
+        /// and totals the client asked for.
+        /// </summary>
+        protected DTO_BuildVisualUnitDataInput GetBuildVisualUnitDataInput(ClientDtoRequestObject.RunVisualUnitWithId clientDtoRequest, DTO_VisualUnit visualUnit, DataSet visualUnitData, Helper.VisualUnitViewerType viewerType)
+        {
+            DTO_BuildVisualUnitDataInput vuDataInput = new DTO_BuildVisualUnitDataInput();
+            vuDataInput.VisualUnitId = clientDtoRequest.visualUnitId;
+            vuDataInput.ViewerType = viewerType;
+            vuDataInput.VisualUnit = visualUnit;
+            vuDataInput.VisualUnitData = visualUnitData;
+            vuDataInput.PageSize = clientDtoRequest.pageSize;
+            vuDataInput.PageNumber = clientDtoRequest.pageNumber;
+            vuDataInput.GrandTotal = clientDtoRequest.grandTotal;
+            return vuDataInput;
+        }
+
+        /// <summary>
+        /// Runs the visual unit definition the client sends (not stored) and returns it as a
+        /// table, as RunVisualUnitWithId does.
+        /// </summary>
+        [WebMethod]
+        public string RunVisualUnitWithParams(ClientDtoRequestObject.RunVisualUnitWithParams clientDtoRequest)
+        {
+            ClientDtoResponseObject.RunVisualUnitWithParams responseData = new ClientDtoResponseObject.RunVisualUnitWithParams();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_RunVisualUnitWithParams request = new Request_RunVisualUnitWithParams();
+                request.VisualUnit = clientDtoRequest.visualUnitDef;
+                request.ViewerType = Helper.EnumParse<Helper.VisualUnitViewerType>(clientDtoRequest.viewerType);
+
+                Response_RunVisualUnitWithParams response = client.RunVisualUnitWithParams(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    Helper.ChartVariationType chartVariationType = 0;
+                    List<Helper.VisualUnitViewerType> availableChartTypeList = GetAvailableChartTypes(request.VisualUnit, ref chartVariationType);
+
+                    // BuildVisualUnitData reads the ids, sort and paging of a run by id.
+                    ClientDtoRequestObject.RunVisualUnitWithId runRequest = new ClientDtoRequestObject.RunVisualUnitWithId();
+                    runRequest.visualUnitId = clientDtoRequest.visualUnitId;
+                    runRequest.tempVisualUnitId = clientDtoRequest.tempVisualUnitId;
+                    runRequest.pageSize = clientDtoRequest.pageSize;
+                    runRequest.pageNumber = clientDtoRequest.pageNumber;
+                    runRequest.grandTotal = clientDtoRequest.grandTotal;
+                    runRequest.sortColumn = clientDtoRequest.sortColumn;
+                    runRequest.sortOrder = clientDtoRequest.sortOrder;
+                    ClientDtoResponseObject.RunVisualUnitWithId runResponse = new ClientDtoResponseObject.RunVisualUnitWithId();
+
+                    DTO_BuildVisualUnitDataOutput output = BuildVisualUnitData(GetBuildVisualUnitDataInput(runRequest, request.VisualUnit, response.VisualUnitData, response.ViewerType), runRequest, runResponse);
+
+                    responseData.vuDetails = request.VisualUnit;
+                    responseData.dataDisplayAsHtml = output.DataDisplayAsHtml;
+                    responseData.totalRows = output.TotalRows;
+                    responseData.totalPages = output.TotalPages;
+                    responseData.isSingleVU = output.IsSingleVU;
+                    responseData.viewerType = response.ViewerType;
+                    responseData.pageNumber = clientDtoRequest.pageNumber;
+                    responseData.pageSize = clientDtoRequest.pageSize;
+                    responseData.chartVariationType = chartVariationType.ToString();
+                    responseData.availableChartTypes = availableChartTypeList;
+                    responseData.sortColumnList = runResponse.sortColumnList;
+                    responseData.sortColumn = runResponse.sortColumn;
+                    responseData.sortOrder = runResponse.sortOrder;
+                    responseData.paramsActionsDisplayAsHtml = GetParamsActionsDisplaySection(request.VisualUnit, clientDtoRequest.visualUnitId, clientDtoRequest.tempVisualUnitId, client.SignedInUserContext,
+                                                                                             response.ViewerType, availableChartTypeList, output.TotalRows, new DTO_ChartSwitch()).ToString();
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string GetVisualUnitParameters(ClientDtoRequestObject.GetVisualUnitParameters clientDtoRequest)
+        {
+            ClientDtoResponseObject.GetVisualUnitParameters responseData = new ClientDtoResponseObject.GetVisualUnitParameters();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_GetVisualUnit request = new Request_GetVisualUnit();
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+
+                Response_GetVisualUnit response = client.GetVisualUnit(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.vuParams = response.VisualUnit;
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Counts the other users and the dashboards that use the visual unit, before it is
+        /// saved over.
+        /// </summary>
+        [WebMethod]
+        public string CheckEditSaveVisualUnit(ClientDtoRequestObject.CheckEditSaveVisualUnit clientDtoRequest)
+        {
+            ClientDtoResponseObject.CheckEditSaveVisualUnit responseData = new ClientDtoResponseObject.CheckEditSaveVisualUnit();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_CheckEditVisualUnit request = new Request_CheckEditVisualUnit();
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+
+                Response_CheckEditVisualUnit response = client.CheckEditVisualUnit(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.usersUsingVUs = response.UsersUsingVUs;
+                    responseData.dashBoardsUsingVUs = response.DashBoardsUsingVUs;
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// The visual unit definition that the explore and save requests carry, each list in its
+        /// display order.
+        /// </summary>
+        protected DTO_VisualUnit GetVisualUnitDef(int id, string name, string description, int viewerType, int refreshInterval,
+                                                  List<ClientDtoRequestObject.ExploreMeasure> measures, List<ClientDtoRequestObject.ExploreFilterable> filterable,
+                                                  List<ClientDtoRequestObject.ExploreDimensionRow> dimensionRow, List<ClientDtoRequestObject.ExploreDimensionCol> dimensionCol)
+        {
+            DTO_VisualUnit visualUnit = new DTO_VisualUnit();
+            visualUnit.Id = id;
+            visualUnit.Name = name;
+            visualUnit.Description = description;
+            visualUnit.ViewerType = Helper.EnumParse<Helper.VisualUnitViewerType>(viewerType);
+            visualUnit.RefreshInterval = refreshInterval;
+            visualUnit.MeasureList = measures.OrderBy(m => m.displayOrder).Select(m => new DTO_VisualUnitDetail() { MetaDataId = m.id, AggregateFunction = Helper.EnumParse<Helper.HLAggregateFunction>(m.aggregateFunction) }).ToList();
+            visualUnit.FilterableList = filterable.OrderBy(f => f.displayOrder).Select(f => new DTO_VisualUnitDetail() { MetaDataId = f.id, FilterValue = f.filterValue, FilterDisplayText = f.filterDisplayText, FilterValueListId = f.filterValueListId }).ToList();
+            // Rows are the X axis, columns the Y axis.
+            visualUnit.XAxisList = dimensionRow.OrderBy(d => d.displayOrder).Select(d => new DTO_VisualUnitDetail() { MetaDataId = d.id, MetaDataBin = new DTO_MetaDataBin() { Id = d.metaDataBinId } }).ToList();
+            visualUnit.YAxisList = dimensionCol.OrderBy(d => d.displayOrder).Select(d => new DTO_VisualUnitDetail() { MetaDataId = d.id, MetaDataBin = new DTO_MetaDataBin() { Id = d.metaDataBinId } }).ToList();
+            return visualUnit;
+        }
+
+        /// <summary>
+        /// Saves the definition over the visual unit and returns the unit as stored, with its
+        /// tooltip.
+        /// </summary>
+        [WebMethod]
+        public string EditSaveVisualUnit(ClientDtoRequestObject.EditSaveVisualUnit clientDtoRequest)
+        {
+            ClientDtoResponseObject.EditSaveVisualUnit responseData = new ClientDtoResponseObject.EditSaveVisualUnit();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_EditSaveVisualUnit request = new Request_EditSaveVisualUnit();
+                request.VisualUnitId = clientDtoRequest.id;
+                request.VisualUnit = GetVisualUnitDef(clientDtoRequest.id, clientDtoRequest.name, clientDtoRequest.description, clientDtoRequest.viewerType, clientDtoRequest.refreshInterval,
+                                                      clientDtoRequest.measures, clientDtoRequest.filterable, clientDtoRequest.dimensionRow, clientDtoRequest.dimensionCol);
+
+                Response_EditSaveVisualUnit response = client.EditSaveVisualUnit(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    Request_GetVisualUnit requestGetVisualUnit = new Request_GetVisualUnit();
+                    requestGetVisualUnit.VisualUnitId = clientDtoRequest.id;
+                    Response_GetVisualUnit responseGetVisualUnit = client.GetVisualUnit(requestGetVisualUnit);
+                    if (responseGetVisualUnit.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                    {
+                        responseData.vuDetails = responseGetVisualUnit.VisualUnit;
+                        responseData.tooltipContent = homeFunctions.BuildVisualUnitTooltipHelp(clientDtoRequest.id, responseGetVisualUnit.VisualUnit, client);
+                        responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Saves the definition as a new visual unit of the user, on the dashboard when one is
+        /// given, and returns its id and workspace HTML.
+        /// </summary>
+        [WebMethod]
+        public string SaveAsNewVisualUnit(ClientDtoRequestObject.SaveAsNewVisualUnit clientDtoRequest)
+        {
+            ClientDtoResponseObject.SaveAsNewVisualUnit responseData = new ClientDtoResponseObject.SaveAsNewVisualUnit();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_SaveAsNewVisualUnit request = new Request_SaveAsNewVisualUnit();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+                request.VisualUnit = GetVisualUnitDef(clientDtoRequest.id, clientDtoRequest.name, clientDtoRequest.description, clientDtoRequest.viewerType, clientDtoRequest.refreshInterval,
+                                                      clientDtoRequest.measures, clientDtoRequest.filterable, clientDtoRequest.dimensionRow, clientDtoRequest.dimensionCol);
+
+                Response_SaveAsNewVisualUnit response = client.SaveAsNewVisualUnit(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    string visualUnitInfoAsHtml;
+                    responseData.newVisualUnitId = response.NewVisualUnitId;
+                    responseData.isSingleVU = GetVisualUnitInfoAsHtml(response.NewVisualUnitId, client, out visualUnitInfoAsHtml);
+                    responseData.visualUnitInfoAsHtml = visualUnitInfoAsHtml;
+                    responseData.viewerType = response.ViewerType;
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Stores the definition being explored as the user's preview visual unit, to be run by
+        /// its temporary id.
+        /// </summary>
+        [WebMethod]
+        public string ExploreVisualUnit(ClientDtoRequestObject.ExploreVisualUnit clientDtoRequest)
+        {
+            ClientDtoResponseObject.ExploreVisualUnit responseData = new ClientDtoResponseObject.ExploreVisualUnit();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_ExploreVisualUnit request = new Request_ExploreVisualUnit();
+                request.VisualUnitId = clientDtoRequest.id;
+                request.VisualUnit = GetVisualUnitDef(clientDtoRequest.id, clientDtoRequest.name, clientDtoRequest.description, clientDtoRequest.viewerType, clientDtoRequest.refreshInterval,
+                                                      clientDtoRequest.measures, clientDtoRequest.filterable, clientDtoRequest.dimensionRow, clientDtoRequest.dimensionCol);
+
+                Response_ExploreVisualUnit response = client.ExploreVisualUnit(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.tempVisualUnitId = response.TempVisualUnitId;
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Deletes the visual unit once the check finds it on no other dashboard; otherwise the
+        /// check's status comes back.
+        /// </summary>
+        [WebMethod]
+        public string DeleteVisualUnit(ClientDtoRequestObject.DeleteVisualUnit clientDtoRequest)
+        {
+            ClientDtoResponseObject.DeleteVisualUnit responseData = new ClientDtoResponseObject.DeleteVisualUnit();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_DeleteVisualUnit request = new Request_DeleteVisualUnit();
+                request.DashBoardId = clientDtoRequest.dashBoardId;
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+                request.Mode = Helper.DeleteMode.Check;
+
+                Response_DeleteVisualUnit response = client.DeleteVisualUnit(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    request.Mode = Helper.DeleteMode.Delete;
+                    response = client.DeleteVisualUnit(request);
+                }
+
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+                else
+                {
+                    responseData.status = response.Status;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string ChangeVUDefaults(ClientDtoRequestObject.ChangeVUDefaults clientDtoRequest)
+        {
+            ClientDtoResponseObject.ChangeVUDefaults responseData = new ClientDtoResponseObject.ChangeVUDefaults();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_ChangeVUDefaults request = new Request_ChangeVUDefaults();
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+                request.ViewerType = Helper.EnumParse<Helper.VisualUnitViewerType>(clientDtoRequest.viewerType);
+
+                Response_ChangeVUDefaults response = client.ChangeVUDefaults(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Saves the user's rubric ranges for one measure of the visual unit.
+        /// </summary>
+        [WebMethod]
+        public string SaveVURubric(ClientDtoRequestObject.SaveVURubric clientDtoRequest)
+        {
+            ClientDtoResponseObject.SaveVURubric responseData = new ClientDtoResponseObject.SaveVURubric();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_SaveVURubric request = new Request_SaveVURubric();
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+                request.MetaDataId = clientDtoRequest.metaDataId;
+                request.UserRubricId = clientDtoRequest.userRubricId;
+                request.DataType = Helper.EnumParse<Helper.HLDataType>(clientDtoRequest.dataType);
+                request.AggregateFunction = Helper.EnumParse<Helper.HLAggregateFunction>(clientDtoRequest.aggregateFunction);
+                request.UserRubricRanges = clientDtoRequest.userRubricRanges.Select(r => new DTO_RubricDetail() { RangeName = r.rangeName, RangeType = Helper.EnumParse<Helper.RubricRangeType>(r.rangeType), LowValue = r.lowValue, HighValue = r.highValue }).ToList();
+
+                Response_SaveVURubric response = client.SaveVURubric(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Saves the user's target for one measure of the visual unit.
+        /// </summary>
+        [WebMethod]
+        public string SaveVUTarget(ClientDtoRequestObject.SaveVUTarget clientDtoRequest)
+        {
+            ClientDtoResponseObject.SaveVUTarget responseData = new ClientDtoResponseObject.SaveVUTarget();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_SaveVUTarget request = new Request_SaveVUTarget();
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+                request.MetaDataId = clientDtoRequest.metaDataId;
+                request.AggregateFunction = clientDtoRequest.aggregateFunction;
+                request.UserTargetId = clientDtoRequest.userTargetId;
+                request.TargetType = Helper.EnumParse<Helper.TargetType>(clientDtoRequest.targetType);
+                request.TargetValue = clientDtoRequest.targetValue.GetValueOrDefault();
+
+                Response_SaveVUTarget response = client.SaveVUTarget(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string SetDrillThruSetDefaultForMeasure(ClientDtoRequestObject.SetDrillThruSetDefaultForMeasure clientDtoRequest)
+        {
+            ClientDtoResponseObject.SetDrillThruSetDefaultForMeasure responseData = new ClientDtoResponseObject.SetDrillThruSetDefaultForMeasure();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_SetDrillThruSetDefaultForMeasure request = new Request_SetDrillThruSetDefaultForMeasure();
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+                request.MeasureId = clientDtoRequest.drillThruDP.meId;
+                request.DrillThruSetId = clientDtoRequest.drillThruSetId;
+
+                Response_SetDrillThruSetDefaultForMeasure response = client.SetDrillThruSetDefaultForMeasure(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        [WebMethod]
+        public string ToggleVUInEmailNotifications(ClientDtoRequestObject.ToggleVUInEmailNotifications clientDtoRequest)
+        {
+            ClientDtoResponseObject.ToggleVUInEmailNotifications responseData = new ClientDtoResponseObject.ToggleVUInEmailNotifications();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_ToggleVUInEmailNotifications request = new Request_ToggleVUInEmailNotifications();
+                request.VisualUnitId = clientDtoRequest.visualUnitId;
+                request.Toggle = clientDtoRequest.toggle;
+
+                Response_ToggleVUInEmailNotifications response = client.ToggleVUInEmailNotifications(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
+
+        /// <summary>
+        /// Looks the patient and order up by the keys given and returns the rows found as a table.
+        /// </summary>
+        [WebMethod]
+        public string PatientLookup(ClientDtoRequestObject.PatientLookup clientDtoRequest)
+        {
+            ClientDtoResponseObject.PatientLookup responseData = new ClientDtoResponseObject.PatientLookup();
+
+            try
+            {
+                ServiceClient client = new ServiceClient();
+                client.AssertContext();
+
+                Request_PatientLookup request = new Request_PatientLookup();
+                request.PatientMRN = clientDtoRequest.patientMRN;
+                request.AccessionNumber = clientDtoRequest.accessionNumber;
+                request.PatientKey = Helper.ConvertToInt32(clientDtoRequest.patientKey);
+                request.FillerOrderKey = Helper.ConvertToInt32(clientDtoRequest.fillerOrderKey);
+
+                Response_PatientLookup response = client.PatientLookup(request);
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                {
+                    StringBuilder sbResult = new StringBuilder();
+
+                    // Styling done in CSS
+                    sbResult.Append("<table id='table_patient_lookup' class='patient-lookup-table'>");
+
+                    sbResult.Append("<tr class='patient-lookup-header'>");
+                    foreach (DataColumn column in Helper.GetDataSetColumns(response.PatientData))
+                    {
+                        sbResult.AppendFormat("<td>{0}</td>", Helper.Encode(column.ColumnName, Helper.EncodeType.HtmlEncoded));
+                    }
+                    sbResult.Append("</tr>");
+
+                    foreach (DataRow row in Helper.GetDataSetRows(response.PatientData))
+                    {
+                        sbResult.Append("<tr class='patient-lookup-row'>");
+                        foreach (object value in row.ItemArray)
+                        {
+                            sbResult.AppendFormat("<td>{0}</td>", Helper.Encode(value.ToString(), Helper.EncodeType.HtmlEncoded));
+                        }
+                        sbResult.Append("</tr>");
+                    }
+
+                    sbResult.Append("</table>");
+
+                    responseData.patientDataAsHtml = sbResult.ToString();
+                    responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+                }
+                else
+                {
+                    responseData.status = response.Status;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.Instance.UIHandleError(ex);
+            }
+
+            return JsonConvert.SerializeObject(responseData);
+        }
     }
 }

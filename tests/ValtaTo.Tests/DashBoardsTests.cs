@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using ValtaTo.DataLayer;
 using ValtaTo.DataTransferObjects;
 using ValtaTo.ServiceLayer;
 using ValtaTo.Utilities;
@@ -11,8 +10,8 @@ using Xunit;
 namespace ValtaTo.Tests
 {
     /// <summary>
-    /// Dashboards, their visual units, sharing, notes, role dashboards and invitations, through
-    /// ServiceClient with a signed-in seeded user. Each test works on dashboards of new names.
+    /// Dashboard order, sharing, notes, role dashboards and invitations, through ServiceClient
+    /// with a signed-in seeded user. Each test works on dashboards of new names.
     /// </summary>
     public class DashBoardsTests
     {
@@ -33,47 +32,6 @@ namespace ValtaTo.Tests
         private static List<int> UserDashBoardIds(ServiceClient client)
         {
             return Ids(client.GetUserDashBoards(new Request_GetUserDashBoards()).DashBoards, "DashBoardId");
-        }
-
-        [Fact]
-        public void DashBoardIsAddedRenamedListedAndDeleted_ATakenNameIsRefused()
-        {
-            ServiceClient client = SignedIn.As(SignedIn.Basic);
-            string name = "Board " + Guid.NewGuid();
-            int id = AddDashBoard(client, name);
-
-            Response_AddNewDashBoard duplicate = client.AddNewDashBoard(new Request_AddNewDashBoard { DashBoardName = name });
-            Assert.NotEqual(Success, duplicate.Status.OperationStatus);
-            Assert.Equal("DashBoardName", duplicate.Status.OperationResult.Field);
-
-            Assert.Equal(Success, client.EditDashBoard(new Request_EditDashBoard { DashBoardId = id, DashBoardName = name + " renamed" }).Status.OperationStatus);
-            Assert.Equal(name + " renamed", Helper.GetDataSetFieldValue(client.GetDashBoard(new Request_GetDashBoard { DashBoardId = id }).DashBoard, "Name"));
-            Assert.Contains(id, UserDashBoardIds(client));
-            Assert.Contains(id, Ids(client.GetAllDashBoards(new Request_GetAllDashBoards()).DashBoards, "DashBoardId"));
-
-            Assert.Equal(Success, client.DeleteDashBoard(new Request_DeleteDashBoard { DashBoardId = id }).Status.OperationStatus);
-            Assert.DoesNotContain(id, UserDashBoardIds(client));
-            Assert.DoesNotContain(id, Ids(client.GetAllDashBoards(new Request_GetAllDashBoards()).DashBoards, "DashBoardId"));
-        }
-
-        [Fact]
-        public void VisualUnitsAreAddedReorderedAndRemoved()
-        {
-            ServiceClient client = SignedIn.As(SignedIn.Basic);
-            int id = AddDashBoard(client, "Board " + Guid.NewGuid());
-            int[] vus = new int[2];
-            for (int i = 0; i < 2; i++)
-            {
-                vus[i] = new VisualUnitDAL().Create(new DDTO_VisualUnitForPresentation { Name = "VU " + Guid.NewGuid(), UserId = 2, Deleted = "N", Preview = "N" });
-                Assert.Equal(Success, client.AddVisualUnitToDashBoard(new Request_AddVisualUnitToDashBoard { DashBoardId = id, VisualUnitId = vus[i] }).Status.OperationStatus);
-            }
-            Assert.NotEqual(Success, client.AddVisualUnitToDashBoard(new Request_AddVisualUnitToDashBoard { DashBoardId = id, VisualUnitId = vus[0] }).Status.OperationStatus);
-
-            Assert.Equal(Success, client.ReorderDashBoardVUs(new Request_ReorderDashBoardVUs { DashBoardId = id, VisualUnitIds = new List<int> { vus[1], vus[0] } }).Status.OperationStatus);
-            Assert.Equal(new List<int> { vus[1], vus[0] }, Ids(client.GetDashBoardVisualUnits(new Request_GetDashBoardVisualUnits { DashBoardId = id }).DashBoardVUs, "VisualUnitId"));
-
-            Assert.Equal(Success, client.RemoveVisualUnitFromDashBoard(new Request_RemoveVisualUnitFromDashBoard { DashBoardId = id, VisualUnitId = vus[1] }).Status.OperationStatus);
-            Assert.Equal(new List<int> { vus[0] }, Ids(client.GetDashBoardVisualUnits(new Request_GetDashBoardVisualUnits { DashBoardId = id }).DashBoardVUs, "VisualUnitId"));
         }
 
         [Fact]

@@ -45,7 +45,7 @@ namespace ValtaTo.Tests
             }).ToArray();
         });
 
-        private static List<string> Seed(string sql)
+        internal static List<string> Seed(string sql)
         {
             Database db = DatabaseFactory.CreateDatabase();
             return db.ExecuteDataSet(db.GetSqlStringCommand(sql)).Tables[0].Rows.Cast<DataRow>()
