@@ -18,6 +18,9 @@ INSERT INTO Users (Id, FirstName, LastName, EmailAddress, RoleId, GroupId, Passw
 	(1, 'Root', 'User', 'root@valtato.local', 1, 1, 'v6Q1eURAiNMwOh3WWuxyfVn8vlDILhrOP76VSZdIRL0=', 'VmFsdGFUb1NlZWRTYWx0MQ==', 3, 'Y', 'Y', 'Y', '2024-01-01'),
 	(2, 'Basic', 'User', 'basic@valtato.local', 4, 1, 'v6Q1eURAiNMwOh3WWuxyfVn8vlDILhrOP76VSZdIRL0=', 'VmFsdGFUb1NlZWRTYWx0MQ==', 3, 'Y', 'N', 'N', '2024-01-01');
 
+-- Basic's saved attribute value (the personalized filter value) for Patient Type.
+INSERT INTO UserAttribute (UserId, MetaDataId, FilterValue) VALUES (2, 4, 'Outpatient');
+
 INSERT INTO AppSetting (Name, Value) VALUES
 	('GoogleAnalytics', 'No'),
 	('ApplicationName', 'ValtaTo'),

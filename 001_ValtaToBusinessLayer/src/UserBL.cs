@@ -704,7 +704,8 @@ namespace ValtaTo.BusinessLayer
         }
 
         /// <summary>
-        /// The fields users can be given attribute values for, and the values each field takes.
+        /// The fields users can be given attribute values for, the values each field takes, and
+        /// the values the user (the signed-in one unless UserId is given) has saved.
         /// </summary>
         public Response_GetUserAttributes GetUserAttributes(Request_GetUserAttributes request, ServiceRequest userContext)
         {
@@ -719,6 +720,8 @@ namespace ValtaTo.BusinessLayer
                 }
 
                 List<DTO_GetUserAttributesValues> valueLists = new List<DTO_GetUserAttributesValues>();
+                List<DTO_UserAttribute> savedAttributes = new List<DTO_UserAttribute>();
+                int userId = request.UserId > 0 ? request.UserId : userContext.SignedInUserId;
                 foreach (DTO_MetaData metaData in responseFields.MetaDataList)
                 {
                     Request_GetMetaDataValueList requestValues = new Request_GetMetaDataValueList();
@@ -729,10 +732,17 @@ namespace ValtaTo.BusinessLayer
                     values.MetaDataId = metaData.FieldKey;
                     values.ValueList = metaDataBL.GetValueList(requestValues).ValueList;
                     valueLists.Add(values);
+
+                    DDTO_MetaDataUserAttribute savedAttribute = new MetaDataDAL().GetMetaDataUserAttribute(metaData.FieldKey, userId);
+                    if (savedAttribute != null)
+                    {
+                        savedAttributes.Add(new DTO_UserAttribute() { MetaDataId = savedAttribute.MetaDataId, FilterValue = savedAttribute.FilterValue });
+                    }
                 }
 
                 response.UserAttributesFieldList = responseFields.MetaDataList;
                 response.UserAttributesValueList = valueLists;
+                response.UserSavedAttributes = savedAttributes;
                 response.Status.OperationStatus = MessageStatus.StatusType.Success;
             }
             catch (Exception err)
@@ -769,7 +779,7 @@ namespace ValtaTo.BusinessLayer
         /// <summary>
         /// An administrator saves a user's role, group, organization, rights and, when
         /// UserNewStatus is given (e.g. Approved), the status. A new role drops the dashboards
-        /// the user held by the old one.
+        /// the user held by the old one. A user newly approved is e-mailed, with the comment.
         /// </summary>
         public Response_EditUser EditUser(Request_EditUser request, ServiceRequest userContext)
         {
@@ -803,6 +813,18 @@ namespace ValtaTo.BusinessLayer
                         ts.Complete();
                         response.Status.OperationStatus = MessageStatus.StatusType.Success;
                     }
+                }
+
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success && request.UserNewStatus == (int)Helper.UserStatus.Approved
+                    && Helper.ConvertToInt32(Helper.GetDataSetFieldValue(user, "Status")) != (int)Helper.UserStatus.Approved)
+                {
+                    string signInUrl = string.Format("{0}/account/signin.aspx", Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                    SendUserEmail(Helper.GetDataSetFieldValue(user, "EmailAddress"),
+                        Helper.GetDataSetFieldValue(user, "FirstName") + " " + Helper.GetDataSetFieldValue(user, "LastName"),
+                        "ValtaTo - Registration Approved",
+                        string.Format("Your registration with ValtaTo has been approved. You can sign in here: <a href=\"{0}\">{0}</a>{1}",
+                            Helper.Encode(signInUrl, Helper.EncodeType.HTMLEncode),
+                            string.IsNullOrEmpty(request.Comment) ? "" : "<br /><br />" + Helper.Encode(request.Comment, Helper.EncodeType.HTMLEncode)));
                 }
             }
             catch (Exception err)

@@ -5,5 +5,7 @@ namespace ValtaTo.DataTransferObjects
     /// </summary>
     public class DTO_UserAttribute
     {
+        public int MetaDataId { get; set; }
+        public string FilterValue { get; set; }
     }
 }

@@ -1,7 +1,8 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// An administrator's changes to one user; UserNewStatus 0 keeps the status.
+    /// An administrator's changes to one user; UserNewStatus 0 keeps the status. Comment goes into
+    /// the approval e-mail.
     /// </summary>
     public class Request_EditUser
     {
@@ -13,5 +14,6 @@ namespace ValtaTo.DataTransferObjects
         public string NationalProviderID { get; set; }
         public bool AllowPatientLookup { get; set; }
         public bool AllowDataExport { get; set; }
+        public string Comment { get; set; }
     }
 }

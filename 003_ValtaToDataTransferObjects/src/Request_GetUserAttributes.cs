@@ -1,9 +1,10 @@
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// Carries nothing beyond the call itself.
+    /// The user whose saved values are read; 0 or less is the signed-in user.
     /// </summary>
     public class Request_GetUserAttributes
     {
+        public int UserId { get; set; }
     }
 }

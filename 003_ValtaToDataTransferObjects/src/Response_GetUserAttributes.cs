@@ -3,11 +3,12 @@ using System.Collections.Generic;
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
-    /// The user attribute fields and the values each can take.
+    /// The user attribute fields, the values each can take, and the values the user has saved.
     /// </summary>
     public class Response_GetUserAttributes : ServiceResponse
     {
         public List<DTO_MetaData> UserAttributesFieldList { get; set; }
         public List<DTO_GetUserAttributesValues> UserAttributesValueList { get; set; }
+        public List<DTO_UserAttribute> UserSavedAttributes { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Text;
 using System.Web;
 using System.Web.Script.Serialization;
 using System.Web.Script.Services;
@@ -423,6 +424,644 @@ namespace ValtaTo.PresentationLayer
 			}
 
 			return true;
+		}
+
+		[WebMethod]
+		public string GetMeasureList(ClientDtoRequestObject.GetMeasureList clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetMeasureList responseData = new ClientDtoResponseObject.GetMeasureList();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Response_GetMetaDataMeasureList response = client.GetMetaDataMeasureList(new Request_GetMetaDataMeasureList());
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.measureList = response.MetaDataList;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetDimensionList(ClientDtoRequestObject.GetDimensionList clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetDimensionList responseData = new ClientDtoResponseObject.GetDimensionList();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Response_GetMetaDataDimensionList response = client.GetMetaDataDimensionList(new Request_GetMetaDataDimensionList());
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.dimensionList = response.MetaDataList;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetFilterableList(ClientDtoRequestObject.GetFilterableList clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetFilterableList responseData = new ClientDtoResponseObject.GetFilterableList();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Response_GetMetaDataFilterableList response = client.GetMetaDataFilterableList(new Request_GetMetaDataFilterableList());
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.filterableList = response.MetaDataList;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetAggregateList(ClientDtoRequestObject.GetAggregateList clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetAggregateList responseData = new ClientDtoResponseObject.GetAggregateList();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_GetMetaDataAggregateList request = new Request_GetMetaDataAggregateList();
+				request.DataType = Helper.EnumParse<Helper.HLDataType>(clientDtoRequest.hlDataType);
+
+				Response_GetMetaDataAggregateList response = client.GetMetaDataAggregateList(request);
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.aggregateList = response.AggregateList;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetBinList(ClientDtoRequestObject.GetBinList clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetBinList responseData = new ClientDtoResponseObject.GetBinList();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_GetMetaDataBinList request = new Request_GetMetaDataBinList();
+				request.MetaDataId = clientDtoRequest.metaDataId;
+
+				Response_GetMetaDataBinList response = client.GetMetaDataBinList(request);
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.binList = response.BinList;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetFilterValueList(ClientDtoRequestObject.GetFilterValueList clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetFilterValueList responseData = new ClientDtoResponseObject.GetFilterValueList();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_GetMetaDataValueList request = new Request_GetMetaDataValueList();
+				request.MetaDataId = clientDtoRequest.metaDataId;
+				request.FilterValueText = clientDtoRequest.filterValueText;
+
+				Response_GetMetaDataValueList response = client.GetMetaDataValueList(request);
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					// The service returns every matching value, so the total is the list's count
+					responseData.totalValuesCount = response.ValueList.Count;
+					responseData.filterValueList = response.ValueList;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string FilterSearchListMetaDataValue(ClientDtoRequestObject.FilterSearchListMetaDataValue clientDtoRequest)
+		{
+			ClientDtoResponseObject.FilterSearchListMetaDataValue responseData = new ClientDtoResponseObject.FilterSearchListMetaDataValue();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_GetFilterSearchListMetaDataValue request = new Request_GetFilterSearchListMetaDataValue();
+				request.MetaDataId = clientDtoRequest.metaDataId;
+				request.FilterValues = clientDtoRequest.filterValues;
+
+				Response_GetFilterSearchListMetaDataValue response = client.GetFilterSearchListMetaDataValue(request);
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.metaDataValues = response.ValueList;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string FindProviders(ClientDtoRequestObject.FindProviders clientDtoRequest)
+		{
+			ClientDtoResponseObject.FindProviders responseData = new ClientDtoResponseObject.FindProviders();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_GetProviders request = new Request_GetProviders();
+				request.FindText = clientDtoRequest.findText;
+
+				Response_GetProviders response = client.GetProviders(request);
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					// The service returns every match, so the total is the list's count
+					responseData.totalProvidersCount = response.Providers.Count;
+					responseData.providersData = response.Providers;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		/// <summary>
+		/// Lists the users of one status, as data and as a table whose rows carry the user ids.
+		/// </summary>
+		[WebMethod]
+		public string GetUsersByStatus(ClientDtoRequestObject.GetUsersByStatus clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetUsersByStatus responseData = new ClientDtoResponseObject.GetUsersByStatus();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_GetUsers_UserStatus request = new Request_GetUsers_UserStatus();
+				request.UserStatus = clientDtoRequest.userStatus;
+
+				Response_GetUsers_UserStatus response = client.GetUsers_UserStatus(request);
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					StringBuilder sbResult = new StringBuilder();
+
+					// Styling done in CSS
+					sbResult.Append("<table id='table_users' class='users-table'>");
+
+					foreach (DataRow dataUser in Helper.GetDataSetRows(response.Users))
+					{
+						DTO_User user = new DTO_User();
+						user.FirstName = Helper.GetDataRowFieldValue(dataUser, "FirstName");
+						user.LastName = Helper.GetDataRowFieldValue(dataUser, "LastName");
+						user.EmailAddress = Helper.GetDataRowFieldValue(dataUser, "EmailAddress");
+						user.RoleId = Helper.ConvertToInt32(Helper.GetDataRowFieldValue(dataUser, "RoleId"));
+						user.GroupId = Helper.ConvertToInt32(Helper.GetDataRowFieldValue(dataUser, "GroupId"));
+						responseData.usersData.Add(user);
+
+						// <tr id='row_user_{0}'>
+						sbResult.AppendFormat("<tr id='row_user_{0}'>", Helper.ConvertToInt32(Helper.GetDataRowFieldValue(dataUser, "Id")));
+						sbResult.AppendFormat("<td class='user-name'>{0} {1}</td>", Helper.Encode(user.FirstName, Helper.EncodeType.HtmlEncodeAll), Helper.Encode(user.LastName, Helper.EncodeType.HtmlEncodeAll));
+						sbResult.AppendFormat("<td class='user-email'>{0}</td>", Helper.Encode(user.EmailAddress, Helper.EncodeType.HtmlEncodeAll));
+						sbResult.AppendFormat("<td class='user-organization'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "OrganizationName"), Helper.EncodeType.HtmlEncodeAll));
+						sbResult.AppendFormat("<td class='user-npi'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "NationalProviderID"), Helper.EncodeType.HtmlEncodeAll));
+						sbResult.Append("</tr>");
+					}
+
+					sbResult.Append("</table>");
+
+					responseData.usersCount = responseData.usersData.Count;
+					responseData.usersTableData = sbResult.ToString();
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		/// <summary>
+		/// Approves a user through UserAccount; the service e-mails the user the approval, with the
+		/// comment.
+		/// </summary>
+		[WebMethod]
+		public string ApproveUserAccount(ClientDtoRequestObject.ApproveUserAccount clientDtoRequest)
+		{
+			ClientDtoRequestObject.UserAccount userAccount = new ClientDtoRequestObject.UserAccount();
+			userAccount.userId = clientDtoRequest.userId;
+			userAccount.roleId = clientDtoRequest.roleId;
+			userAccount.groupId = clientDtoRequest.groupId;
+			userAccount.nationalProviderID = clientDtoRequest.nationalProviderID;
+			userAccount.organizationName = clientDtoRequest.organizationName;
+			userAccount.makePowerUser = clientDtoRequest.makePowerUser;
+			userAccount.allowDataExport = clientDtoRequest.allowDataExport;
+			userAccount.allowPatientLookup = clientDtoRequest.allowPatientLookup;
+			userAccount.comment = clientDtoRequest.comment;
+			userAccount.userNewStatus = (int)Helper.UserStatus.Approved;
+
+			// Both responses carry the status only, so they serialize alike
+			return UserAccount(userAccount);
+		}
+
+		/// <summary>
+		/// Saves an administrator's changes to a user; userNewStatus 0 keeps the status.
+		/// </summary>
+		[WebMethod]
+		public string UserAccount(ClientDtoRequestObject.UserAccount clientDtoRequest)
+		{
+			ClientDtoResponseObject.UserAccount responseData = new ClientDtoResponseObject.UserAccount();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_EditUser request = new Request_EditUser();
+				request.UserId = clientDtoRequest.userId;
+				request.RoleId = clientDtoRequest.makePowerUser ? (int)Helper.UserType.PowerUser : clientDtoRequest.roleId;
+				request.GroupId = clientDtoRequest.groupId;
+				request.UserNewStatus = clientDtoRequest.userNewStatus;
+				request.OrganizationName = clientDtoRequest.organizationName;
+				request.NationalProviderID = clientDtoRequest.nationalProviderID;
+				request.AllowPatientLookup = clientDtoRequest.allowPatientLookup;
+				request.AllowDataExport = clientDtoRequest.allowDataExport;
+				request.Comment = clientDtoRequest.comment;
+
+				responseData.status = client.EditUser(request).Status;
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string RejectUserAccount(ClientDtoRequestObject.RejectUserAccount clientDtoRequest)
+		{
+			ClientDtoResponseObject.RejectUserAccount responseData = new ClientDtoResponseObject.RejectUserAccount();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_RejectUser request = new Request_RejectUser();
+				request.UserId = clientDtoRequest.userId;
+
+				responseData.status = client.RejectUser(request).Status;
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string DeleteUserAccount(ClientDtoRequestObject.DeleteUserAccount clientDtoRequest)
+		{
+			ClientDtoResponseObject.DeleteUserAccount responseData = new ClientDtoResponseObject.DeleteUserAccount();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_DeleteUser request = new Request_DeleteUser();
+				request.UserId = clientDtoRequest.userId;
+
+				responseData.status = client.DeleteUser(request).Status;
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		/// <summary>
+		/// An administrator sets a user's password. On failure the status carries the messages
+		/// under Password and ReenterPassword.
+		/// </summary>
+		[WebMethod]
+		public string ChangeUserPassword(ClientDtoRequestObject.ChangeUserPassword clientDtoRequest)
+		{
+			ClientDtoResponseObject.ChangeUserPassword responseData = new ClientDtoResponseObject.ChangeUserPassword();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_ChangeUserPassword request = new Request_ChangeUserPassword();
+				request.EmailAddress = clientDtoRequest.emailAddress;
+				request.Password = clientDtoRequest.password;
+				request.ReenterPassword = clientDtoRequest.reenterPassword;
+
+				responseData.status = client.ChangeUserPassword(request).Status;
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetRoles(ClientDtoRequestObject.GetRoles clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetRoles responseData = new ClientDtoResponseObject.GetRoles();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Response_GetUserRoles response = client.GetUserRoles(new Request_GetUserRoles());
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.userRolesData = response.UserRoles.Tables[0];
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetGroups(ClientDtoRequestObject.GetGroups clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetGroups responseData = new ClientDtoResponseObject.GetGroups();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Response_GetUserGroups response = client.GetUserGroups(new Request_GetUserGroups());
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.userGroupsData = response.UserGroups.Tables[0];
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetUserAttributes(ClientDtoRequestObject.GetUserAttributes clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetUserAttributes responseData = new ClientDtoResponseObject.GetUserAttributes();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Response_GetUserAttributes response = client.GetUser_Attributes(new Request_GetUserAttributes());
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.userAttributesFieldList = response.UserAttributesFieldList;
+					responseData.userAttributesValueList = response.UserAttributesValueList;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		/// <summary>
+		/// The attribute values a user (the signed-in one when UserId is -1) has saved. No user is
+		/// linked to a provider in the data, so providerId stays -1.
+		/// </summary>
+		[WebMethod]
+		public string GetUserSavedAttributes(ClientDtoRequestObject.GetUserSavedAttributes clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetUserSavedAttributes responseData = new ClientDtoResponseObject.GetUserSavedAttributes();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_GetUserAttributes request = new Request_GetUserAttributes();
+				request.UserId = clientDtoRequest.UserId;
+
+				Response_GetUserAttributes response = client.GetUser_Attributes(request);
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.userSavedAttributes = response.UserSavedAttributes;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string ChangeSettingsEmailNotifications(ClientDtoRequestObject.ChangeSettingsEmailNotifications clientDtoRequest)
+		{
+			ClientDtoResponseObject.ChangeSettingsEmailNotifications responseData = new ClientDtoResponseObject.ChangeSettingsEmailNotifications();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_ChangeSettingsEmailNotifications request = new Request_ChangeSettingsEmailNotifications();
+				request.EmailSummaryReport = clientDtoRequest.emailSummaryReport;
+				request.EmailNewNotes = clientDtoRequest.emailNewNotes;
+				request.EmailNewDictValues = clientDtoRequest.emailNewDictValues;
+				request.EmailListenerActivity = clientDtoRequest.emailListenerActivity;
+
+				responseData.status = client.ChangeSettingsEmailNotifications(request).Status;
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		[WebMethod]
+		public string GetNotifications(ClientDtoRequestObject.GetNotifications clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetNotifications responseData = new ClientDtoResponseObject.GetNotifications();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Response_GetNotifications response = client.GetNotifications(new Request_GetNotifications());
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					responseData.notificationMessages = response.NotificationMessages;
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
+		}
+
+		/// <summary>
+		/// Lists the dashboards given to a role as a table whose rows carry the dashboard ids.
+		/// </summary>
+		[WebMethod]
+		public string GetRoleDashBoards(ClientDtoRequestObject.GetRoleDashBoards clientDtoRequest)
+		{
+			ClientDtoResponseObject.GetRoleDashBoards responseData = new ClientDtoResponseObject.GetRoleDashBoards();
+
+			try
+			{
+				ServiceClient client = new ServiceClient();
+				client.AssertContext();
+
+				Request_GetRoleDashBoards_Details request = new Request_GetRoleDashBoards_Details();
+				request.RoleId = clientDtoRequest.roleId;
+
+				Response_GetRoleDashBoards_Details response = client.GetRoleDashBoards_Details(request);
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				{
+					StringBuilder sbResult = new StringBuilder();
+
+					// Styling done in CSS
+					sbResult.Append("<table id='table_role_dashboards' class='role-dashboards-table'>");
+
+					foreach (DataRow dataDashBoard in Helper.GetDataSetRows(response.DashBoards))
+					{
+						// <tr id='row_role_dashboard_{0}'>
+						sbResult.AppendFormat("<tr id='row_role_dashboard_{0}'>", Helper.ConvertToInt32(Helper.GetDataRowFieldValue(dataDashBoard, "DashBoardId")));
+						sbResult.AppendFormat("<td class='role-dashboard-name'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataDashBoard, "Name"), Helper.EncodeType.HtmlEncodeAll));
+						sbResult.AppendFormat("<td class='role-dashboard-description'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataDashBoard, "Description"), Helper.EncodeType.HtmlEncodeAll));
+						sbResult.Append("</tr>");
+					}
+
+					sbResult.Append("</table>");
+
+					responseData.roleDashBoardsCount = Helper.GetDataSetRowCount(response.DashBoards);
+					responseData.roleDashBoardsData = sbResult.ToString();
+					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
+				}
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.Instance.UIHandleError(ex);
+			}
+
+			return JsonConvert.SerializeObject(responseData);
 		}
 	} //END class
 } //END namespace

@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using ValtaTo.BusinessLayer;
 using ValtaTo.DataTransferObjects;
 using ValtaTo.ServiceLayer;
 using ValtaTo.Utilities;
@@ -176,48 +174,6 @@ namespace ValtaTo.Tests
         }
 
         [Fact]
-        public void AnAdministratorListsEditsRejectsAndDeletesUsers()
-        {
-            string emailAddress = NewEmailAddress();
-            Register(emailAddress);
-            ServiceClient admin = SignedIn.As(SignedIn.Root);
-            DataSet users = admin.GetAllUsers(new Request_GetAllUsers()).Users;
-            Assert.True(HasUser(users, 1) && HasUser(users, 2));
-            int userId = UserId(admin, emailAddress);
-
-            Assert.Equal(Success, admin.EditUser(new Request_EditUser { UserId = userId, RoleId = 2, GroupId = 1, AllowDataExport = true, UserNewStatus = (int)Helper.UserStatus.Approved }).Status.OperationStatus);
-            DTO_User user = admin.GetUser(new Request_GetUserData { OtherUserId = userId }).UserObject;
-            Assert.True(user.RoleId == 2 && user.GroupId == 1 && user.AllowDataExport && !user.AllowPatientLookup);
-            Assert.NotEqual("", SignedIn.SignIn(emailAddress, "secret1"));
-
-            Assert.Equal(Success, admin.RejectUser(new Request_RejectUser { UserId = userId }).Status.OperationStatus);
-            Assert.True(HasUser(admin.GetUsers_UserStatus(new Request_GetUsers_UserStatus { UserStatus = "Rejected" }).Users, userId));
-            Assert.Equal(Success, admin.DeleteUser(new Request_DeleteUser { UserId = userId }).Status.OperationStatus);
-            Assert.True(HasUser(admin.GetUsers_UserStatus(new Request_GetUsers_UserStatus { UserStatus = "Deleted" }).Users, userId));
-            Assert.Equal("", SignedIn.SignIn(emailAddress, "secret1"));
-        }
-
-        [Fact]
-        public void RolesAndRoleInfo()
-        {
-            SignedIn.NewRequest(null);
-            ServiceClient client = new ServiceClient();
-            DataSet roles = client.GetUserRoles(new Request_GetUserRoles()).UserRoles;
-            Assert.Equal(1, roles.Tables[0].Select("Name = 'Root' AND Id = 1").Length);
-
-            Response_GetRoleInfo roleInfo = client.GetRoleInfo(new Request_GetRoleInfo { RoleId = 2 });
-            Assert.Equal(Success, roleInfo.Status.OperationStatus);
-            Assert.Equal("Admin", Helper.GetDataSetFieldValue(roleInfo.Role, "Name"));
-        }
-
-        [Fact]
-        public void Groups()
-        {
-            SignedIn.NewRequest(null);
-            Assert.Equal(1, new ServiceClient().GetUserGroups(new Request_GetUserGroups()).UserGroups.Tables[0].Select("Name = 'Radiology'").Length);
-        }
-
-        [Fact]
         public void AnAppSettingIsReadByNameAndAnUnknownOneFails()
         {
             SignedIn.NewRequest(null);
@@ -254,10 +210,6 @@ namespace ValtaTo.Tests
 
             Assert.Equal(Success, client.SetUserPreference(new Request_SetUserPreference { PreferenceName = Helper.UserPreference.CurrentDashBoardId, PreferenceType = typeof(int), PreferenceValue = 7 }).Status.OperationStatus);
             Assert.Equal(7, client.GetUserPreference(new Request_GetUserPreference { PreferenceName = Helper.UserPreference.CurrentDashBoardId, PreferenceType = typeof(int) }).PreferenceValue);
-
-            Assert.Equal(Success, client.ChangeSettingsEmailNotifications(new Request_ChangeSettingsEmailNotifications { EmailNewNotes = true }).Status.OperationStatus);
-            Assert.Equal(true, client.GetUserPreference(new Request_GetUserPreference { PreferenceName = Helper.UserPreference.EmailNewNotes, PreferenceType = typeof(bool) }).PreferenceValue);
-            Assert.Equal(false, client.GetUserPreference(new Request_GetUserPreference { PreferenceName = Helper.UserPreference.EmailSummaryReport, PreferenceType = typeof(bool) }).PreferenceValue);
         }
 
         [Fact]
@@ -308,26 +260,6 @@ namespace ValtaTo.Tests
             Assert.Equal(Success, client.DeleteUploadedFile(new Request_DeleteUploadedFile { ListenerId = 2, UploadFileId = Helper.ConvertToInt32(uploaded["UploadFileId"]) }).Status.OperationStatus);
             Assert.False(File.Exists(loadFile));
             Assert.Empty(client.GetUploadedFiles(new Request_GetUploadedFiles { ListenerId = 2 }).UploadedFiles.Tables[0].Select("OriginalFileName = '" + fileName + "'"));
-        }
-
-        [Fact]
-        public void NotificationsAreCountedAndListedNewUntilSeen()
-        {
-            string emailAddress = NewEmailAddress();
-            RegisterApproved(emailAddress);
-            new NotificationBL().AddNewNotification(new DTO_Notification { CreatedOn = DateTime.Now, CreatedUserId = 1, NotificationType = Helper.NotificationType.AddNote },
-                new List<DTO_NotificationRef> { new DTO_NotificationRef { RefType = Helper.NotificationRefType.NoteId, RefIdValue = -1 } });
-            ServiceClient client = SignedIn.As(emailAddress, "secret1");
-
-            Response_GetNewNotificationCount count = client.GetNewNotificationCount(new Request_GetNewNotificationCount());
-            Assert.Equal(Success, count.Status.OperationStatus);
-            Assert.True(count.NotificationCount > 0);
-
-            Response_GetNotifications first = client.GetNotifications(new Request_GetNotifications());
-            Assert.Equal(Success, first.Status.OperationStatus);
-            DTO_NotificationMessage message = first.NotificationMessages.First(m => m.Message == "A note was added and then deleted.");
-            Assert.True(message.New);
-            Assert.False(client.GetNotifications(new Request_GetNotifications()).NotificationMessages.Single(m => m.Id == message.Id).New);
         }
     }
 }

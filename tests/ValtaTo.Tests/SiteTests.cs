@@ -143,7 +143,7 @@ namespace ValtaTo.Tests
             return Regex.Match(page, "id=\"[\\w]*_" + id + "\"[^>]*>([^<]*)<").Groups[1].Value;
         }
 
-        private static string Register(Browser browser, string emailAddress)
+        internal static string Register(Browser browser, string emailAddress)
         {
             string page = browser.Send("/account/register.aspx");
             return browser.Submit(page, "button_register", "text_first_name", "Ada", "text_last_name", "Byron", "text_email_address", emailAddress,

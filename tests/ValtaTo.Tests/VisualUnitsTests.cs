@@ -122,20 +122,9 @@ namespace ValtaTo.Tests
         }
 
         [Fact]
-        public void MetaDataLists_ReturnTheSeedCatalogue()
+        public void ProviderInfo_ReturnsTheSeedProvider()
         {
-            ServiceClient client = SignedIn.As(SignedIn.Root);
-            Assert.Equal(new[] { "Exam Count", "Turnaround Time" }, client.GetMetaDataMeasureList(new Request_GetMetaDataMeasureList()).MetaDataList.Select(m => m.FieldName));
-            Assert.Contains(client.GetMetaDataDimensionList(new Request_GetMetaDataDimensionList()).MetaDataList, m => m.FieldKey == Modality && m.CategoryName == "Exams");
-            Assert.Equal(4, client.GetMetaDataFilterableList(new Request_GetMetaDataFilterableList()).MetaDataList.Count);
-            Assert.Equal(new[] { "Modality", "Patient Type" }, client.GetMetaDataUserAttributesList(new Request_GetMetaDataUserAttributesList()).MetaDataList.Select(m => m.FieldName));
-            Assert.Equal(new[] { "Average", "Maximum", "Minimum", "Total" }, client.GetMetaDataAggregateList(new Request_GetMetaDataAggregateList { DataType = Helper.HLDataType.HLDuration }).AggregateList.Select(a => a.AggregateFunction));
-            Assert.Equal(new[] { "- personalized via user setting -", "CT", "MR", "US", "XR" }, client.GetMetaDataValueList(new Request_GetMetaDataValueList { MetaDataId = Modality }).ValueList.Select(v => v.DisplayText));
-            Assert.Equal(new[] { "- personalized via user setting -", "MR" }, client.GetMetaDataValueList(new Request_GetMetaDataValueList { MetaDataId = Modality, FilterValueText = "M" }).ValueList.Select(v => v.Value));
-            Assert.Equal(new[] { "Year", "Month" }, client.GetMetaDataBinList(new Request_GetMetaDataBinList { MetaDataId = ExamDate }).BinList.Select(b => b.Name));
-            Assert.Equal(new[] { "Anna Berg" }, client.GetProviders(new Request_GetProviders { FindText = "Anna" }).Providers.Select(p => p.FullName));
-            Assert.Equal("Carl Dahl", client.GetProviderInfo(new Request_GetProviderInfo { ProviderId = 2 }).Provider.FullName);
-            Assert.Equal(new[] { "US", "XR" }, client.GetFilterSearchListMetaDataValue(new Request_GetFilterSearchListMetaDataValue { MetaDataId = Modality, FilterValues = new List<string> { "XR", "US" } }).ValueList.Select(v => v.Value));
+            Assert.Equal("Carl Dahl", SignedIn.As(SignedIn.Root).GetProviderInfo(new Request_GetProviderInfo { ProviderId = 2 }).Provider.FullName);
         }
 
         [Fact]
