@@ -45,6 +45,7 @@ namespace ValtaTo.BusinessLayer
         public const string Ruleset_UserRegister = "UserRegister";
         public const string Ruleset_UserAccount = "UserAccount";
         public const string Ruleset_Password = "Password";
+        public const string Ruleset_ResetPassword = "ResetPassword";
 
         #region Business Rule Validation
 
@@ -77,6 +78,7 @@ namespace ValtaTo.BusinessLayer
         }
 
         [SelfValidation(Ruleset = Ruleset_UserRegister)]
+        [SelfValidation(Ruleset = Ruleset_ResetPassword)]
         private void Validate_EmailAddress(ValidationResults results)
         {
             if (string.IsNullOrEmpty(this.EmailAddress))
@@ -432,15 +434,19 @@ namespace ValtaTo.BusinessLayer
         #region Password reset
 
         /// <summary>
-        /// E-mails a known user the link that lets them set a new password.
+        /// E-mails a known user the link that lets them set a new password; an invalid address
+        /// gets its message under the key EmailAddress.
         /// </summary>
         public Response_UserInitiateResetPassword InitiateResetPassword(Request_UserInitiateResetPassword request)
         {
             Response_UserInitiateResetPassword response = new Response_UserInitiateResetPassword();
             try
             {
+                this.EmailAddress = Helper.ConvertToString(request.EmailAddress).Trim().ToLower();
+                response.Status.MessageResults = MessageResults.Populate<UserBL>(this,
+                    Microsoft.Practices.EnterpriseLibrary.Validation.Validation.Validate<UserBL>(this, Ruleset_ResetPassword));
                 UserDAL userDAL = new UserDAL();
-                DataSet user = userDAL.GetUserByEmailAddress(Helper.ConvertToString(request.EmailAddress).Trim().ToLower());
+                DataSet user = userDAL.GetUserByEmailAddress(this.EmailAddress);
                 int userId = Helper.ConvertToInt32(Helper.GetDataSetFieldValue(user, "Id"));
                 string resetGuid = Guid.NewGuid().ToString();
 

@@ -34,12 +34,6 @@ namespace ValtaTo.Tests
                 Password = "secret1", ReenterPassword = "secret1", RoleId = 4, OrganizationName = "Lab", NationalProviderID = "", AgreeTOS = true });
         }
 
-        /// <summary>The id in the newest e-mailed link to the page.</summary>
-        private static string LinkId(string emailAddress, string page)
-        {
-            return Regex.Match(Mailbox.To(emailAddress).First(), Regex.Escape(page) + @"\?id=([0-9a-f-]{36})").Groups[1].Value;
-        }
-
         private static int UserId(ServiceClient admin, string emailAddress)
         {
             DataRow row = admin.GetAllUsers(new Request_GetAllUsers()).Users.Tables[0].Select("EmailAddress = '" + emailAddress + "'").Single();
@@ -69,7 +63,7 @@ namespace ValtaTo.Tests
             Assert.Equal(Success, response.Status.OperationStatus);
             Assert.Equal("Registered", response.UserStatus);
             Assert.Contains("ValtaTo - Confirm Registration", Mailbox.To(emailAddress).Single());
-            Assert.NotEqual("", LinkId(emailAddress, "confirm-registration.aspx"));
+            Assert.NotEqual("", Mailbox.LinkId(emailAddress, "confirm-registration.aspx"));
         }
 
         [Fact]
@@ -101,19 +95,6 @@ namespace ValtaTo.Tests
             Assert.Equal("SendConfirmRegistrationFailed", approved.Status.OperationResult.Field);
             Assert.Equal("Approved", approved.UserStatus);
             Assert.Equal("", new ServiceClient().SendConfirmRegistration(new Request_UserSendConfirmRegistration { EmailAddress = NewEmailAddress() }).UserStatus);
-        }
-
-        [Fact]
-        public void ConfirmRegistrationConfirmsTheEmailedLinkOnce()
-        {
-            string emailAddress = NewEmailAddress();
-            Register(emailAddress);
-            Request_UserConfirmRegistration request = new Request_UserConfirmRegistration { ConfirmGuid = LinkId(emailAddress, "confirm-registration.aspx") };
-
-            Assert.Equal(Success, new ServiceClient().ConfirmRegistration(request).Status.OperationStatus);
-            Assert.Equal(Fail, new ServiceClient().ConfirmRegistration(request).Status.OperationStatus);
-            ServiceClient admin = SignedIn.As(SignedIn.Root);
-            Assert.True(HasUser(admin.GetUsers_UserStatus(new Request_GetUsers_UserStatus { UserStatus = "Pending" }).Users, UserId(admin, emailAddress)));
         }
 
         [Fact]
@@ -155,24 +136,6 @@ namespace ValtaTo.Tests
             Assert.Equal(Success, client.UserSignOut(new Request_UserSignOut()).Status.OperationStatus);
             SignedIn.NewRequest(authKey);
             Assert.Equal(0, new ServiceClient().SignedInUserContext.SignedInUserId);
-        }
-
-        [Fact]
-        public void ResetPasswordSetsANewPasswordThroughTheEmailedLinkOnce()
-        {
-            string emailAddress = NewEmailAddress();
-            RegisterApproved(emailAddress);
-            SignedIn.NewRequest(null);
-            ServiceClient client = new ServiceClient();
-
-            Assert.Equal(Success, client.InitiateResetPassword(new Request_UserInitiateResetPassword { EmailAddress = emailAddress }).Status.OperationStatus);
-            string resetGuid = LinkId(emailAddress, "reset-password.aspx");
-            Assert.Equal(Success, client.VerifyResetPassword(new Request_UserVerifyResetPassword { ResetGuid = resetGuid }).Status.OperationStatus);
-            Assert.Equal(Success, client.SetNewPassword(new Request_UserSetNewPassword { ResetGuid = resetGuid, Password = "newpass1", ReenterPassword = "newpass1" }).Status.OperationStatus);
-
-            Assert.Equal(Fail, client.VerifyResetPassword(new Request_UserVerifyResetPassword { ResetGuid = resetGuid }).Status.OperationStatus);
-            Assert.Equal("", SignedIn.SignIn(emailAddress, "secret1"));
-            Assert.NotEqual("", SignedIn.SignIn(emailAddress, "newpass1"));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace ValtaTo.Tests
 {
@@ -24,6 +25,12 @@ namespace ValtaTo.Tests
                 .Select(f => File.ReadAllText(f.FullName))
                 .Where(text => text.Split('\n').Any(line => line.Trim().ToLower() == header))
                 .Select(Decode).ToList();
+        }
+
+        /// <summary>The id in the newest e-mailed link to the page.</summary>
+        public static string LinkId(string emailAddress, string page)
+        {
+            return Regex.Match(To(emailAddress).First(), Regex.Escape(page) + @"\?id=([0-9a-f-]{36})").Groups[1].Value;
         }
 
         private static string Decode(string message)

@@ -11,6 +11,7 @@ using System.Xml;
 using System.Xml.Linq;
 using ValtaTo.DataTransferObjects;
 using ValtaTo.ServiceLayer;
+using ValtaTo.Utilities;
 using Xunit;
 
 namespace ValtaTo.Tests
@@ -110,11 +111,11 @@ namespace ValtaTo.Tests
             return XElement.Load(JsonReaderWriterFactory.CreateJsonReader(Encoding.UTF8.GetBytes(json), XmlDictionaryReaderQuotas.Max));
         }
 
-        public static Browser SignedIn(string emailAddress)
+        public static Browser SignedIn(string emailAddress, string password = ValtaTo.Tests.SignedIn.Password)
         {
             Browser browser = new Browser();
             string page = browser.Send("/account/signin.aspx");
-            browser.Submit(page, "button_signin", "text_email_address", emailAddress, "text_password", ValtaTo.Tests.SignedIn.Password);
+            browser.Submit(page, "button_signin", "text_email_address", emailAddress, "text_password", password);
             Assert.Equal("/app/invite-colleagues.aspx", browser.Url);
             return browser;
         }
@@ -181,6 +182,63 @@ namespace ValtaTo.Tests
             Assert.Equal(2, Mailbox.To(emailAddress).Count);
         }
 
+        /// <summary>Root approves the user, who may then sign in.</summary>
+        private static void Approve(string emailAddress)
+        {
+            ServiceClient admin = SignedIn.As(SignedIn.Root);
+            int userId = Convert.ToInt32(admin.GetAllUsers(new Request_GetAllUsers()).Users.Tables[0].Select("EmailAddress = '" + emailAddress + "'").Single()["Id"]);
+            Assert.Equal(MessageStatus.StatusType.Success, admin.EditUser(new Request_EditUser { UserId = userId, RoleId = 4, GroupId = 1, UserNewStatus = (int)Helper.UserStatus.Approved }).Status.OperationStatus);
+        }
+
+        [Fact]
+        public void ConfirmRegistration_TheEmailedLinkConfirmsOnce_ThenTheApprovedUserSignsIn()
+        {
+            Browser browser = new Browser();
+            string emailAddress = Guid.NewGuid().ToString("N") + "@example.org";
+            Register(browser, emailAddress);
+            string link = "/account/confirm-registration.aspx?id=" + Mailbox.LinkId(emailAddress, "confirm-registration.aspx");
+            Assert.Contains("page_success_content", browser.Send(link));
+            Assert.Contains("confirming the registration failed", Text(browser.Send(link), "status_message"));
+            Assert.Single(SignedIn.As(SignedIn.Root).GetUsers_UserStatus(new Request_GetUsers_UserStatus { UserStatus = "Pending" }).Users.Tables[0].Select("EmailAddress = '" + emailAddress + "'"));
+            Approve(emailAddress);
+            Browser.SignedIn(emailAddress, "Secret1!");
+        }
+
+        /// <summary>Sends the reset password e-mail through the page; returns the page of its link.</summary>
+        private static string ResetPasswordLink(Browser browser, string emailAddress)
+        {
+            string page = browser.Submit(browser.Send("/account/reset-password.aspx"), "button_send_reset_password", "text_email_address", emailAddress);
+            Assert.Equal(emailAddress, Text(page, "label_emailaddress_success"));
+            return "/account/reset-password.aspx?id=" + Mailbox.LinkId(emailAddress, "reset-password.aspx");
+        }
+
+        [Fact]
+        public void ResetPassword_TheEmailedLinkSetsTheNewPasswordOnce_AndAWrongLinkIsRefused()
+        {
+            Browser browser = new Browser();
+            string emailAddress = Guid.NewGuid().ToString("N") + "@example.org";
+            Register(browser, emailAddress);
+            Approve(emailAddress);
+            string link = ResetPasswordLink(browser, emailAddress);
+            Assert.Contains("page_success_content", browser.Submit(browser.Send(link), "button_set_new_password", "text_password", "Newpass1!", "text_reenter_password", "Newpass1!"));
+            Browser.SignedIn(emailAddress, "Newpass1!");
+            Assert.Contains("link is not valid", Text(browser.Send(link), "status_message"));
+            Assert.Contains("link is not valid", Text(browser.Send("/account/reset-password.aspx?id=" + Guid.NewGuid()), "status_message"));
+        }
+
+        [Fact]
+        public void ResetPassword_EmptyFieldsGetTheirMessages()
+        {
+            Browser browser = new Browser();
+            string page = browser.Submit(browser.Send("/account/reset-password.aspx"), "button_send_reset_password");
+            Assert.Equal("Email address cannot be empty.", Text(page, "valmsg_text_email_address"));
+            string emailAddress = Guid.NewGuid().ToString("N") + "@example.org";
+            Register(browser, emailAddress);
+            page = browser.Submit(browser.Send(ResetPasswordLink(browser, emailAddress)), "button_set_new_password");
+            Assert.Contains("setting the new password failed", Text(page, "status_message"));
+            Assert.Equal("Password must be at least 6 characters.", Text(page, "valmsg_text_password"));
+        }
+
         [Fact]
         public void ContactSupport_SendsTheMessage()
         {
@@ -227,6 +285,19 @@ namespace ValtaTo.Tests
             Browser basic = Browser.SignedIn(SignedIn.Basic);
             basic.Send("/app/admin-tasks.aspx");
             Assert.Equal("/app/page-access-denied.aspx", basic.Url);
+        }
+
+        [Fact]
+        public void AdminPages_ReferenceTheirScript_WhichDefinesTheFunctionsThePageCalls()
+        {
+            Browser browser = Browser.SignedIn(SignedIn.Root);
+            foreach (string[] page in new[] { new[] { "invite-colleagues", "showSendInvitesDialog", "sendInvites" }, new[] { "manage-audit", "getAuditData" },
+                new[] { "manage_listeners", "showUploadFileDialog", "showUploadedFilesDialog", "deleteUploadedFile", "uploadFileResponse" } })
+            {
+                Assert.Contains("<script type=\"text/javascript\" src=\"/js/" + page[0] + ".js\"></script>", browser.Send("/app/" + page[0] + ".aspx"));
+                string script = browser.Send("/js/" + page[0] + ".js");
+                Assert.All(page.Skip(1), name => Assert.Matches("function " + name + "\\(|\\b" + name + ": function", script));
+            }
         }
 
         [Fact]
