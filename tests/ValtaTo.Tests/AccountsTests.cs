@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ValtaTo.DataTransferObjects;
 using ValtaTo.ServiceLayer;
 using ValtaTo.Utilities;
@@ -11,7 +10,7 @@ using Xunit;
 namespace ValtaTo.Tests
 {
     /// <summary>
-    /// Accounts, the signed-in user and the five first business classes, through ServiceClient as
+    /// The account rules and error paths that no site test takes, through ServiceClient as
     /// the site calls it, against the MariaDB of scripts/db.sh and the SMTP catcher of
     /// scripts/smtp.sh. Each test registers its own users, under new addresses.
     /// </summary>
@@ -32,21 +31,10 @@ namespace ValtaTo.Tests
                 Password = "secret1", ReenterPassword = "secret1", RoleId = 4, OrganizationName = "Lab", NationalProviderID = "", AgreeTOS = true });
         }
 
-        /// <summary>The id in the newest e-mailed link to the page.</summary>
-        private static string LinkId(string emailAddress, string page)
-        {
-            return Regex.Match(Mailbox.To(emailAddress).First(), Regex.Escape(page) + @"\?id=([0-9a-f-]{36})").Groups[1].Value;
-        }
-
         private static int UserId(ServiceClient admin, string emailAddress)
         {
             DataRow row = admin.GetAllUsers(new Request_GetAllUsers()).Users.Tables[0].Select("EmailAddress = '" + emailAddress + "'").Single();
             return Helper.ConvertToInt32(row["Id"]);
-        }
-
-        private static bool HasUser(DataSet users, int userId)
-        {
-            return users.Tables[0].Select("Id = " + userId).Length == 1;
         }
 
         /// <summary>Registers a user and has Root approve them; returns Root's client.</summary>
@@ -85,19 +73,6 @@ namespace ValtaTo.Tests
         }
 
         [Fact]
-        public void ConfirmRegistrationConfirmsTheEmailedLinkOnce()
-        {
-            string emailAddress = NewEmailAddress();
-            Register(emailAddress);
-            Request_UserConfirmRegistration request = new Request_UserConfirmRegistration { ConfirmGuid = LinkId(emailAddress, "confirm-registration.aspx") };
-
-            Assert.Equal(Success, new ServiceClient().ConfirmRegistration(request).Status.OperationStatus);
-            Assert.Equal(Fail, new ServiceClient().ConfirmRegistration(request).Status.OperationStatus);
-            ServiceClient admin = SignedIn.As(SignedIn.Root);
-            Assert.True(HasUser(admin.GetUsers_UserStatus(new Request_GetUsers_UserStatus { UserStatus = "Pending" }).Users, UserId(admin, emailAddress)));
-        }
-
-        [Fact]
         public void SignInRefusesAUserNotYetApproved()
         {
             string emailAddress = NewEmailAddress();
@@ -105,24 +80,6 @@ namespace ValtaTo.Tests
             Response_UserSignIn notApproved = new ServiceClient().UserSignIn(new Request_UserSignIn { EmailAddress = emailAddress, Password = "secret1" });
             Assert.Equal(Fail, notApproved.Status.OperationStatus);
             Assert.Equal("UserStatus", notApproved.Status.OperationResult.Field);
-        }
-
-        [Fact]
-        public void ResetPasswordSetsANewPasswordThroughTheEmailedLinkOnce()
-        {
-            string emailAddress = NewEmailAddress();
-            RegisterApproved(emailAddress);
-            SignedIn.NewRequest(null);
-            ServiceClient client = new ServiceClient();
-
-            Assert.Equal(Success, client.InitiateResetPassword(new Request_UserInitiateResetPassword { EmailAddress = emailAddress }).Status.OperationStatus);
-            string resetGuid = LinkId(emailAddress, "reset-password.aspx");
-            Assert.Equal(Success, client.VerifyResetPassword(new Request_UserVerifyResetPassword { ResetGuid = resetGuid }).Status.OperationStatus);
-            Assert.Equal(Success, client.SetNewPassword(new Request_UserSetNewPassword { ResetGuid = resetGuid, Password = "newpass1", ReenterPassword = "newpass1" }).Status.OperationStatus);
-
-            Assert.Equal(Fail, client.VerifyResetPassword(new Request_UserVerifyResetPassword { ResetGuid = resetGuid }).Status.OperationStatus);
-            Assert.Equal("", SignedIn.SignIn(emailAddress, "secret1"));
-            Assert.NotEqual("", SignedIn.SignIn(emailAddress, "newpass1"));
         }
 
         [Fact]
