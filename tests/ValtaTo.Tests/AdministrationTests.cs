@@ -57,8 +57,7 @@ namespace ValtaTo.Tests
             foreach (string emailAddress in emailAddresses)
             {
                 SiteTests.Register(new Browser(), emailAddress);
-                string confirmGuid = Regex.Match(Mailbox.To(emailAddress).First(), @"confirm-registration\.aspx\?id=([0-9a-f-]{36})").Groups[1].Value;
-                new ServiceClient().ConfirmRegistration(new Request_UserConfirmRegistration { ConfirmGuid = confirmGuid });
+                new ServiceClient().ConfirmRegistration(new Request_UserConfirmRegistration { ConfirmGuid = Mailbox.LinkId(emailAddress, "confirm-registration.aspx") });
             }
             Browser admin = Browser.SignedIn(SignedIn.Root);
             XElement pending = Call(admin, "GetUsersByStatus", "{\"userStatus\":\"Pending\"}");
