@@ -12,8 +12,8 @@ using Xunit;
 namespace ValtaTo.Tests
 {
     /// <summary>
-    /// Metadata and drill-through, through ServiceClient with Root signed in, over the seed exams
-    /// (db/03_seed.sql), checked against SQL of their own over the same rows.
+    /// Metadata, drill-through, the patient look-up right and a run with parameters, through
+    /// ServiceClient, over the seed exams (db/03_seed.sql), checked against SQL of their own.
     /// </summary>
     public class VisualUnitsTests
     {
