@@ -30,6 +30,7 @@ CREATE TABLE Users (
 	Status INT NOT NULL DEFAULT 1,
 	OrganizationName VARCHAR(100) NULL,
 	NationalProviderID VARCHAR(50) NULL,
+	ProviderId INT NULL,
 	AgreeTOS CHAR(1) NOT NULL DEFAULT 'N',
 	AllowPatientLookup CHAR(1) NOT NULL DEFAULT 'N',
 	AllowDataExport CHAR(1) NOT NULL DEFAULT 'N',

@@ -7,6 +7,7 @@ using Microsoft.Practices.EnterpriseLibrary.Validation;
 using Microsoft.Practices.EnterpriseLibrary.Validation.Validators;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Data;
 using System.Text;
 using System.Transactions;
@@ -757,6 +758,8 @@ namespace ValtaTo.BusinessLayer
                 response.UserAttributesFieldList = responseFields.MetaDataList;
                 response.UserAttributesValueList = valueLists;
                 response.UserSavedAttributes = savedAttributes;
+                string providerId = Helper.GetDataSetFieldValue(new UserDAL().GetUser(userId), "ProviderId");
+                response.ProviderId = string.IsNullOrEmpty(providerId) ? -1 : Helper.ConvertToInt32(providerId);
                 response.Status.OperationStatus = MessageStatus.StatusType.Success;
             }
             catch (Exception err)
@@ -823,6 +826,18 @@ namespace ValtaTo.BusinessLayer
                         if (request.RoleId != Helper.ConvertToInt32(Helper.GetDataSetFieldValue(user, "RoleId")))
                         {
                             new UserDashBoardDAL().DeleteUserDashBoard_ShareType(request.UserId, Helper.DashBoardShareType.ByRole.ToString());
+                        }
+                        if (request.Attributes != null)
+                        {
+                            // Each attribute's FilterValue holds its chosen values joined with commas, as a visual unit's filter does
+                            userDAL.UpdateProviderId(request.UserId, request.ProviderId);
+                            userDAL.DeleteUserAttributes(request.UserId);
+                            MetaDataDAL metaDataDAL = new MetaDataDAL();
+                            foreach (KeyValuePair<int, List<int>> attribute in request.Attributes)
+                            {
+                                userDAL.AddUserAttribute(request.UserId, attribute.Key,
+                                    string.Join(",", attribute.Value.Select(id => metaDataDAL.GetMetaDataValue(id)).Where(v => v != null).Select(v => v.Value)));
+                            }
                         }
                         ts.Complete();
                         response.Status.OperationStatus = MessageStatus.StatusType.Success;

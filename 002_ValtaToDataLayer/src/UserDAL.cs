@@ -118,7 +118,7 @@ namespace ValtaTo.DataLayer
         // The columns every single-user lookup returns; UserStatus and RoleName are names.
         private const string UserColumns = @"SELECT U.Id, U.FirstName, U.LastName, U.EmailAddress, U.RoleId, U.GroupId, 
 							U.AllowPatientLookup, U.AllowDataExport, U.PasswordHash, U.PasswordSalt, U.ConfirmGuid, 
-							U.Status, S.Name AS UserStatus, R.Name AS RoleName 
+							U.Status, S.Name AS UserStatus, R.Name AS RoleName, U.ProviderId 
 							FROM Users U INNER JOIN UserStatus S ON U.Status = S.Id 
 							LEFT JOIN Roles R ON U.RoleId = R.Id ";
 
@@ -192,6 +192,39 @@ namespace ValtaTo.DataLayer
             DbCommand dbCommand = db.GetSqlStringCommand(sqlCommand);
             db.AddInParameter(dbCommand, "@Status", DbType.Int32, status);
             db.AddInParameter(dbCommand, "@Id", DbType.Int32, userId);
+            return db.ExecuteNonQuery(dbCommand);
+        }
+
+        /// <summary>
+        /// Links the user to a provider; -1 stores none.
+        /// </summary>
+        public int UpdateProviderId(int userId, int providerId)
+        {
+            Database db = DatabaseFactory.CreateDatabase();
+            string sqlCommand = "UPDATE Users SET ProviderId = @ProviderId WHERE Id = @Id ";
+            DbCommand dbCommand = db.GetSqlStringCommand(sqlCommand);
+            db.AddInParameter(dbCommand, "@ProviderId", DbType.Int32, providerId == -1 ? null : (object)providerId);
+            db.AddInParameter(dbCommand, "@Id", DbType.Int32, userId);
+            return db.ExecuteNonQuery(dbCommand);
+        }
+
+        public int DeleteUserAttributes(int userId)
+        {
+            Database db = DatabaseFactory.CreateDatabase();
+            string sqlCommand = "DELETE FROM UserAttribute WHERE UserId = @UserId ";
+            DbCommand dbCommand = db.GetSqlStringCommand(sqlCommand);
+            db.AddInParameter(dbCommand, "@UserId", DbType.Int32, userId);
+            return db.ExecuteNonQuery(dbCommand);
+        }
+
+        public int AddUserAttribute(int userId, int metaDataId, string filterValue)
+        {
+            Database db = DatabaseFactory.CreateDatabase();
+            string sqlCommand = "INSERT INTO UserAttribute (UserId, MetaDataId, FilterValue) VALUES (@UserId, @MetaDataId, @FilterValue) ";
+            DbCommand dbCommand = db.GetSqlStringCommand(sqlCommand);
+            db.AddInParameter(dbCommand, "@UserId", DbType.Int32, userId);
+            db.AddInParameter(dbCommand, "@MetaDataId", DbType.Int32, metaDataId);
+            db.AddInParameter(dbCommand, "@FilterValue", DbType.String, filterValue);
             return db.ExecuteNonQuery(dbCommand);
         }
 

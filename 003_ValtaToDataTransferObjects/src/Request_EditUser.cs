@@ -1,8 +1,12 @@
+using System.Collections.Generic;
+
 namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
     /// An administrator's changes to one user; UserNewStatus 0 keeps the status. Comment goes into
-    /// the approval e-mail.
+    /// the approval e-mail. Attributes (metadata id to the chosen MetaDataValue ids) replace the
+    /// user's attribute values and ProviderId (-1 for none) the user's provider; when Attributes is
+    /// null both stay as they are.
     /// </summary>
     public class Request_EditUser
     {
@@ -15,5 +19,7 @@ namespace ValtaTo.DataTransferObjects
         public bool AllowPatientLookup { get; set; }
         public bool AllowDataExport { get; set; }
         public string Comment { get; set; }
+        public int ProviderId { get; set; }
+        public Dictionary<int, List<int>> Attributes { get; set; }
     }
 }

@@ -723,6 +723,8 @@ namespace ValtaTo.PresentationLayer
 			userAccount.allowPatientLookup = clientDtoRequest.allowPatientLookup;
 			userAccount.comment = clientDtoRequest.comment;
 			userAccount.userNewStatus = (int)Helper.UserStatus.Approved;
+			// No attributes: the user's attribute values and provider stay as they are
+			userAccount.attributes = null;
 
 			// Both responses carry the status only, so they serialize alike
 			return UserAccount(userAccount);
@@ -751,6 +753,8 @@ namespace ValtaTo.PresentationLayer
 				request.AllowPatientLookup = clientDtoRequest.allowPatientLookup;
 				request.AllowDataExport = clientDtoRequest.allowDataExport;
 				request.Comment = clientDtoRequest.comment;
+				request.ProviderId = clientDtoRequest.providerId;
+				request.Attributes = clientDtoRequest.attributes == null ? null : clientDtoRequest.attributes.ToDictionary(a => a.metaDataId, a => a.metaDataValueIds);
 
 				responseData.status = client.EditUser(request).Status;
 				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
@@ -930,8 +934,8 @@ namespace ValtaTo.PresentationLayer
 		}
 
 		/// <summary>
-		/// The attribute values a user (the signed-in one when UserId is -1) has saved. No user is
-		/// linked to a provider in the data, so providerId stays -1.
+		/// The attribute values a user (the signed-in one when UserId is -1) has saved, and the
+		/// user's provider.
 		/// </summary>
 		[WebMethod]
 		public string GetUserSavedAttributes(ClientDtoRequestObject.GetUserSavedAttributes clientDtoRequest)
@@ -950,6 +954,15 @@ namespace ValtaTo.PresentationLayer
 				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
 				{
 					responseData.userSavedAttributes = response.UserSavedAttributes;
+					if (response.ProviderId != -1)
+					{
+						DTO_Provider provider = client.GetProviderInfo(new Request_GetProviderInfo() { ProviderId = response.ProviderId }).Provider;
+						if (provider != null)
+						{
+							responseData.providerId = provider.ProviderId;
+							responseData.providerFullName = provider.FullName;
+						}
+					}
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
 				}
 			}

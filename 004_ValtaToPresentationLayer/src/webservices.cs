@@ -1176,6 +1176,8 @@ namespace ValtaTo.PresentationLayer
                     Helper.ChartVariationType chartVariationType = 0;
                     List<Helper.VisualUnitViewerType> availableChartTypeList = GetAvailableChartTypes(response.VisualUnit, ref chartVariationType);
 
+                    // The signed-in user's own rubrics label the cells, the unit's where the user has none.
+                    responseData.userSpecific = true;
                     DTO_BuildVisualUnitDataOutput output = BuildVisualUnitData(GetBuildVisualUnitDataInput(clientDtoRequest, response.VisualUnit, response.VisualUnitData, response.ViewerType), clientDtoRequest, responseData);
 
                     responseData.vuDetails = response.VisualUnit;

@@ -93,14 +93,29 @@ namespace ValtaTo.Tests
         }
 
         [Fact]
-        public void UserAttributesAndAUsersSavedValues_AreRead()
+        public void UserAttributesAndAUsersSavedValues_AreReadSavedAndFilterTheUsersRuns()
         {
             Browser browser = Browser.SignedIn(SignedIn.Root);
             XElement attributes = Call(browser, "GetUserAttributes", "{}");
             Assert.Equal(new[] { "Modality", "Patient Type" }, Values(attributes, "userAttributesFieldList", "FieldName"));
-            Assert.Equal(new[] { "Inpatient", "Outpatient", "Emergency" }, Values(attributes.Element("userAttributesValueList").Elements().Last(), "ValueList", "Value"));
+            XElement patientTypes = attributes.Element("userAttributesValueList").Elements().Last();
+            Assert.Equal(new[] { "Inpatient", "Outpatient", "Emergency" }, Values(patientTypes, "ValueList", "Value"));
             XElement saved = Call(browser, "GetUserSavedAttributes", "{\"UserId\":2}").Element("userSavedAttributes").Elements().Single();
             Assert.Equal(new[] { "4", "Outpatient" }, new[] { saved.Element("MetaDataId").Value, saved.Element("FilterValue").Value });
+
+            // Root gives itself Inpatient and Emergency and a provider; a unit personalized on Patient Type shows just those
+            string valueIds = string.Join(",", new[] { 0, 2 }.Select(i => Values(patientTypes, "ValueList", "Id")[i]));
+            string rootAccount = "{\"userId\":1,\"roleId\":1,\"groupId\":1,\"allowPatientLookup\":true,\"allowDataExport\":true,\"providerId\":2,\"attributes\":";
+            Assert.Equal("1", Call(browser, "UserAccount", rootAccount + "[{\"metaDataId\":4,\"metaDataValueIds\":[" + valueIds + "]}]}").Element("statusCode").Value);
+            XElement rootSaved = Call(browser, "GetUserSavedAttributes", "{\"UserId\":-1}");
+            Assert.Equal(new[] { "Inpatient,Emergency", "2", "Carl Dahl" }, new[] { rootSaved.Element("userSavedAttributes").Elements().Single().Element("FilterValue").Value,
+                rootSaved.Element("providerId").Value, rootSaved.Element("providerFullName").Value });
+            string personalized = Call(browser, "SaveAsNewVisualUnit", "{\"name\":\"Mine\",\"measures\":[{\"id\":1,\"aggregateFunction\":\"Total\"}],\"dimensionRow\":[{\"id\":4}],\"filterable\":[{\"id\":4,\"filterValueListId\":900001}]}").Element("newVisualUnitId").Value;
+            Assert.Equal(RenderingTests.Seed("SELECT PatientType, COUNT(*) FROM Exam WHERE PatientType <> 'Outpatient' GROUP BY PatientType"),
+                WorkspaceTests.Rows(Call(browser, "RunVisualUnitWithId", "{\"visualUnitId\":" + personalized + ",\"pageSize\":100}").Element("dataDisplayAsHtml").Value));
+
+            Assert.Equal("1", Call(browser, "UserAccount", rootAccount + "[]}").Element("statusCode").Value);
+            Assert.Empty(Call(browser, "GetUserSavedAttributes", "{\"UserId\":-1}").Element("userSavedAttributes").Elements());
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace ValtaTo.Tests
         }
 
         /// <summary>The data rows of a table, each as "a|b", sorted.</summary>
-        private static List<string> Rows(string html)
+        internal static List<string> Rows(string html)
         {
             return Regex.Matches(html, "<tr class='vu-data-row'>(.*?)</tr>").Cast<Match>()
                 .Select(row => string.Join("|", Regex.Matches(row.Groups[1].Value, ">([^<]*)</td>").Cast<Match>().Select(cell => cell.Groups[1].Value))).OrderBy(r => r).ToList();
@@ -127,9 +127,12 @@ namespace ValtaTo.Tests
         public void VisualUnitSettings_RubricTargetDrillThruSetEmailAndDefaultsAreSaved()
         {
             Browser browser = Browser.SignedIn(SignedIn.Root);
-            string id = Value(browser, "SaveAsNewVisualUnit", "{\"name\":\"Exams\"," + ByModality + "}", "newVisualUnitId");
+            string id = Value(browser, "SaveAsNewVisualUnit", "{\"name\":\"Exams\",\"measures\":[{\"id\":1,\"aggregateFunction\":\"Total\"}]}", "newVisualUnitId");
             string unit = "{\"visualUnitId\":" + id + ",\"metaDataId\":1,\"aggregateFunction\":\"Total\"";
-            Assert.Equal("1", Value(browser, "SaveVURubric", unit + ",\"dataType\":\"HLCount\",\"userRubricRanges\":[{\"rangeType\":2,\"lowValue\":10,\"highValue\":20,\"rangeName\":\"Mid\"}]}", "statusCode"));
+            Assert.Equal("1", Value(browser, "SaveVURubric", unit + ",\"dataType\":\"HLCount\",\"userRubricRanges\":[{\"rangeType\":2,\"lowValue\":1,\"highValue\":100000,\"rangeName\":\"Mid\"}]}", "statusCode"));
+            // The rubric labels the saver's next run; another user sees the unit's, none yet
+            Func<Browser, string> rubricLabel = user => Regex.Match(Value(user, "RunVisualUnitWithId", "{\"visualUnitId\":" + id + "}", "dataDisplayAsHtml"), "<td id='td_ru_[^>]*>([^<]*)</td>").Groups[1].Value;
+            Assert.Equal(new[] { "Mid", "-" }, new[] { rubricLabel(browser), rubricLabel(Browser.SignedIn(SignedIn.Basic)) });
             Assert.Equal("1", Value(browser, "SaveVUTarget", unit + ",\"targetType\":3,\"targetValue\":18}", "statusCode"));
             Assert.Equal("1", Value(browser, "SetDrillThruSetDefaultForMeasure", "{\"visualUnitId\":" + id + ",\"drillThruDP\":{\"meId\":1},\"drillThruSetId\":1}", "statusCode"));
             Assert.Equal("1", Value(browser, "ToggleVUInEmailNotifications", "{\"visualUnitId\":" + id + ",\"toggle\":1}", "statusCode"));
