@@ -41,6 +41,7 @@ CREATE TABLE ListenerProgram (
 	Available CHAR(1) NOT NULL DEFAULT 'Y',
 	IsDefault CHAR(1) NOT NULL DEFAULT 'N',
 	LoadFileSourcePath VARCHAR(500),
+	LoadLogFileSourcePath VARCHAR(500),
 	LoadFileDownloadPath VARCHAR(500),
 	LoadFileProcessPath VARCHAR(500)
 );
@@ -75,9 +76,9 @@ INSERT INTO Listener (Id, Guid, ServerId, Name, Type, Available, CreatedOn) VALU
 	(1, 'c7d2e8f1-9a3b-4c5d-8e6f-0a1b2c3d4e04', 1, 'HL7 orders', 'EXE_HL7', 'Y', '2024-01-02 08:00:00'),
 	(2, 'e1f2a3b4-c5d6-4e7f-8a9b-0c1d2e3f4a05', 1, 'Exam CSV upload', 'FILE_Csv', 'Y', '2024-01-03 08:00:00'),
 	(3, 'f4e3d2c1-b0a9-4876-9543-210fedcba906', 1, 'Old schedule import', 'FILE_Ics', 'N', '2024-01-04 08:00:00');
-INSERT INTO ListenerProgram (Guid, ListenerId, Available, IsDefault, LoadFileSourcePath, LoadFileDownloadPath, LoadFileProcessPath) VALUES
-	('9b8a7c6d-5e4f-4a3b-9c2d-1e0f9a8b7c07', 1, 'Y', 'Y', '/tmp/valtato/listeners/1/source', '/tmp/valtato/listeners/1/download', '/tmp/valtato/listeners/1'),
-	('8a7b6c5d-4e3f-4b2a-8d1c-0f9e8d7c6b08', 2, 'Y', 'Y', '/tmp/valtato/listeners/2/source', '/tmp/valtato/listeners/2/download', '/tmp/valtato/listeners/2');
+INSERT INTO ListenerProgram (Guid, ListenerId, Available, IsDefault, LoadFileSourcePath, LoadLogFileSourcePath, LoadFileDownloadPath, LoadFileProcessPath) VALUES
+	('9b8a7c6d-5e4f-4a3b-9c2d-1e0f9a8b7c07', 1, 'Y', 'Y', '/tmp/valtato/listeners/1/source', '/tmp/valtato/listeners/1/log', '/tmp/valtato/listeners/1/download', '/tmp/valtato/listeners/1'),
+	('8a7b6c5d-4e3f-4b2a-8d1c-0f9e8d7c6b08', 2, 'Y', 'Y', '/tmp/valtato/listeners/2/source', '/tmp/valtato/listeners/2/log', '/tmp/valtato/listeners/2/download', '/tmp/valtato/listeners/2');
 INSERT INTO DataLoadProcess (ListenerId, LoadNumber, StartedOn, EndedOn, Status, Message) VALUES
 	(1, 1, '2024-02-01 01:00:00', '2024-02-01 01:04:10', 'Success', '48 messages loaded'),
 	(2, 1, '2024-02-02 01:00:00', '2024-02-02 01:00:30', 'Success', '12 rows loaded'),

@@ -143,7 +143,7 @@ namespace ValtaTo.BusinessLayer
             else
             {
                 // Check the email format
-                RegexValidator emailRegexValidator = new RegexValidator(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,4}$");
+                RegexValidator emailRegexValidator = new RegexValidator(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,}$");
                 ValidationResults emailValidationResults = emailRegexValidator.Validate(this.EmailAddress);
                 if (!emailValidationResults.IsValid)
                 {
@@ -267,21 +267,23 @@ namespace ValtaTo.BusinessLayer
                         // Store the request
                         int nResult = contactSupportDAL.AddContactSupport();
                         // When no row is added, the scope is not completed, nothing is committed,
-                        // no email goes out and the status stays unset.
+                        // the status stays unset and no email goes out.
                         if (nResult > 0)
                         {
                             // Set return values
                             ts.Complete();
-                            // The email is sent after Complete but before the scope is disposed,
-                            // so the commit happens after the send. SendContactSupportEmail
-                            // catches its own exceptions, so a mail failure neither rolls back the
-                            // row nor reaches the caller.
                             response.Status.OperationStatus = ValtaTo.DataTransferObjects.MessageStatus.StatusType.Success;
-
-                            // Send email
-                            this.SendContactSupportEmail();
                         }
                     }   // end using (TransactionScope ts = new TransactionScope())
+
+                    // The email is sent once the scope is disposed and the row committed.
+                    // SendContactSupportEmail catches its own exceptions, so a mail failure
+                    // neither loses the row nor reaches the caller.
+                    if (response.Status.OperationStatus == ValtaTo.DataTransferObjects.MessageStatus.StatusType.Success)
+                    {
+                        // Send email
+                        this.SendContactSupportEmail();
+                    }
 
                 }
 

@@ -77,9 +77,7 @@ namespace ValtaTo.BusinessLayer
                         listenerProgramItem.Available = Helper.GetDataSetFieldValue(listenerProgram, "Available");
                         listenerProgramItem.IsDefault = Helper.GetDataSetFieldValue(listenerProgram, "IsDefault");
                         listenerProgramItem.LoadFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileSourcePath");
-                        // As in ListenerBL, the log path is filled from the "LoadFileSourcePath"
-                        // column.
-                        listenerProgramItem.LoadLogFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileSourcePath");
+                        listenerProgramItem.LoadLogFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadLogFileSourcePath");
                         listenerProgramItem.LoadFileDownloadPath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileDownloadPath");
                         listenerProgramItem.LoadFileProcessPath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileProcessPath");
                         dataLoadListener.ListenerProgramList.Add(listenerProgramItem);

@@ -46,9 +46,7 @@ namespace ValtaTo.BusinessLayer
                     listenerProgramItem.Available = Helper.GetDataSetFieldValue(listenerProgram, "Available");
                     listenerProgramItem.IsDefault = Helper.GetDataSetFieldValue(listenerProgram, "IsDefault");
                     listenerProgramItem.LoadFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileSourcePath");
-                    // LoadLogFileSourcePath is read from the "LoadFileSourcePath" column, so both
-                    // properties always hold the same value here.
-                    listenerProgramItem.LoadLogFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileSourcePath");
+                    listenerProgramItem.LoadLogFileSourcePath = Helper.GetDataSetFieldValue(listenerProgram, "LoadLogFileSourcePath");
                     listenerProgramItem.LoadFileDownloadPath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileDownloadPath");
                     listenerProgramItem.LoadFileProcessPath = Helper.GetDataSetFieldValue(listenerProgram, "LoadFileProcessPath");
                     response.ListenerInfo.ListenerProgramList.Add(listenerProgramItem);

@@ -96,7 +96,7 @@ namespace ValtaTo.BusinessLayer
             {
                 results.AddResult(new ValidationResult("Email address cannot be more than 100 characters.", this, "EmailAddress", "EmailAddress", null));
             }
-            else if (!new RegexValidator(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,4}$").Validate(this.EmailAddress).IsValid)
+            else if (!new RegexValidator(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,}$").Validate(this.EmailAddress).IsValid)
             {
                 results.AddResult(new ValidationResult("Invalid email address format. Allowed format: name@company.domain",
                     this, "EmailAddress", "EmailAddress", null));
@@ -351,9 +351,13 @@ namespace ValtaTo.BusinessLayer
                                 ts.Complete();
                                 response.Status.OperationStatus = MessageStatus.StatusType.Success;
                                 response.UserStatus = "Registered";
-
-                                this.SendConfirmRegistrationEmail(this.EmailAddress, this.FirstName + " " + this.LastName, userDAL.ConfirmGuid);
                             }
+                        }
+
+                        // Sent once the scope is disposed and the new user committed.
+                        if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
+                        {
+                            this.SendConfirmRegistrationEmail(this.EmailAddress, this.FirstName + " " + this.LastName, userDAL.ConfirmGuid);
                         }
                     }
                 }

@@ -516,7 +516,7 @@ namespace ValtaTo.DataLayer
 
                 foreach (var col in lstFinalCTE)
                 {
-                    if (!selectColStringRaw.Contains(col.QryDisplayText))
+                    if (!selectColStringRaw.Contains("[" + col.QryDisplayText + "]"))
                     {
                         selectColStringRaw = selectColStringRaw + HelperDAL.SuffixComma(selectColStringRaw) +
                           string.Format("{0} as [{1}]", col.QryFieldName, col.QryDisplayText);
@@ -658,7 +658,7 @@ namespace ValtaTo.DataLayer
 
                         foreach (var col in lstFinalCTECrossJoins)
                         {
-                            if (!selectColString.Contains(col.QryDisplayText))
+                            if (!selectColString.Contains("[" + col.QryDisplayText + "]"))
                             {
                                 selectColString = selectColString + HelperDAL.SuffixComma(selectColString) +
                                   string.Format("{0} as [{1}]", col.SelectCol, col.QryDisplayText);
@@ -714,7 +714,7 @@ namespace ValtaTo.DataLayer
                 TracerHelper.Instance.Log(msg);
                 ApplicationException newExc = new ApplicationException(msg, exc);
                 ErrorHandler.Instance.AppHandleError(newExc);
-                throw exc;
+                throw;
             }
         }
 

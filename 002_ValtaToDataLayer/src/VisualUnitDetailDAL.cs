@@ -169,6 +169,7 @@ namespace ValtaTo.DataLayer
                     vudDTO.FilterValue = Helper.ConvertToString(reader["FilterValue"]);
                     vudDTO.FilterValueType = Helper.EnumParse<Helper.HLFilterValueType>(reader["FilterValueType"]);
                     vudDTO.FilterValueListId = Helper.ConvertToInt32(reader["FilterValueListId"]);
+                    vudDTO.DisplayOrder = Helper.ConvertToInt32(reader["DisplayOrder"]);
                     vudDTO.AggregateFunction = Helper.EnumParse<Helper.HLAggregateFunction>(reader["AggregateFunction"]);
                     vudDTO.FilterDisplayText = Helper.ConvertToString(reader["FilterDisplayText"]);
                     vudDTO.DrillThruSetId = Helper.ConvertToInt32(reader["DrillThruSetId"]);

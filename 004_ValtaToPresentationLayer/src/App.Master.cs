@@ -36,11 +36,6 @@ namespace ValtaTo.PresentationLayer
 
                 Helper.UserType userType = client.SignedInUserContext.SignedInUserType;
 
-                // This overwrites the result of AssertContext, so the user details below are
-                // filled even when the assertion did not return Success.
-                success = true;
-                userType = client.SignedInUserContext.SignedInUserType;
-
                 // Only Root, Admin and PowerUser get the inbox entry; for other roles its controls
                 // keep their markup visibility.
                 if (userType == Helper.UserType.Root ||

@@ -88,8 +88,8 @@ namespace ValtaTo.PresentationLayer
                     jsonString = jsonString.Remove(jsonString.Length - 1, 1);
                 }
 
-                // Example: {"a":1} plus "b":2 gives {"a":1,"b":2}.
-                jsonString = string.Format("{{{0},{1}}}", jsonString, jsonPair.Trim());
+                // Example: {"a":1} plus "b":2 gives {"a":1,"b":2}; {} plus "b":2 gives {"b":2}.
+                jsonString = string.IsNullOrWhiteSpace(jsonString) ? string.Format("{{{0}}}", jsonPair.Trim()) : string.Format("{{{0},{1}}}", jsonString, jsonPair.Trim());
             }
         }
 
@@ -123,9 +123,8 @@ namespace ValtaTo.PresentationLayer
             }
             else
             {
-                // Neither the name nor the value is escaped, so quotes or backslashes in them are
-                // copied straight into the output.
-                return "\"" + name + "\":\"" + value + "\"";
+                // The value is written as a JSON string, its quotes and backslashes escaped.
+                return "\"" + name + "\":" + Newtonsoft.Json.JsonConvert.ToString(value);
             }
         }
 

@@ -55,7 +55,7 @@ namespace ValtaTo.PresentationLayer
                     Response_GetAppSetting responseGetAppSetting = serviceClient.GetAppSetting(requestGetAppSetting);
 
                     // Check if successful
-                    if (responseGetAppSetting.Status.OperationStatus == MessageStatus.StatusType.success)
+                    if (responseGetAppSetting.Status.OperationStatus == MessageStatus.StatusType.Success)
                     {
                         // See the response
                         this.hidden_google_analytics.Value = responseGetAppSetting.Value.ToLower() == "yes" ? "yes" : "no";

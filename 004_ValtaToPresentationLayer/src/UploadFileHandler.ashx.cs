@@ -33,6 +33,11 @@ namespace ValtaTo.PresentationLayer
                     string folderPath = @"C:\Temp";
                     // One client is reused for both the setting lookup and the upload call.
                     ServiceClient serviceClient = new ServiceClient();
+                    // Posted to without the listeners page, so that page's own check is made here too
+                    if (!UserOperations.IsOperationAllowed(serviceClient.SignedInUserContext, Helper.HLOperation.RoleRead))
+                    {
+                        throw new UnauthorizedAccessException("Access denied.");
+                    }
 
                     Request_GetAppSetting request = new Request_GetAppSetting();
                     request.Name = "TempFolder";

@@ -19,8 +19,8 @@ namespace ValtaTo.PresentationLayer
         /// <param name="e"></param>
         protected void Page_Load(object sender, EventArgs e)
         {
-            // Response.Redirect with true ends the request by throwing, which the catch below also
-            // receives; that catch then runs the error handler for a redirect.
+            // Response.Redirect with true ends the request by throwing, which the catch below lets
+            // pass, so a redirect is not handled as an error.
             try
             {
                 // Build request
@@ -39,7 +39,7 @@ namespace ValtaTo.PresentationLayer
                     Response.Redirect("~/app/page-access-denied.aspx", true);
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
             {
                 // Handle the error in the app
                 ErrorHandler.Instance.UIHandleError(ex);

@@ -62,7 +62,7 @@ namespace ValtaTo.PresentationLayer
 
                         // STATUS MESSAGE
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_info_params_wrapper_{0}' class='dashboard-vu-summary-info-wrapper hide'>", visualUnitId);
-                        sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_info_params_{0}' class='dashboard-vu-summary-info-svu float-left'><span id='visual_unit_name_{1}' class='dashboard-vu-summary-header'>{2}</span></div>",
+                        sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_info_params_{0}' class='dashboard-vu-summary-info-svu float-left'><span id='visual_unit_name_params_{1}' class='dashboard-vu-summary-header'>{2}</span></div>",
                                                             visualUnitId, visualUnitId, Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.html));
 
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_actions_params_{0}' class='dashboard-vu-summary-action-svu float-right'></div>", visualUnitId);

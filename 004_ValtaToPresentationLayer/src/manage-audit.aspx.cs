@@ -72,6 +72,12 @@ namespace ValtaTo.PresentationLayer
             {
                 ServiceClient serviceClient = new ServiceClient();
 
+                // Called without the page, so the page's own check is made here too
+                if (!UserOperations.IsOperationAllowed(serviceClient.SignedInUserContext, Helper.HLOperation.Admin_User_Manage))
+                {
+                    return JsonConvert.SerializeObject(clientDtoResponse);
+                }
+
                 #region Request & Response
 
                 StringBuilder auditDataAsHtml = new StringBuilder();

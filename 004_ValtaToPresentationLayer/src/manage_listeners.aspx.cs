@@ -153,6 +153,12 @@ namespace ValtaTo.PresentationLayer
             {
                 ServiceClient serviceClient = new ServiceClient();
 
+                // Called without the page, so the page's own check is made here too
+                if (!UserOperations.IsOperationAllowed(serviceClient.SignedInUserContext, Helper.HLOperation.RoleRead))
+                {
+                    return JsonConvert.SerializeObject(clientDtoResponse);
+                }
+
                 Request_GetUploadedFiles request_GetUploadedFiles = new Request_GetUploadedFiles();
                 request_GetUploadedFiles.ListenerId = clientDtoRequest.listenerId;
 
@@ -298,6 +304,12 @@ namespace ValtaTo.PresentationLayer
             try
             {
                 ServiceClient serviceClient = new ServiceClient();
+
+                // Called without the page, so the page's own check is made here too
+                if (!UserOperations.IsOperationAllowed(serviceClient.SignedInUserContext, Helper.HLOperation.RoleRead))
+                {
+                    return JsonConvert.SerializeObject(clientDtoResponse);
+                }
 
                 Request_DeleteUploadedFile request_DeleteUploadedFile = new Request_DeleteUploadedFile();
                 request_DeleteUploadedFile.ListenerId = clientDtoRequest.listenerId;

@@ -75,11 +75,11 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drAnalyzed in dtAnalysed_Sorted.Rows)
                     {
                         #region Sample
-                        // The counter starts at 1 and stops before reaching 200, so at most 199
+                        // The counter starts at 1 and stops after 200, so at most 200
                         // rows go to the chart. The category list, the data points and the
                         // drill-through list all stop at the same row, so they stay the same
                         // length.
-                        if (totalRowCounter < 200)
+                        if (totalRowCounter <= 200)
                         {
                             categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -113,11 +113,11 @@ namespace ValtaTo.PresentationLayer
                     }
                     clientDtoResponse.totalRows = dtAnalysed_Sorted.Rows.Count;
                     // After the loop the counter is one past the last row written. With 250 rows
-                    // it stops at 200, so the message reads "Only first 200 of 250". With 150 rows
+                    // it stops at 201, so the message reads "Only first 200 of 250". With 150 rows
                     // it ends at 151, and no message is set.
-                    if (clientDtoResponse.totalRows > totalRowCounter)
+                    if (clientDtoResponse.totalRows > totalRowCounter - 1)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", totalRowCounter, clientDtoResponse.totalRows, categoryBinFieldName);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", totalRowCounter - 1, clientDtoResponse.totalRows, categoryBinFieldName);
                     }
                     clientDtoResponse.chartData.dataSeries.Add(objChartDataSeries);
                 }
@@ -245,7 +245,7 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drDistinct in dtDistinctCategoryValues.Rows)
                     {
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter < 200)
+                        if (totalRowCounter <= 200)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -279,7 +279,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drCategory in dtDistinctCategoryValues.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter < 200)
+                            if (totalRowCounter <= 200)
                             {
                                 categoryRaw = drCategory[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -352,7 +352,7 @@ namespace ValtaTo.PresentationLayer
                     }
 
                     // Unlike the single-category branch, the shown count is fixed at 200 in the
-                    // message, even though at most 199 categories are emitted.
+                    // message, the most categories emitted.
                     if (clientDtoResponse.totalRows > 200)
                     {
                         clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName);
@@ -519,7 +519,7 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drDistinct in dtDistinctCategoryValues.Rows)
                     {
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter < 200)
+                        if (totalRowCounter <= 200)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -550,7 +550,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drCategory in dtDistinctCategoryValues.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter < 200)
+                            if (totalRowCounter <= 200)
                             {
                                 categoryRaw = drCategory[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -652,7 +652,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         #region Category Scan
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter < 200)
+                        if (totalRowCounter <= 200)
                         {
                             categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -686,7 +686,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drAnalyzed in dtAnalysed_Sorted.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter < 200)
+                            if (totalRowCounter <= 200)
                             {
                                 categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -820,9 +820,9 @@ namespace ValtaTo.PresentationLayer
                         requestedFilterRawValue = clientDtoRequest.chartFilter[0].filterValue;
                     }
 
-                    // The filter values are built from the series field but ordered using the
-                    // category detail's sort setting.
-                    DataTable dtDistinctSeriesValues_Sorted = SortDataTable(dvProjectView.ToTable(true, seriesBinFieldName_yAxis), string.Format("{0} {1}", seriesBinFieldName_yAxis, GetSortOrder(Helper.SortOrderViewType.Descending, categoryPassThru)));
+                    // The filter values are built from the series field and ordered using its
+                    // sort setting.
+                    DataTable dtDistinctSeriesValues_Sorted = SortDataTable(dvProjectView.ToTable(true, seriesBinFieldName_yAxis), string.Format("{0} {1}", seriesBinFieldName_yAxis, GetSortOrder(Helper.SortOrderViewType.Descending, seriesPassThru)));
                     foreach (DataRow drSeries in dtDistinctSeriesValues_Sorted.Rows)
                     {
                         rawValue = drSeries[seriesBinFieldName_yAxis].ToString();
@@ -906,7 +906,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         #region Category Scan
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter < 200)
+                        if (totalRowCounter <= 200)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName_xAxis].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -934,7 +934,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drAnalyzed in dtAnalysed_Sorted.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter < 200)
+                            if (totalRowCounter <= 200)
                             {
                                 categoryRaw = drAnalyzed[categoryBinFieldName_xAxis].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";

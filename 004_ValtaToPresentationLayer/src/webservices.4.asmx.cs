@@ -67,7 +67,7 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drDistinct in dtDistinctCategoryValues.Rows)
                     {
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter < 200)
+                        if (totalRowCounter <= 200)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -107,7 +107,7 @@ namespace ValtaTo.PresentationLayer
                             foreach (DataRow drCategory in dtDistinctCategoryValues.Rows)
                             {
                                 //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                                if (totalRowCounter < 200)
+                                if (totalRowCounter <= 200)
                                 {
                                     categoryRaw = drCategory[categoryBinFieldName].ToString();
                                     if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";

@@ -180,18 +180,16 @@ namespace ValtaTo.PresentationLayer
 				reqRunVisualUnit.ChartSwitch = clientDtoRequest.chartSwitch;
 
 				string activeVisualUnitId = serviceClient.SignedInUserContext.SignedInUserId + "_" + reqRunVisualUnit.VisualUnitId; // each user's runs are cached apart
-				Response_RunVisualUnitWithId respRunVisualUnit = null;
+				// Grab cached version of VU being run (read once) if forceRefresh has not been specified
+				Response_RunVisualUnitWithId respRunVisualUnit = clientDtoRequest.forceRefresh == 1 ? null : (Response_RunVisualUnitWithId)HttpContext.Current.Cache[VUCacheKey + activeVisualUnitId];
+				bool cached = respRunVisualUnit != null;
 
-				// Get cached version of VU being run if forceRefresh has not been specified
-				if (HttpContext.Current.Cache[VUCacheKey + activeVisualUnitId] == null || clientDtoRequest.forceRefresh == 1)
+				if (!cached)
 				{
 					respRunVisualUnit = serviceClient.RunVisualUnitWithId(reqRunVisualUnit);
 				}
 				else
 				{
-					// Grab cached version of VU being run
-					respRunVisualUnit = (Response_RunVisualUnitWithId)HttpContext.Current.Cache[VUCacheKey + activeVisualUnitId];
-
 					// Keep track of user's viewer type preference
 
 					Request_SaveUserVisualUnitViewerType reqSaveViewerType = new Request_SaveUserVisualUnitViewerType();
@@ -211,8 +209,9 @@ namespace ValtaTo.PresentationLayer
 					dtoVisualUnit = respRunVisualUnit.VisualUnit;
 					totalRows = Helper.GetDataSetRowCount(dataSet);
 
-					// Cache VU definition so that we don't have to hit the database everytime this VU is run
-					if (dtoVisualUnit.RefreshInterval == 0)
+					// Cache VU definition so that we don't have to hit the database everytime this VU is run;
+					// a cached run keeps the expiry it was cached with
+					if (!cached && dtoVisualUnit.RefreshInterval == 0)
 					{
 						HttpContext.Current.Cache.Insert(VUCacheKey + activeVisualUnitId, respRunVisualUnit, null,
 														DateTime.Now.AddMinutes(5),
@@ -302,23 +301,31 @@ namespace ValtaTo.PresentationLayer
 			}
 			catch (Exception ex)
 			{
-				clientDtoResponse.actionsDisplayAsHtml = GetActionsDisplaySection(dtoVisualUnit,
-																				visualUnitId,
-																				serviceClient.SignedInUserContext,
-																				viewerType,
-																				availableChartTypeList,
-																				totalRows,
-																				clientDtoResponse.chartSwitch,
-																				"N").ToString();
-				clientDtoResponse.paramsActionsDisplayAsHtml = GetParamsActionsDisplaySection(dtoVisualUnit,
-																							visualUnitId,
-																							tempVisualUnitId,
-																							serviceClient.SignedInUserContext,
-																							viewerType,
-																							availableChartTypeList,
-																							totalRows,
-																							clientDtoResponse.chartSwitch).ToString();
 				ErrorHandler.Instance.UIHandleError(ex);
+				// The sections may be what failed, so a second failure is handled here too
+				try
+				{
+					clientDtoResponse.actionsDisplayAsHtml = GetActionsDisplaySection(dtoVisualUnit,
+																					visualUnitId,
+																					serviceClient.SignedInUserContext,
+																					viewerType,
+																					availableChartTypeList,
+																					totalRows,
+																					clientDtoResponse.chartSwitch,
+																					"N").ToString();
+					clientDtoResponse.paramsActionsDisplayAsHtml = GetParamsActionsDisplaySection(dtoVisualUnit,
+																								visualUnitId,
+																								tempVisualUnitId,
+																								serviceClient.SignedInUserContext,
+																								viewerType,
+																								availableChartTypeList,
+																								totalRows,
+																								clientDtoResponse.chartSwitch).ToString();
+				}
+				catch (Exception exception)
+				{
+					ErrorHandler.Instance.UIHandleError(exception);
+				}
 			}
 
 			return JsonConvert.SerializeObject(clientDtoResponse);
@@ -372,7 +379,7 @@ namespace ValtaTo.PresentationLayer
 
 				foreach (DataRow dr in dtSort.Rows)
 				{
-					if (count >= 200)
+					if (count > 200)
 					{
 						break;
 					}
@@ -411,10 +418,10 @@ namespace ValtaTo.PresentationLayer
 
 				clientDtoResponse.totalRows = dtSort.Rows.Count;
 
-				if (clientDtoResponse.totalRows > count)
+				if (clientDtoResponse.totalRows > count - 1)
 				{
 					clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.",
-																			count, clientDtoResponse.totalRows, dataPointDimensionFieldName);
+																			count - 1, clientDtoResponse.totalRows, dataPointDimensionFieldName);
 				}
 			}
 

@@ -14,7 +14,7 @@ namespace ValtaTo.Utilities
         private static readonly string m_category = "HLDBPerfLog";
         /// <summary>
         /// One LogEntry is shared by every call, so its Message is overwritten each time;
-        /// concurrent callers can race and write each other's text.
+        /// concurrent callers take turns on it under a lock.
         /// </summary>
         private static LogEntry m_logEntry = new LogEntry();
 
@@ -51,19 +51,22 @@ namespace ValtaTo.Utilities
             {
                 // When logging is disabled, nothing is written and the message is dropped without
                 // error.
-                if (Logger.IsLoggingEnabled())
+                lock (m_logEntry)
                 {
-                    // Create log entry
-                    m_logEntry.Message = message;
-                    // Add categories
-                    if (!m_logEntry.Categories.Contains(m_category))
+                    if (Logger.IsLoggingEnabled())
                     {
-                        // The category is added only once, so the shared entry keeps exactly one
-                        // category however many messages are logged.
-                        m_logEntry.Categories.Add(m_category);
+                        // Create log entry
+                        m_logEntry.Message = message;
+                        // Add categories
+                        if (!m_logEntry.Categories.Contains(m_category))
+                        {
+                            // The category is added only once, so the shared entry keeps exactly one
+                            // category however many messages are logged.
+                            m_logEntry.Categories.Add(m_category);
+                        }
+                        // Log it..
+                        Logger.Write(m_logEntry);
                     }
-                    // Log it..
-                    Logger.Write(m_logEntry);
                 }
             }
             catch (Exception exp)

@@ -156,7 +156,7 @@ namespace ValtaTo.Utilities
         {
             Dynamic = 1,
             QueryString = 2,
-            FormPost = 3,
+            FormPost = 4,
             Form = FormPost,
         }
 

@@ -13,7 +13,7 @@ namespace ValtaTo.Utilities
         private static readonly string m_category = "HLTraceLog";
         /// <summary>
         /// Shared across all calls, so each Log overwrites the previous Message; simultaneous
-        /// callers may race on it.
+        /// callers take turns on it under a lock.
         /// </summary>
         private static LogEntry m_logEntry = new LogEntry();
 
@@ -35,19 +35,22 @@ namespace ValtaTo.Utilities
             try
             {
                 // With logging disabled the trace is skipped silently.
-                if (Logger.IsLoggingEnabled())
+                lock (m_logEntry)
                 {
-                    // Create log entry
-                    m_logEntry.Message = message;
-                    // Add categories
-                    if (!m_logEntry.Categories.Contains(m_category))
+                    if (Logger.IsLoggingEnabled())
                     {
-                        // Guarded so repeated calls leave a single "HLTraceLog" category on the
-                        // entry.
-                        m_logEntry.Categories.Add(m_category);
+                        // Create log entry
+                        m_logEntry.Message = message;
+                        // Add categories
+                        if (!m_logEntry.Categories.Contains(m_category))
+                        {
+                            // Guarded so repeated calls leave a single "HLTraceLog" category on the
+                            // entry.
+                            m_logEntry.Categories.Add(m_category);
+                        }
+                        // Log it..
+                        Logger.Write(m_logEntry);
                     }
-                    // Log it..
-                    Logger.Write(m_logEntry);
                 }
             }
             catch (Exception exp)

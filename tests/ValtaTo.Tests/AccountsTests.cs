@@ -118,6 +118,14 @@ namespace ValtaTo.Tests
         }
 
         [Fact]
+        public void AListenerProgramReadsItsOwnLogPath()
+        {
+            ServiceClient client = SignedIn.As(SignedIn.Root);
+            Assert.Equal("/tmp/valtato/listeners/2/log", client.GetListener(new Request_GetListener { ListenerId = 2 }).ListenerInfo.ListenerProgramList[0].LoadLogFileSourcePath);
+            Assert.Equal("/tmp/valtato/listeners/2/log", client.GetListeners(new Request_GetListeners { Available = "" }).ListenerInfoList.Single(l => l.Id == 2).ListenerProgramList[0].LoadLogFileSourcePath);
+        }
+
+        [Fact]
         public void AnUploadOfAnotherFileTypeIsRefused()
         {
             File.WriteAllText(Path.Combine(Directory.CreateDirectory("/tmp/valtato/temp").FullName, "exams.txt"), "a,b\n");

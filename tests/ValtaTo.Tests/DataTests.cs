@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Transactions;
 using ValtaTo.DataLayer;
 using ValtaTo.DataTransferObjects;
@@ -40,6 +41,17 @@ namespace ValtaTo.Tests
                     targets.InsertUserVisualUnitTarget(new DTO_UserVisualUnitTarget { UserId = userId, VisualUnitId = 904, MetaDataId = 2, AggregateFunction = "Average", TargetId = targetId });
                 Assert.Equal(1, targets.UpdateUserVisualUnitTarget(1, 904, 2, "Average", targetId + 1));
                 Assert.Equal(targetId.ToString(), Helper.GetDataSetFieldValue(targets.GetUserVisualUnitTargetInfo(2, 904), "TargetId"));
+            }
+        }
+
+        [Fact]
+        public void VisualUnitDetailKeepsItsDisplayOrder()
+        {
+            using (new TransactionScope())
+            {
+                VisualUnitDetailDAL details = new VisualUnitDetailDAL();
+                details.Create(new DDTO_VisualUnitDetailForPresentation { VisualUnitId = 905, MetaDataId = 1, AxisType = 'M', DisplayOrder = 3 });
+                Assert.Equal(3, details.GetVisualUnitDetail(905).Single().DisplayOrder);
             }
         }
 

@@ -157,7 +157,7 @@ namespace ValtaTo.Tests
         {
             Browser browser = new Browser();
             Assert.Contains("<option value=\"1\">Root</option>", browser.Send("/account/register.aspx"));
-            string emailAddress = Guid.NewGuid().ToString("N") + "@example.org";
+            string emailAddress = Guid.NewGuid().ToString("N") + "@example.health";
             Assert.Equal(emailAddress, Text(Register(browser, emailAddress), "label_emailaddress_success"));
         }
 
@@ -245,10 +245,10 @@ namespace ValtaTo.Tests
             Browser browser = new Browser();
             string fullName = "Ada " + Guid.NewGuid().ToString("N");
             string page = browser.Submit(browser.Send("/pages/contact-support.aspx"), "buttonSubmit", "TextBoxFullName", fullName,
-                "TextBoxEmailAddress", "Ada@Example.org", "TextBoxPhoneNumber", "555-123-4567", "TextBoxOrganization", "Clinic", "TextBoxMessage", "The reports are slow.");
+                "TextBoxEmailAddress", "Ada@Example.health", "TextBoxPhoneNumber", "555-123-4567", "TextBoxOrganization", "Clinic", "TextBoxMessage", "The reports are slow.");
             Assert.Contains("page_success_content", page);
             Assert.DoesNotContain("page_initial_content", page);
-            Assert.Contains(Mailbox.To("support@example.org"), mail => mail.Contains(fullName) && mail.Contains("ada@example.org"));
+            Assert.Contains(Mailbox.To("support@example.org"), mail => mail.Contains(fullName) && mail.Contains("ada@example.health"));
         }
 
         [Fact]
@@ -327,10 +327,12 @@ namespace ValtaTo.Tests
         [Fact]
         public void Audit_ListsTheUsersAndReturnsTheAuditOfOne()
         {
-            Browser.SignedIn(SignedIn.Basic);
+            Browser basic = Browser.SignedIn(SignedIn.Basic);
             Browser browser = Browser.SignedIn(SignedIn.Root);
             Assert.Contains(">Basic User (basic@valtato.local)</option>", browser.Send("/app/manage-audit.aspx"));
-            XElement answer = browser.Call("/app/manage-audit.aspx/GetAuditData", "{\"auditFrom\":\"\",\"auditTo\":\"\",\"auditUser\":2,\"auditMessage\":\"\",\"pageNumber\":1,\"pageSize\":200}");
+            string request = "{\"auditFrom\":\"\",\"auditTo\":\"\",\"auditUser\":2,\"auditMessage\":\"\",\"pageNumber\":1,\"pageSize\":200}";
+            Assert.Equal("0", basic.Call("/app/manage-audit.aspx/GetAuditData", request).Element("statusCode").Value);
+            XElement answer = browser.Call("/app/manage-audit.aspx/GetAuditData", request);
             Assert.Equal("1", answer.Element("statusCode").Value);
             Assert.Contains("<td>basic@valtato.local signed in.</td>", answer.Element("auditDataAsHtml").Value);
             Assert.DoesNotContain("root@valtato.local", answer.Element("auditDataAsHtml").Value);
@@ -339,17 +341,21 @@ namespace ValtaTo.Tests
         [Fact]
         public void Listeners_UploadAFileThenListAndDeleteIt()
         {
-            Browser browser = Browser.SignedIn(SignedIn.Root);
+            Browser browser = Browser.SignedIn(SignedIn.Root), basic = Browser.SignedIn(SignedIn.Basic);
             Assert.Contains("Exam CSV upload", browser.Send("/app/manage_listeners.aspx"));
             string boundary = Guid.NewGuid().ToString("N"), fileName = boundary + ".csv";
             string body = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"hidden_listener_id\"\r\n\r\n2\r\n--" + boundary
                 + "\r\nContent-Disposition: form-data; name=\"file_upload\"; filename=\"" + fileName + "\"\r\nContent-Type: text/csv\r\n\r\na,b\r\n1,2\r\n--" + boundary + "--\r\n";
+            Assert.Contains("uploadFileResponse(0,", basic.Send("/UploadFileHandler.ashx", "multipart/form-data; boundary=" + boundary, Encoding.UTF8.GetBytes(body)));
             Assert.Contains("parent.valtaToListeners.uploadFileResponse(1,'');", browser.Send("/UploadFileHandler.ashx", "multipart/form-data; boundary=" + boundary, Encoding.UTF8.GetBytes(body)));
 
+            Assert.Equal("0", basic.Call("/app/manage_listeners.aspx/GetUploadedFiles", "{\"listenerId\":2}").Element("statusCode").Value);
             XElement files = browser.Call("/app/manage_listeners.aspx/GetUploadedFiles", "{\"listenerId\":2}");
             string html = files.Element("uploadedFilesAsHtml").Value;
             Assert.Contains(fileName, html);
             string fileId = Regex.Match(html, "id='row_file_(\\d+)'(?:(?!</tr>).)*" + fileName).Groups[1].Value;
+            Assert.Equal("0", basic.Call("/app/manage_listeners.aspx/DeleteUploadedFile", "{\"listenerId\":2,\"uploadFileId\":" + fileId + "}").Element("statusCode").Value);
+            Assert.Contains(fileName, browser.Call("/app/manage_listeners.aspx/GetUploadedFiles", "{\"listenerId\":2}").Element("uploadedFilesAsHtml").Value);
             Assert.Equal("1", browser.Call("/app/manage_listeners.aspx/DeleteUploadedFile", "{\"listenerId\":2,\"uploadFileId\":" + fileId + "}").Element("statusCode").Value);
             Assert.DoesNotContain(fileName, browser.Call("/app/manage_listeners.aspx/GetUploadedFiles", "{\"listenerId\":2}").Element("uploadedFilesAsHtml").Value);
         }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Web;
+using ValtaTo.PresentationLayer;
 using ValtaTo.Utilities;
 using Xunit;
 
@@ -30,6 +32,23 @@ namespace ValtaTo.Tests
             string marker = Guid.NewGuid().ToString();
             ErrorHandler.Instance.UIHandleError(new InvalidOperationException(marker));
             Assert.Contains("[HLUILog] System.InvalidOperationException: " + marker, LogText());
+        }
+
+        [Fact]
+        public void AFormFieldIsNotReadFromTheQueryString()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1:8080/?f=query", "f=query"), new HttpResponse(new StringWriter()));
+            Assert.Equal("query", Helper.GetRequestFieldValue("f", Helper.RequestMethodType.Dynamic));
+            Assert.Equal(string.Empty, Helper.GetRequestFieldValue("f", Helper.RequestMethodType.Form));
+            HttpContext.Current = null;
+        }
+
+        [Fact]
+        public void AJsonPairIsAddedToAnEmptyObjectWithItsValueEscaped()
+        {
+            string json = "{}";
+            HelperUI.BuildJSONString(ref json, HelperUI.BuildJSONPair("a", "say \"hi\" \\ bye"));
+            Assert.Equal("say \"hi\" \\ bye", Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, string>>(json)["a"]);
         }
     }
 }

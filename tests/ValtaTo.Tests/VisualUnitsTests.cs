@@ -85,5 +85,16 @@ namespace ValtaTo.Tests
             DataTable withParams = client.RunVisualUnitWithParams(new Request_RunVisualUnitWithParams { VisualUnit = visualUnit }).VisualUnitData.Tables[0];
             Assert.Equal(Rows(saved, "Average Turnaround Time"), Rows(withParams, "Average Turnaround Time"));
         }
+
+        [Fact]
+        public void RunVisualUnitWithParams_KeepsAColumnNamedWithinAnEarlierOne()
+        {
+            DTO_VisualUnit visualUnit = new DTO_VisualUnit();
+            visualUnit.XAxisList.Add(Detail(ExamDate, YearBin));
+            visualUnit.YAxisList.Add(Detail(ExamDate));
+            visualUnit.MeasureList.Add(Detail(ExamCount));
+            DataTable table = SignedIn.As(SignedIn.Root).RunVisualUnitWithParams(new Request_RunVisualUnitWithParams { VisualUnit = visualUnit }).VisualUnitData.Tables[0];
+            Assert.Contains("Exam Date", table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+        }
     }
 }
