@@ -1,5 +1,5 @@
 -- Schema of the ValtaTo database (valtato) for MariaDB, run with sql_mode=MSSQL and
--- lower_case_table_names=1: every table, view and procedure that the SQL of 002_ValtaToDataLayer
+-- lower_case_table_names=1: every table, view and procedure that the SQL of ValtaTo.DataLayer
 -- names on the default connection. Keys named Id are identities read back by
 -- HelperDAL.ScopeIdentitySql(). Flags are CHAR(1) 'Y'/'N'; enums are stored by name in VARCHAR
 -- columns, except ViewerType, TargetType, RangeType and the user Status, stored as INT. Ids of -1
