@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the site and prints its address: MariaDB up and loaded (scripts/db.sh), the SMTP catcher
-# (scripts/smtp.sh), mono-fastcgi-server4 serving the web root 004_ValtaToPresentationLayer, and
+# (scripts/smtp.sh), mono-fastcgi-server4 serving the web root ValtaTo.PresentationLayer, and
 # nginx in front of it on 127.0.0.1:$SITE_PORT (scripts/env.sh). Builds the site first. When the
 # site is already running it is left as it is (ASP.NET loads a new build or Web.config by itself),
 # so a second run starts no second server; scripts/stop.sh stops them.
@@ -8,7 +8,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 source scripts/env.sh
 run="$PWD/.run"
-root="$PWD/004_ValtaToPresentationLayer"
+root="$PWD/ValtaTo.PresentationLayer"
 mkdir -p "$run/nginx-temp"
 # One start at a time (the tests may start the site from several places at once).
 for _ in $(seq 600); do mkdir "$run/start.lock" 2>/dev/null && break; sleep 0.5; done
