@@ -1,1 +1,1 @@
-<%@ Application Codebehind="src/Global.asax.cs" Inherits="ValtaTo.PresentationLayer.Global" Language="C#" %>
+<%@ Application Codebehind="Global.asax.cs" Inherits="ValtaTo.PresentationLayer.Global" Language="C#" %>

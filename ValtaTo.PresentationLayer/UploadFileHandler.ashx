@@ -1,1 +1,1 @@
-<%@ WebHandler Language="C#" CodeBehind="src/UploadFileHandler.ashx.cs" Class="ValtaTo.PresentationLayer.UploadFileHandler" %>
+<%@ WebHandler Language="C#" CodeBehind="UploadFileHandler.ashx.cs" Class="ValtaTo.PresentationLayer.UploadFileHandler" %>

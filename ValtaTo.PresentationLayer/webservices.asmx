@@ -1,1 +1,1 @@
-<%@ WebService Language="C#" CodeBehind="src/webservices.cs" Class="ValtaTo.PresentationLayer.webservices" %>
+<%@ WebService Language="C#" CodeBehind="webservices.cs" Class="ValtaTo.PresentationLayer.webservices" %>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../src/confirm-registration.aspx.cs" Inherits="ValtaTo.PresentationLayer.confirm_registration" %>
+<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../confirm-registration.aspx.cs" Inherits="ValtaTo.PresentationLayer.confirm_registration" %>
 <asp:Content ContentPlaceHolderID="site_master_title_container" runat="server">Confirm Registration - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="site_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">

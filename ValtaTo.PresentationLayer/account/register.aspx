@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../src/register.aspx.cs" Inherits="ValtaTo.PresentationLayer.register" %>
+<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../register.aspx.cs" Inherits="ValtaTo.PresentationLayer.register" %>
 <asp:Content ContentPlaceHolderID="site_master_title_container" runat="server">Register - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="site_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../src/reset-password.aspx.cs" Inherits="ValtaTo.PresentationLayer.reset_password" %>
+<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../reset-password.aspx.cs" Inherits="ValtaTo.PresentationLayer.reset_password" %>
 <asp:Content ContentPlaceHolderID="site_master_title_container" runat="server">Reset Password - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="site_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../src/send-confirm-registration.aspx.cs" Inherits="ValtaTo.PresentationLayer.send_confirm_registration" %>
+<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../send-confirm-registration.aspx.cs" Inherits="ValtaTo.PresentationLayer.send_confirm_registration" %>
 <asp:Content ContentPlaceHolderID="site_master_title_container" runat="server">Send Confirm Registration Email - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="site_master_main_container" runat="server">
     <div id="page_send_confirm_registration_content" runat="server">

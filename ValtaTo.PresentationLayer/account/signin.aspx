@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../src/signin.aspx.cs" Inherits="ValtaTo.PresentationLayer.signin" %>
+<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../signin.aspx.cs" Inherits="ValtaTo.PresentationLayer.signin" %>
 <asp:Content ContentPlaceHolderID="site_master_title_container" runat="server">Sign In - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="site_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../src/admin-tasks.aspx.cs" Inherits="ValtaTo.PresentationLayer.admin_tasks" %>
+<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../admin-tasks.aspx.cs" Inherits="ValtaTo.PresentationLayer.admin_tasks" %>
 <asp:Content ContentPlaceHolderID="app_master_title_container" runat="server">Admin Tasks - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="app_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">

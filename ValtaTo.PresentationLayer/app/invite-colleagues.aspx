@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../src/invite-colleagues.aspx.cs" Inherits="ValtaTo.PresentationLayer.invite_colleagues" %>
+<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../invite-colleagues.aspx.cs" Inherits="ValtaTo.PresentationLayer.invite_colleagues" %>
 <asp:Content ContentPlaceHolderID="app_master_title_container" runat="server">Invite Colleagues - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="app_master_metadata_container" runat="server"><%= ValtaTo.PresentationLayer.HelperUI.ReferenceScript("js/invite-colleagues.js") %></asp:Content>
 <asp:Content ContentPlaceHolderID="app_master_main_container" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../src/manage-audit.aspx.cs" Inherits="ValtaTo.PresentationLayer.manage_audit" %>
+<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../manage-audit.aspx.cs" Inherits="ValtaTo.PresentationLayer.manage_audit" %>
 <asp:Content ContentPlaceHolderID="app_master_title_container" runat="server">Audit Log - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="app_master_metadata_container" runat="server"><%= ValtaTo.PresentationLayer.HelperUI.ReferenceScript("js/manage-audit.js") %></asp:Content>
 <asp:Content ContentPlaceHolderID="app_master_main_container" runat="server">

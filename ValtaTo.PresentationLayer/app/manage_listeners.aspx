@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../src/manage_listeners.aspx.cs" Inherits="ValtaTo.PresentationLayer.manage_listeners" %>
+<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../manage_listeners.aspx.cs" Inherits="ValtaTo.PresentationLayer.manage_listeners" %>
 <asp:Content ContentPlaceHolderID="app_master_title_container" runat="server">Listeners - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="app_master_metadata_container" runat="server"><%= ValtaTo.PresentationLayer.HelperUI.ReferenceScript("js/manage_listeners.js") %></asp:Content>
 <asp:Content ContentPlaceHolderID="app_master_main_container" runat="server">

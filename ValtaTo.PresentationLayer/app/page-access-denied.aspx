@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../src/page-access-denied.aspx.cs" Inherits="ValtaTo.PresentationLayer.page_access_denied" %>
+<%@ Page Language="C#" MasterPageFile="~/App.Master" AutoEventWireup="true" CodeBehind="../page-access-denied.aspx.cs" Inherits="ValtaTo.PresentationLayer.page_access_denied" %>
 <asp:Content ContentPlaceHolderID="app_master_title_container" runat="server">Access Denied - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="app_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">

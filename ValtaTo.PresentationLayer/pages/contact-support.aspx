@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../src/contact-support.aspx.cs" Inherits="ValtaTo.PresentationLayer.contact_support" %>
+<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../contact-support.aspx.cs" Inherits="ValtaTo.PresentationLayer.contact_support" %>
 <asp:Content ContentPlaceHolderID="site_master_title_container" runat="server">Contact Support - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="site_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../src/page-error.aspx.cs" Inherits="ValtaTo.PresentationLayer.page_error" %>
+<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../page-error.aspx.cs" Inherits="ValtaTo.PresentationLayer.page_error" %>
 <asp:Content ContentPlaceHolderID="site_master_title_container" runat="server">Error - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="site_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">

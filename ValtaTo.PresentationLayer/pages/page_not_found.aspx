@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../src/page_not_found.aspx.cs" Inherits="ValtaTo.PresentationLayer.page_not_found" %>
+<%@ Page Language="C#" MasterPageFile="~/Site.Master" AutoEventWireup="true" CodeBehind="../page_not_found.aspx.cs" Inherits="ValtaTo.PresentationLayer.page_not_found" %>
 <asp:Content ContentPlaceHolderID="site_master_title_container" runat="server">Page Not Found - ValtaTo</asp:Content>
 <asp:Content ContentPlaceHolderID="site_master_main_container" runat="server">
     <div id="page_initial_content" runat="server">
