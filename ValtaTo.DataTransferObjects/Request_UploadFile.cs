@@ -5,19 +5,19 @@ namespace ValtaTo.DataTransferObjects
     /// </summary>
     public class Request_UploadFile
     {
-		private int      i__ListenerId;
-		private string   sk__OriginalFileName;
+		private int      listenerId;
+		private string   originalFileName;
 
 		public int ListenerId
 		{
-		    get  { return i__ListenerId; }
-		    set  { i__ListenerId = value; }
+		    get  { return listenerId; }
+		    set  { listenerId = value; }
 		}
 
 		public string OriginalFileName
 		{
-		    get  { return sk__OriginalFileName; }
-		    set  { sk__OriginalFileName = value; }
+		    get  { return originalFileName; }
+		    set  { originalFileName = value; }
 		}
     }
 
