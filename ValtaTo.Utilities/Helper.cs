@@ -439,29 +439,29 @@ namespace ValtaTo.Utilities
 
         public static DataColumnCollection GetDataSetColumns(DataSet dataSet)
         {
-            DataColumnCollection dataRows = null;
+            DataColumnCollection dataColumns = null;
 
             if (dataSet != null)
             {
                 if (dataSet.Tables.Count > 0)
                 {
-                    dataRows = dataSet.Tables[0].Columns;
+                    dataColumns = dataSet.Tables[0].Columns;
                 }
             }
 
-            return dataRows;
+            return dataColumns;
         }
 
         public static DataColumnCollection GetDataTableColumns(DataTable dataTable)
         {
-            DataColumnCollection dataRows = null;
+            DataColumnCollection dataColumns = null;
 
             if (dataTable != null)
             {
-                dataRows = dataTable.Columns;
+                dataColumns = dataTable.Columns;
             }
 
-            return dataRows;
+            return dataColumns;
         }
 
         public static string GetDataSetFieldValue(DataSet dataSet, string fieldName)
