@@ -18,9 +18,8 @@ namespace ValtaTo.PresentationLayer
     {
         public void ProcessRequest (HttpContext context)
         {
-            // Stays 0 on every path except a service success; the page treats 1 as success, so the
-            // trailing comment here does not match how the value is used.
-            int result = 0;//success
+            // Stays 0 on every path except a service success; the page treats 1 as success.
+            int result = 0;
             string msg = string.Empty;
             try
             {
@@ -28,7 +27,7 @@ namespace ValtaTo.PresentationLayer
                 // message.
                 if (context.Request.Files.Count > 0)
                 {
-                    //step 1: save the file to the temp folder
+                    //save the file to the temp folder
                     //get the path for the temp folder...
                     string folderPath = @"C:\Temp";
                     // One client is reused for both the setting lookup and the upload call.
@@ -52,13 +51,13 @@ namespace ValtaTo.PresentationLayer
                     }
                     Helper.CreateDirectoriesInPath(folderPath);
                     //save the uploaded file to the temp folder
-                    HttpPostedFile f = context.Request.Files[0];
+                    HttpPostedFile postedFile = context.Request.Files[0];
                     // Keeps only the file-name part, because some browsers post a full client
                     // path.
-                    string filename = Path.GetFileName(f.FileName);
+                    string filename = Path.GetFileName(postedFile.FileName);
                     // An empty name or a zero-length body counts as "nothing selected", not as an
                     // error.
-                    if (string.IsNullOrEmpty(filename) || f.ContentLength == 0)
+                    if (string.IsNullOrEmpty(filename) || postedFile.ContentLength == 0)
                     {
                         msg = "No file is selected.";
                     }
@@ -73,24 +72,24 @@ namespace ValtaTo.PresentationLayer
                           File.Delete(fullPath);
                        }
                        //save the file to the file system
-                       f.SaveAs(fullPath);
+                       postedFile.SaveAs(fullPath);
                        // The service is called only once the file is on disk, since it receives
                        // just the name and not the content.
                        if (File.Exists(fullPath))
                        {
-                          //step 2: call the service method
-                          Request_UploadFile request2 = new Request_UploadFile();
+                          //call the service method
+                          Request_UploadFile requestUploadFile = new Request_UploadFile();
                           // The listener id comes from a hidden form field on the posting page.
-                          request2.ListenerId = Helper.ConvertToInt32(Helper.GetRequestFieldValue("hidden_listener_id", Helper.RequestMethodType.Form));
-                          request2.OriginalFileName = filename;
-                          Response_UploadFile response2 = serviceClient.UploadFile(request2);
-                          if (response2.Status.OperationStatus == MessageStatus.StatusType.Success)
+                          requestUploadFile.ListenerId = Helper.ConvertToInt32(Helper.GetRequestFieldValue("hidden_listener_id", Helper.RequestMethodType.Form));
+                          requestUploadFile.OriginalFileName = filename;
+                          Response_UploadFile responseUploadFile = serviceClient.UploadFile(requestUploadFile);
+                          if (responseUploadFile.Status.OperationStatus == MessageStatus.StatusType.Success)
                           {
                              result = 1;//success
                           }
                           else
                           {
-                             msg = response2.Status.OperationResult.Message;
+                             msg = responseUploadFile.Status.OperationResult.Message;
                           }
                        }
                     }
