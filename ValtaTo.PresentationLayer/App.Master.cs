@@ -31,12 +31,10 @@ namespace ValtaTo.PresentationLayer
             {
                 ServiceClient client = new ServiceClient();
 
-                MessageStatus.StatusType response = client.AssertContext();
-                Boolean success = (response == MessageStatus.StatusType.Success) ? true : false;
+                MessageStatus.StatusType contextStatus = client.AssertContext();
+                Boolean success = (contextStatus == MessageStatus.StatusType.Success);
 
                 Helper.UserType userType = client.SignedInUserContext.SignedInUserType;
-
-                userType = client.SignedInUserContext.SignedInUserType;
 
                 // Only Root, Admin and PowerUser get the inbox entry; for other roles its controls
                 // keep their markup visibility.
@@ -48,10 +46,10 @@ namespace ValtaTo.PresentationLayer
                     this.option_notifications_divider.Visible = true;
 
                     Request_GetNewNotificationCount request = new Request_GetNewNotificationCount();
-                    Response_GetNewNotificationCount get_response_1 = client.GetNewNotificationCount(request);
-                    if (get_response_1.Status.OperationStatus == MessageStatus.StatusType.Success)
+                    Response_GetNewNotificationCount response = client.GetNewNotificationCount(request);
+                    if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                     {
-                        int new_notification_count = get_response_1.NotificationCount;
+                        int new_notification_count = response.NotificationCount;
 
                         // Counts above 50 display as "50+", e.g. 73 shows "Inbox (50+)" while 12
                         // shows "Inbox (12)".
@@ -91,12 +89,12 @@ namespace ValtaTo.PresentationLayer
                         this.label_user_email_address.InnerText = client.SignedInUserContext.userObject.EmailAddress;
 
                         // Fill in the Role information.
-                        Request_GetRoleInfo get_role_request_1 = new Request_GetRoleInfo();
-                        get_role_request_1.RoleId = client.SignedInUserContext.userObject.RoleId;
-                        Response_GetRoleInfo get_role_response_1 = client.GetRoleInfo(get_role_request_1);
-                        if (get_role_response_1.Status.OperationStatus == MessageStatus.StatusType.Success)
+                        Request_GetRoleInfo request_get_role_info = new Request_GetRoleInfo();
+                        request_get_role_info.RoleId = client.SignedInUserContext.userObject.RoleId;
+                        Response_GetRoleInfo response_get_role_info = client.GetRoleInfo(request_get_role_info);
+                        if (response_get_role_info.Status.OperationStatus == MessageStatus.StatusType.Success)
                         {
-                            this.label_user_role_name.InnerText = Helper.GetDataSetFieldValue(get_role_response_1.Role, "Name");
+                            this.label_user_role_name.InnerText = Helper.GetDataSetFieldValue(response_get_role_info.Role, "Name");
                         }
                     }
 
@@ -132,12 +130,12 @@ namespace ValtaTo.PresentationLayer
                     // Fill the div_hidden_info control content.
                     String application_name = String.Empty;
 
-                    Request_GetAppSetting request_gas_an = new Request_GetAppSetting();
-                    request_gas_an.Name = "ApplicationName";
-                    Response_GetAppSetting response_gas_an = client.GetAppSetting(request_gas_an);
-                    if (response_gas_an.Status.OperationStatus == MessageStatus.StatusType.Success)
+                    Request_GetAppSetting request_get_application_name = new Request_GetAppSetting();
+                    request_get_application_name.Name = "ApplicationName";
+                    Response_GetAppSetting response_get_application_name = client.GetAppSetting(request_get_application_name);
+                    if (response_get_application_name.Status.OperationStatus == MessageStatus.StatusType.Success)
                     {
-                       application_name = response_gas_an.Value.Trim();
+                       application_name = response_get_application_name.Value.Trim();
                        if (!String.IsNullOrEmpty(application_name))
                        {
                            // A non-empty name becomes "on Name", so the hidden info reads e.g.
