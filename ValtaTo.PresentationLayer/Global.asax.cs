@@ -44,13 +44,13 @@ namespace ValtaTo.PresentationLayer
                     exception = exception.InnerException;
                 }
 
-                Exception exceptionAgain;
+                Exception exceptionToThrow;
                 ExceptionPolicy.HandleException(exception,
                     ValtaTo.Utilities.ErrorHandler.Policy.From_Global_asax.ToString(),
-                    out exceptionAgain);
+                    out exceptionToThrow);
 
                 Server.Transfer(string.Format("page-error.aspx?message={0}",
-                    Uri.EscapeDataString((exceptionAgain ?? exception).Message)),
+                    Uri.EscapeDataString((exceptionToThrow ?? exception).Message)),
                     false);
             }
             catch
