@@ -80,9 +80,9 @@ namespace ValtaTo.PresentationLayer
                             sbListeners.AppendFormat("<tr id='row_listener_{0}' class='admin-row-data'>", dtoListener.Id);
 
                             sbListeners.AppendFormat("<td><span class='large'>{0}</span><br/><span class='smaller sub-info'>{1}</span></td>",
-                                                                        Helper.Encode(Convert.ToString(dtoListener.Name), Helper.EncodeType.html),
-                                                                        Helper.Encode(Convert.ToString(dtoListener.Guid), Helper.EncodeType.html));
-                            sbListeners.AppendFormat("<td>{0}</td>", Helper.Encode(Convert.ToString(dtoListener.Type), Helper.EncodeType.html));
+                                                                        Helper.Encode(dtoListener.Name, Helper.EncodeType.html),
+                                                                        Helper.Encode(dtoListener.Guid, Helper.EncodeType.html));
+                            sbListeners.AppendFormat("<td>{0}</td>", Helper.Encode(dtoListener.Type, Helper.EncodeType.html));
                             sbListeners.AppendFormat("<td>{0}</td>", (LOCAL_IsInUseInd ? "Yes" : "No"));
                             if (string.IsNullOrEmpty(dtoListener.LastDataLoadProcess.Status))
                             {
