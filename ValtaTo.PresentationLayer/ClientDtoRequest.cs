@@ -530,7 +530,7 @@ namespace ValtaTo.PresentationLayer
                 this.description = string.Empty;
                 // viewerType defaults to 1. preview defaults to "N" here, while ExploreVisualUnit
                 // defaults it to "Y". preview is a one-letter string flag, not a bool.
-                this.viewerType = 1;
+                this.viewerType = (int)Utilities.Helper.VisualUnitViewerType.Table;
                 this.preview = "N";
                 this.refreshInterval = 0;
                 // All four lists start empty rather than null, so code iterating them works when
@@ -581,7 +581,7 @@ namespace ValtaTo.PresentationLayer
                 this.id = -1;
                 this.name = string.Empty;
                 this.description = string.Empty;
-                this.viewerType = 1;
+                this.viewerType = (int)Utilities.Helper.VisualUnitViewerType.Table;
                 this.preview = "N";
                 this.refreshInterval = 0;
                 this.measures = new List<ExploreMeasure>();
@@ -626,7 +626,7 @@ namespace ValtaTo.PresentationLayer
                 this.id = -1;
                 this.name = string.Empty;
                 this.description = string.Empty;
-                this.viewerType = 1;
+                this.viewerType = (int)Utilities.Helper.VisualUnitViewerType.Table;
                 // "Y" here, against "N" in the two save requests.
                 this.preview = "Y";
                 this.refreshInterval = 0;
@@ -775,7 +775,7 @@ namespace ValtaTo.PresentationLayer
                 // Paging defaults to 10 rows with pageNumber starting at 1, not 0.
                 this.pageSize = 10;
                 this.pageNumber = 1;
-                this.viewerType = 1;
+                this.viewerType = (int)Utilities.Helper.VisualUnitViewerType.Table;
                 // grandTotal is on unless the client sends false.
                 this.grandTotal = true;
                 // An empty sortColumn and sortOrder mean no sort was given. sortOrder is a free
@@ -826,7 +826,7 @@ namespace ValtaTo.PresentationLayer
                 this.tempVisualUnitId = -1;
                 this.pageSize = 10;
                 this.pageNumber = 1;
-                this.viewerType = 1;
+                this.viewerType = (int)Utilities.Helper.VisualUnitViewerType.Table;
                 // visualUnitDef starts as a new, non-null object, so a request that omits it still
                 // has one to read. An explicit JSON null replaces it.
                 this.visualUnitDef = new DataTransferObjects.DTO_VisualUnit();
@@ -865,7 +865,7 @@ namespace ValtaTo.PresentationLayer
                 this.visualUnitId = -1;
                 this.tempVisualUnitId = -1;
                 // Charts default viewerType to 4, whereas the table run requests default it to 1.
-                this.viewerType = 4;
+                this.viewerType = (int)Utilities.Helper.VisualUnitViewerType.Chart_Bar;
                 // The filter list and chartSwitch start non-null, so an omitted value is seen as
                 // empty or default rather than null.
                 this.chartFilter = new List<ChartFilter>();
