@@ -245,7 +245,7 @@ namespace ValtaTo.PresentationLayer
             {
                 // Every value is quoted, so embedded delimiters and line breaks stay inside one
                 // field.
-                str = ExportTextQualifier + (data).ToString().Replace(ExportTextQualifier, ExportEscapeTextQualifier) + ExportTextQualifier;
+                str = ExportTextQualifier + data.ToString().Replace(ExportTextQualifier, ExportEscapeTextQualifier) + ExportTextQualifier;
             }
 
             return str;
