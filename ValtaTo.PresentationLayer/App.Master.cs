@@ -36,6 +36,8 @@ namespace ValtaTo.PresentationLayer
 
                 Helper.UserType userType = client.SignedInUserContext.SignedInUserType;
 
+                userType = client.SignedInUserContext.SignedInUserType;
+
                 // Only Root, Admin and PowerUser get the inbox entry; for other roles its controls
                 // keep their markup visibility.
                 if (userType == Helper.UserType.Root ||
