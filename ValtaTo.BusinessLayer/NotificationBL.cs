@@ -132,9 +132,8 @@ namespace ValtaTo.BusinessLayer
                             // Each reference row overwrites Message, so when a notification has
                             // several references the text comes from the last one, while every
                             // reference is still kept in References.
-                            foreach (DataRow rowNotification in rowArr)
+                            foreach (DataRow refRow in rowArr)
                             {
-                                DataRow refRow = rowNotification;
                                 Helper.NotificationRefType refType = Helper.EnumParse<Helper.NotificationRefType>(Helper.GetDataRowFieldValue(refRow, "RefType"));
                                 int refIdValue = Helper.ConvertToInt32(Helper.GetDataRowFieldValue(refRow, "RefIdValue"));
                                 string refStringValue = Helper.GetDataRowFieldValue(refRow, "RefStringValue");
@@ -172,9 +171,8 @@ namespace ValtaTo.BusinessLayer
                             List<int> listFieldValueIdList = new List<int>();
 
                             rowArr = notificationsDS.Tables[0].Select("Id = " + notificationId);
-                            foreach (DataRow rowNotification in rowArr)
+                            foreach (DataRow refRow in rowArr)
                             {
-                                DataRow refRow = rowNotification;
                                 Helper.NotificationRefType refType = Helper.EnumParse<Helper.NotificationRefType>(Helper.GetDataRowFieldValue(refRow, "RefType"));
                                 int refIdValue = Helper.ConvertToInt32(Helper.GetDataRowFieldValue(refRow, "RefIdValue"));
                                 string refStringValue = Helper.GetDataRowFieldValue(refRow, "RefStringValue");
@@ -192,34 +190,34 @@ namespace ValtaTo.BusinessLayer
 
                             // All list-value ids collected from this notification's references are
                             // looked up in one call.
-                            DataSet noteDS1 = notificationObj.GetNotificationDetailsForHLList(listFieldValueIdList);
+                            DataSet listValuesDS = notificationObj.GetNotificationDetailsForHLList(listFieldValueIdList);
 
-                            int notificationCount = Helper.GetDataSetRowCount(noteDS1);
+                            int valueCount = Helper.GetDataSetRowCount(listValuesDS);
 
                             // A count of zero means every referenced value has since been deleted.
-                            if(notificationCount > 0) 
+                            if(valueCount > 0) 
                             {
                                 // The field name is read through the data-set level helper, so all
                                 // values are reported under that one name.
-                                string notificationFieldName = Helper.GetDataSetFieldValue(noteDS1, "FieldName");
-                                List<string> notificationData1_List = new List<string>();
-                                foreach (DataRow dataRow in Helper.GetDataSetRows(noteDS1))
+                                string notificationFieldName = Helper.GetDataSetFieldValue(listValuesDS, "FieldName");
+                                List<string> displayTextList = new List<string>();
+                                foreach (DataRow dataRow in Helper.GetDataSetRows(listValuesDS))
                                 {
-                                    notificationData1_List.Add(Helper.GetDataRowFieldValue(dataRow, "DisplayText"));
+                                    displayTextList.Add(Helper.GetDataRowFieldValue(dataRow, "DisplayText"));
                                 }                                
                                 
                                 // With one value, the value text comes first; with several, the
                                 // count is shown and the values follow, joined by "; ", after two
                                 // line breaks.
-                                if(notificationCount == 1)
+                                if(valueCount == 1)
                                 {
                                     notificationMessage.Message = String.Format("A new value: '{0}' was added to the '{1}' list.",
-                                        Helper.ConvertListToDelimitedString<string>(notificationData1_List, "; ").Encode(Helper.EncodeType.HTMLEncode), notificationFieldName.Encode(Helper.EncodeType.HTMLEncode));
+                                        Helper.ConvertListToDelimitedString<string>(displayTextList, "; ").Encode(Helper.EncodeType.HTMLEncode), notificationFieldName.Encode(Helper.EncodeType.HTMLEncode));
                                 }
                                 else
                                 {
                                     notificationMessage.Message = String.Format("{0} new values were added to the '{1}' list. <br/><br/>{2}",
-                                        notificationCount, notificationFieldName.Encode(Helper.EncodeType.HTMLEncode), Helper.ConvertListToDelimitedString<string>(notificationData1_List, "; ").Encode(Helper.EncodeType.HTMLEncode));
+                                        valueCount, notificationFieldName.Encode(Helper.EncodeType.HTMLEncode), Helper.ConvertListToDelimitedString<string>(displayTextList, "; ").Encode(Helper.EncodeType.HTMLEncode));
                                 }
                             }
                             else
