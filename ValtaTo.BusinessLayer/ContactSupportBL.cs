@@ -156,8 +156,6 @@ namespace ValtaTo.BusinessLayer
 
         #region Validate PhoneNumber
 
-        #region Validate PhoneNumber
-
         /// <summary>
         /// Validate PhoneNumber
         /// </summary>
@@ -172,7 +170,6 @@ namespace ValtaTo.BusinessLayer
                     this, "PhoneNumber", "PhoneNumber", null));
             }
         }
-        #endregion
         #endregion
 
         #region Validate Organization
@@ -373,8 +370,7 @@ namespace ValtaTo.BusinessLayer
                 sendEmail.AppSmtpClient.Credentials = new NetworkCredential(
                     Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpAuthUserName),    // SMTP user name
                     Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpAuthUserPass));   // SMTP user password
-                Boolean bSsl = Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerSSL));
-                sendEmail.AppSmtpClient.EnableSsl = bSsl;
+                sendEmail.AppSmtpClient.EnableSsl = Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerSSL));
 
 
                 sendEmail.FromEmailAddress = new MailAddress(
