@@ -149,7 +149,7 @@ namespace ValtaTo.ServiceLayer
         }
 
         /// <summary>
-        /// Passes the context so the business layer can decide which user data the caller may see.
+        /// The data of the user the request names; the business layer does not read the context.
         /// </summary>
         public Response_GetUserData GetUser(Request_GetUserData request)
         {
@@ -159,7 +159,7 @@ namespace ValtaTo.ServiceLayer
         }
 
         /// <summary>
-        /// The returned user list is filtered by the business layer using the signed-in context.
+        /// Every user, whatever the status; the business layer does not read the context.
         /// </summary>
         public Response_GetAllUsers GetAllUsers(Request_GetAllUsers request)
         {
@@ -169,8 +169,8 @@ namespace ValtaTo.ServiceLayer
         }
 
         /// <summary>
-        /// Passes the context so the business layer can filter users by status for the signed-in
-        /// caller.
+        /// The users in the status the request names; the business layer does not read the
+        /// context.
         /// </summary>
         public Response_GetUsers_UserStatus GetUsers_UserStatus(Request_GetUsers_UserStatus request)
         {
@@ -202,7 +202,7 @@ namespace ValtaTo.ServiceLayer
         }
 
         /// <summary>
-        /// Rejection is carried out by the business layer in the signed-in user's name.
+        /// The business layer sets the user's status to Rejected.
         /// </summary>
         public Response_RejectUser RejectUser(Request_RejectUser request)
         {
@@ -212,7 +212,7 @@ namespace ValtaTo.ServiceLayer
         }
 
         /// <summary>
-        /// Changes another user's password through the business layer, using the signed-in context.
+        /// Changes another user's password, found by e-mail address, through the business layer.
         /// It is separate from SettingsChangePassword below.
         /// </summary>
         public Response_ChangeUserPassword ChangeUserPassword(Request_ChangeUserPassword request)
@@ -230,7 +230,7 @@ namespace ValtaTo.ServiceLayer
         }
 
         /// <summary>
-        /// Deletion is decided by the business layer using the signed-in context.
+        /// The business layer marks the user Deleted and drops the user's dashboard links.
         /// </summary>
         public Response_DeleteUser DeleteUser(Request_DeleteUser request)
         {
@@ -571,8 +571,8 @@ namespace ValtaTo.ServiceLayer
             return response;
         }
         /// <summary>
-        /// One of the few metadata calls that receives the user context, so its values can differ
-        /// per user.
+        /// One of the few metadata calls that receives the user context, though the business layer
+        /// does not read it.
         /// </summary>
         public Response_GetFilterSearchListMetaDataValue GetFilterSearchListMetaDataValue(Request_GetFilterSearchListMetaDataValue request)
         {
