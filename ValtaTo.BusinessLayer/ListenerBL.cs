@@ -88,10 +88,10 @@ namespace ValtaTo.BusinessLayer
 
                 // The temp folder is where the file must already sit, and a Fail status from the
                 // setting lookup stops the upload.
-                AppSettingBL appSettingRepository = new AppSettingBL();
+                AppSettingBL appSettingBL = new AppSettingBL();
                 Request_GetAppSetting requestGetAppSetting = new Request_GetAppSetting();
                 requestGetAppSetting.Name = "TempFolder";
-                Response_GetAppSetting responseGetAppSetting = appSettingRepository.GetAppSetting(requestGetAppSetting);
+                Response_GetAppSetting responseGetAppSetting = appSettingBL.GetAppSetting(requestGetAppSetting);
 
                 if (responseGetAppSetting.Status.OperationStatus == MessageStatus.StatusType.Fail)
                 {
