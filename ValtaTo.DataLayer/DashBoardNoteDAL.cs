@@ -18,9 +18,6 @@ namespace ValtaTo.DataLayer
     /// </summary>
     public class DashBoardNoteDAL
     {
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]			
-        // Step 1. Declare Class variables 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]			
         #region dashBoardNote member variables & Columns
 
         // Private member-variables
@@ -34,9 +31,6 @@ namespace ValtaTo.DataLayer
 
         #endregion
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 2. Create Properties
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
         #region Class Properties
 
         public int Id
@@ -83,9 +77,6 @@ namespace ValtaTo.DataLayer
 		
 		#endregion
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 3. Write Method to add New Notes
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public int CreateNewNote()
         {
             int returnCommand = -1;
@@ -115,9 +106,6 @@ namespace ValtaTo.DataLayer
             return returnCommand;
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        //Step 4. Write Method to get all Notes
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public DataSet GetAllDashBoardNotes(int dashBoardId, int groupId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -141,9 +129,6 @@ namespace ValtaTo.DataLayer
             return db.ExecuteDataSet(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        //Step 5. Write Method to Delete Note
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public int DeleteNote(int noteId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -161,9 +146,9 @@ namespace ValtaTo.DataLayer
             return db.ExecuteNonQuery(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        //Step 6. Write Method to get Notes Count - Specific DashBoards
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
+        /// <summary>
+        /// Counts the notes of each of the given dashboards.
+        /// </summary>
         public DataSet GetSpecificDashBoardNotes(string dashBoardIds, int groupId)
         {
             Database db = DatabaseFactory.CreateDatabase();
