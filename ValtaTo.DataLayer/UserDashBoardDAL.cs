@@ -18,9 +18,6 @@ namespace ValtaTo.DataLayer
     /// </summary>
     public class UserDashBoardDAL
     {
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]			
-        // Step 1. Declare Class variables 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]			
         #region userdashboard member variables & Columns
 
         // Private member-variables
@@ -34,9 +31,6 @@ namespace ValtaTo.DataLayer
 
         #endregion
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 2. Create Properties
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
         #region Class Properties
 
         public int Id
@@ -83,9 +77,6 @@ namespace ValtaTo.DataLayer
 
         #endregion
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 3. Write Method to add User DashBoard
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public int AddUserDashBoard()
         {
             int returnCommand = -1;
@@ -112,9 +103,6 @@ namespace ValtaTo.DataLayer
             return returnCommand;
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 4. Write Method to Delete User DashBoard for specific User
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public int DeleteUserDashBoard_User(int userId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -129,9 +117,6 @@ namespace ValtaTo.DataLayer
             return db.ExecuteNonQuery(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 5. Write Method to Delete User DashBoard for specific User & specific Sharetype
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public int DeleteUserDashBoard_ShareType(int userId, string shareType)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -147,9 +132,6 @@ namespace ValtaTo.DataLayer
             return db.ExecuteNonQuery(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 6. Write Method to Delete User DashBoard for specific User and DashBoard
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public int DeleteUserDashBoard_DashBoard(int userId, int dashBoardId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -165,9 +147,6 @@ namespace ValtaTo.DataLayer
             return db.ExecuteNonQuery(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 7. Write Method to Delete User DashBoard for specific DashBoardId, RoleId
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public int DeleteUserDashBoard_Role(int roleId, int dashBoardId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -188,9 +167,6 @@ namespace ValtaTo.DataLayer
             return db.ExecuteNonQuery(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        //Step 8. Write Method to get all userDashBoards
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public DataSet GetUserDashBoards(int userId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -212,9 +188,6 @@ namespace ValtaTo.DataLayer
             return db.ExecuteDataSet(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        //Step 9. Write Method to get specific userDashBoards
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public DataSet GetSpecificUserDashBoards(string dashBoardIds, int userId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -240,9 +213,9 @@ namespace ValtaTo.DataLayer
             return db.ExecuteDataSet(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 10. Write method to check if user dash board exists for a particular dashboardid 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
+        /// <summary>
+        /// True when some user still holds the dashboard.
+        /// </summary>
         public bool ReferenceFound_DeleteUserDashBoards(int dashBoardId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -264,9 +237,6 @@ namespace ValtaTo.DataLayer
             return false;
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 11. Write Method to get users who have this dashboard
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public DataSet GetDeleteUserDashBoardsReference(int dashBoardId, int userId)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -283,9 +253,6 @@ namespace ValtaTo.DataLayer
             return db.ExecuteDataSet(Cmd);
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 12. Write Method to ReOrder USer DashBoards
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public bool ReorderUserDashBoards(int userId, List<int> dashBoardIds)
         {
             Database db = DatabaseFactory.CreateDatabase();
@@ -318,9 +285,6 @@ namespace ValtaTo.DataLayer
             return true;
         }
 
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
-        // Step 13. Write Method to get dashboards and visual units
-        //[_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]	
         public DataSet GetDashBoardUserVisualUnits(int userId, string dashBoardIds)
         {
             Database db = DatabaseFactory.CreateDatabase();
