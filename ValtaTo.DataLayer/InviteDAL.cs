@@ -19,7 +19,6 @@ namespace ValtaTo.DataLayer
     #region Invite DAL
     /// <summary>
     /// Summary description for InviteDAL
-    /// [_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____DO NOT CHANGE_____]
     /// </summary>
     public class InviteDAL
     {
