@@ -79,7 +79,7 @@ namespace ValtaTo.DataLayer
 
         public int CreateNewNote()
         {
-            int returnCommand = -1;
+            int newId = -1;
 
             Database db = DatabaseFactory.CreateDatabase();
 
@@ -99,11 +99,11 @@ namespace ValtaTo.DataLayer
 
             // The unboxing cast needs the scalar to be a boxed int. A null or any other numeric
             // type throws here, before Id is set.
-            returnCommand = (int)db.ExecuteScalar(Cmd);
+            newId = (int)db.ExecuteScalar(Cmd);
 
-            this.Id = returnCommand;
+            this.Id = newId;
 
-            return returnCommand;
+            return newId;
         }
 
         public DataSet GetAllDashBoardNotes(int dashBoardId, int groupId)

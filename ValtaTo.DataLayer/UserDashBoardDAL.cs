@@ -79,7 +79,7 @@ namespace ValtaTo.DataLayer
 
         public int AddUserDashBoard()
         {
-            int returnCommand = -1;
+            int newId = -1;
             Database db = DatabaseFactory.CreateDatabase();
 
             string SQL = @"INSERT INTO UserDashBoard (UserId, DashBoardId, DisplayOrder, ShareType, SharedBy, SharedOn) 
@@ -96,11 +96,11 @@ namespace ValtaTo.DataLayer
 
             // The unboxing cast needs a boxed int scalar. A null or any other numeric type throws
             // before Id is set.
-            returnCommand = (int)db.ExecuteScalar(Cmd);
+            newId = (int)db.ExecuteScalar(Cmd);
 
-            this.Id = returnCommand;
+            this.Id = newId;
 
-            return returnCommand;
+            return newId;
         }
 
         public int DeleteUserDashBoard_User(int userId)
