@@ -171,7 +171,7 @@ namespace ValtaTo.DataLayer
 			database.AddInParameter(dbCommand, "@VisualUnitId", DbType.Int32, visualUnitId);
 			database.AddInParameter(dbCommand, "@MetaDataId", DbType.Int32, metaDataId);
 			
-			return (int)database.ExecuteNonQuery(dbCommand);
+			return database.ExecuteNonQuery(dbCommand);
 		}
 	}
 }

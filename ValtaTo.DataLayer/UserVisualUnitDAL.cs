@@ -256,7 +256,7 @@ namespace ValtaTo.DataLayer
 					database.AddInParameter(dbCommand, "@FilterMetaDataId", DbType.Int32, this.FilterMetaDataId);
 				}
 				
-				newId = (int)database.ExecuteNonQuery(dbCommand);
+				newId = database.ExecuteNonQuery(dbCommand);
 			}
 
 			return newId;
@@ -280,7 +280,7 @@ namespace ValtaTo.DataLayer
 			database.AddInParameter(dbCommand, "@UserId", DbType.Int32, this.UserId);
 			database.AddInParameter(dbCommand, "@VisualUnitId", DbType.Int32, this.VisualUnitId);
 			
-			return (int)database.ExecuteNonQuery(dbCommand);
+			return database.ExecuteNonQuery(dbCommand);
 		}
 
 		/// <summary>
@@ -324,7 +324,7 @@ namespace ValtaTo.DataLayer
 			database.AddInParameter(dbCommand, "@VisualUnitId", DbType.Int32, visualUnitId);
 			database.AddInParameter(dbCommand, "@MetaDataId", DbType.Int32, metaDataId);
 			
-			return (int)database.ExecuteNonQuery(dbCommand);
+			return database.ExecuteNonQuery(dbCommand);
 		}
 
 		public DataSet GetSpecificUserVisualUnitDetailInfo(int userId, int visualUnitId)
@@ -360,7 +360,7 @@ namespace ValtaTo.DataLayer
 			database.AddInParameter(dbCommand, "@UserId", DbType.Int32, this.UserId);
 			database.AddInParameter(dbCommand, "@VisualUnitId", DbType.Int32, this.VisualUnitId);
 			
-			return (int)database.ExecuteNonQuery(dbCommand);
+			return database.ExecuteNonQuery(dbCommand);
 		}
 
 		#endregion
