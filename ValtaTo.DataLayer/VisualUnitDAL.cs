@@ -166,15 +166,15 @@ namespace ValtaTo.DataLayer
 			#region declarations
 			Database db;
 			DbCommand dbCommand;
-			string sbCommand;
+			string sqlCommand;
 			#endregion
 
 			db = DatabaseFactory.CreateDatabase();
-			sbCommand = "SELECT * FROM VisualUnit"+
+			sqlCommand = "SELECT * FROM VisualUnit"+
 						"					WHERE Deleted = 'N' "+
 						"					AND Preview = 'N' "+
 						"					ORDER BY Name ";
-			dbCommand = db.GetSqlStringCommand(sbCommand.ToString());
+			dbCommand = db.GetSqlStringCommand(sqlCommand);
 
 			return db.ExecuteDataSet(dbCommand);
 		}
@@ -182,19 +182,18 @@ namespace ValtaTo.DataLayer
 		public DataSet GetUsersUsingVisualUnit(int visualUnitId)
 		{
 			#region declarations
-			string strCondition = string.Empty;
 			Database db;
 			DbCommand dbCommand;
-			string sbCommand;
+			string sqlCommand;
 			#endregion
 
 			db = DatabaseFactory.CreateDatabase();
 
-			sbCommand = "SELECT DISTINCT UserId FROM UserDashBoard"+
+			sqlCommand = "SELECT DISTINCT UserId FROM UserDashBoard"+
 							"			WHERE DashBoardId IN "+
 							"				(SELECT DashBoardId FROM DashBoardDetail"+
 							"				WHERE VisualUnitId = @VisualUnitId)";
-			dbCommand = db.GetSqlStringCommand(sbCommand.ToString());
+			dbCommand = db.GetSqlStringCommand(sqlCommand);
 			db.AddInParameter(dbCommand, "@VisualUnitId", DbType.Int32, visualUnitId);
 
 			return db.ExecuteDataSet(dbCommand);
@@ -203,17 +202,16 @@ namespace ValtaTo.DataLayer
 		public DataSet GetDashBoardsUsingVisualUnit(int visualUnitId)
 		{
 			#region declarations
-			string strCondition = string.Empty;
 			Database db;
 			DbCommand dbCommand;
-			string sbCommand;
+			string sqlCommand;
 			#endregion
 
 			db = DatabaseFactory.CreateDatabase();
 
-			sbCommand = "SELECT DashBoardId FROM DashBoardDetail"+
+			sqlCommand = "SELECT DashBoardId FROM DashBoardDetail"+
 							"			WHERE VisualUnitId = @VisualUnitId";
-			dbCommand = db.GetSqlStringCommand(sbCommand.ToString());
+			dbCommand = db.GetSqlStringCommand(sqlCommand);
 			db.AddInParameter(dbCommand, "@VisualUnitId", DbType.Int32, visualUnitId);
 
 			return db.ExecuteDataSet(dbCommand);
@@ -242,25 +240,25 @@ namespace ValtaTo.DataLayer
 			#region declarations
 			Database db;
 			DbCommand dbCommand;
-			string strCondition = "";
+			string sqlCommand = "";
 			#endregion
 
 			db = DatabaseFactory.CreateDatabase();
-			strCondition = "DELETE FROM VisualUnitDetail \r\n" +
+			sqlCommand = "DELETE FROM VisualUnitDetail \r\n" +
 						"                    WHERE VisualUnitId IN (\r\n" +
 						"						SELECT Id FROM VisualUnit \r\n" +
 						"						WHERE Preview = 'Y' \r\n" +
 						"						AND UserId = @UserId) ";
 
-			dbCommand = db.GetSqlStringCommand(strCondition.ToString());
+			dbCommand = db.GetSqlStringCommand(sqlCommand);
 			db.AddInParameter(dbCommand, "@UserId", DbType.Int32, userId);
 			db.ExecuteNonQuery(dbCommand);
 
-			strCondition = "DELETE FROM VisualUnit \r\n" +
+			sqlCommand = "DELETE FROM VisualUnit \r\n" +
 						"                    WHERE Preview = 'Y' \r\n" + 
 						"					AND UserId = @UserId";
 
-			dbCommand = db.GetSqlStringCommand(strCondition.ToString());
+			dbCommand = db.GetSqlStringCommand(sqlCommand);
 			db.AddInParameter(dbCommand, "@UserId", DbType.Int32, userId);
 			return db.ExecuteNonQuery(dbCommand);
 		}
