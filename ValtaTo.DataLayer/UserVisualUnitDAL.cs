@@ -99,7 +99,7 @@ namespace ValtaTo.DataLayer
 			// Initialise the properties
 			this.UserId = -1;
 			this.VisualUnitId = -1;
-			this.ViewerType = 1;
+			this.ViewerType = (int)Helper.VisualUnitViewerType.Table;
 			this.Collapsed = "N";
 			this.ApplySwitchValues = false;
 			this.CategoryMetaDataId = -1;
