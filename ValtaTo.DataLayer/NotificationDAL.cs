@@ -200,9 +200,9 @@ namespace ValtaTo.DataLayer
 
             database.AddInParameter(dbCommand, "@CreatedUserId", DbType.Int32, userId);
 
-            DataSet notificationREF = database.ExecuteDataSet(dbCommand);
+            DataSet notifications = database.ExecuteDataSet(dbCommand);
 
-            return notificationREF;
+            return notifications;
         }
 
         /// <summary>
@@ -287,9 +287,9 @@ namespace ValtaTo.DataLayer
 
             DbCommand dbCommand = database.GetSqlStringCommand(commandText);
 
-            DataSet notificationREF = database.ExecuteDataSet(dbCommand);
+            DataSet metaDataValues = database.ExecuteDataSet(dbCommand);
 
-            return notificationREF;
+            return metaDataValues;
         }
     }
 }
