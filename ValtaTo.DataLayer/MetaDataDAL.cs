@@ -490,8 +490,8 @@ namespace ValtaTo.DataLayer
                 sql += " WHERE FullName LIKE '%' + @FindText + '%'";                
             }
             
-            // No leading space is needed, because the base query ends with a space and the LIKE
-            // clause is only added before this text.
+            // No leading space is needed: the base query ends with a space, and the LIKE clause
+            // ends with a closing quote, which SQL does not need a space after.
             sql += "ORDER BY FullName";
 
             var dbCommand = database.GetSqlStringCommand(sql);
