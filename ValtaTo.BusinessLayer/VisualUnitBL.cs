@@ -501,7 +501,7 @@ namespace ValtaTo.BusinessLayer
                 ddtoVisualUnit.FilterableList = filters;
 
                 int drillThruSetId = request.DrillThruSetId > 0 ? request.DrillThruSetId : measure.DrillThruSetId;
-                List<DDTO_MetaData> columns = drillThruSetId > 0 ? metaDataDAL.GetMetaDataDrillThruColumns2(drillThruSetId) : metaDataDAL.GetMetaDataDrillThruColumns();
+                List<DDTO_MetaData> columns = drillThruSetId > 0 ? metaDataDAL.GetMetaDataDrillThruSetColumns(drillThruSetId) : metaDataDAL.GetMetaDataDrillThruColumns();
                 ddtoVisualUnit.XAxisList = columns
                     .Where(c => c.SqlFactTableName == measureFilter.MetaData.SqlFactTableName)
                     .Select(c => new DDTO_VisualUnitDetail() { AxisType = 'X', MetaDataId = c.FieldKey, MetaData = c, IsDrillThru = true })

@@ -210,7 +210,7 @@ namespace ValtaTo.DataLayer
             return metaDataList;
         }
 
-        public List<DDTO_MetaData> GetMetaDataDrillThruColumns2(int metaDataDrillThruSetId)
+        public List<DDTO_MetaData> GetMetaDataDrillThruSetColumns(int metaDataDrillThruSetId)
         {
             Database database = DatabaseFactory.CreateDatabase();
             List<DDTO_MetaData> metaDataList = new List<DDTO_MetaData>();
