@@ -210,7 +210,7 @@ namespace ValtaTo.DataLayer
             return metaDataList;
         }
 
-        public List<DDTO_MetaData> GetMetaDataDrillThruColumns2(int metaDataDrillThruSetId)
+        public List<DDTO_MetaData> GetMetaDataDrillThruSetColumns(int metaDataDrillThruSetId)
         {
             Database database = DatabaseFactory.CreateDatabase();
             List<DDTO_MetaData> metaDataList = new List<DDTO_MetaData>();
@@ -490,8 +490,8 @@ namespace ValtaTo.DataLayer
                 sql += " WHERE FullName LIKE '%' + @FindText + '%'";                
             }
             
-            // No leading space is needed, because the base query ends with a space and the LIKE
-            // clause is only added before this text.
+            // No leading space is needed: the base query ends with a space, and the LIKE clause
+            // ends with a closing quote, which SQL does not need a space after.
             sql += "ORDER BY FullName";
 
             var dbCommand = database.GetSqlStringCommand(sql);
