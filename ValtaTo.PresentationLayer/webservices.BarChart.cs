@@ -79,7 +79,7 @@ namespace ValtaTo.PresentationLayer
                         // rows go to the chart. The category list, the data points and the
                         // drill-through list all stop at the same row, so they stay the same
                         // length.
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -245,7 +245,7 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drDistinct in dtDistinctCategoryValues.Rows)
                     {
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -279,7 +279,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drCategory in dtDistinctCategoryValues.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter <= 200)
+                            if (totalRowCounter <= Helper.MaxXAxisCategories)
                             {
                                 categoryRaw = drCategory[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -353,9 +353,9 @@ namespace ValtaTo.PresentationLayer
 
                     // Unlike the single-category branch, the shown count is fixed at 200 in the
                     // message, the most categories emitted.
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName);
                     }
                 }
                 #endregion
@@ -519,7 +519,7 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drDistinct in dtDistinctCategoryValues.Rows)
                     {
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -550,7 +550,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drCategory in dtDistinctCategoryValues.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter <= 200)
+                            if (totalRowCounter <= Helper.MaxXAxisCategories)
                             {
                                 categoryRaw = drCategory[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -611,9 +611,9 @@ namespace ValtaTo.PresentationLayer
                         rowCounterSeries = rowCounterSeries + 1;
                     }
 
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName);
                     }
                 }
                 #endregion
@@ -652,7 +652,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         #region Category Scan
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -686,7 +686,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drAnalyzed in dtAnalysed_Sorted.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter <= 200)
+                            if (totalRowCounter <= Helper.MaxXAxisCategories)
                             {
                                 categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -722,9 +722,9 @@ namespace ValtaTo.PresentationLayer
                     // category count.
                     clientDtoResponse.totalRows = dtAnalysed_Sorted.Rows.Count;
 
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName);
                     }
                 }
                 #endregion
@@ -906,7 +906,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         #region Category Scan
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName_xAxis].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -934,7 +934,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drAnalyzed in dtAnalysed_Sorted.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter <= 200)
+                            if (totalRowCounter <= Helper.MaxXAxisCategories)
                             {
                                 categoryRaw = drAnalyzed[categoryBinFieldName_xAxis].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -976,9 +976,9 @@ namespace ValtaTo.PresentationLayer
                     // totalRows counts only rows inside the active filter, not the whole result.
                     clientDtoResponse.totalRows = dtAnalysed_Sorted.Rows.Count;
 
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName_xAxis);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName_xAxis);
                     }
                 }
                 #endregion

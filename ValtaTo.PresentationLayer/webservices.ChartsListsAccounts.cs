@@ -379,7 +379,7 @@ namespace ValtaTo.PresentationLayer
 
 				foreach (DataRow dr in dtSort.Rows)
 				{
-					if (count > 200)
+					if (count > Helper.MaxXAxisCategories)
 					{
 						break;
 					}

@@ -67,7 +67,7 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drDistinct in dtDistinctCategoryValues.Rows)
                     {
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -107,7 +107,7 @@ namespace ValtaTo.PresentationLayer
                             foreach (DataRow drCategory in dtDistinctCategoryValues.Rows)
                             {
                                 //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                                if (totalRowCounter <= 200)
+                                if (totalRowCounter <= Helper.MaxXAxisCategories)
                                 {
                                     categoryRaw = drCategory[categoryBinFieldName].ToString();
                                     if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -145,9 +145,9 @@ namespace ValtaTo.PresentationLayer
                         }
                     }
 
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName);
                     }
                 }
                 #endregion
