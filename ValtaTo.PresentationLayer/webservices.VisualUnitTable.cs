@@ -23,7 +23,7 @@ namespace ValtaTo.PresentationLayer
 {
     public partial class webservices : System.Web.Services.WebService
     {
-        #region "Visible Units"
+        #region "Visual Units"
 
         /// <summary>
         /// Builds the HTML pivot table for one visual unit. The layout is picked by how many row
@@ -52,7 +52,7 @@ namespace ValtaTo.PresentationLayer
             DataTable dt = ds.Tables[0];
             // Every layout runs only when this count is positive. A result set with no rows gets
             // the "No data found" block instead.
-            int result = Helper.GetDataSetRowCount(ds);
+            int rowCount = Helper.GetDataSetRowCount(ds);
 
             Dictionary<string, double> grandValues = new Dictionary<string, double>();
             Dictionary<string, double> grandValuesForColumns = new Dictionary<string, double>();
@@ -63,7 +63,7 @@ namespace ValtaTo.PresentationLayer
             int totalRows = 0;
             int totalPages = 0;
 
-            if (result > 0)
+            if (rowCount > 0)
             {
                 // single data point ...
                 if ((vu.XAxisList.Count == 0) && (vu.YAxisList.Count == 0))
@@ -86,7 +86,7 @@ namespace ValtaTo.PresentationLayer
 
                     foreach (DTO_VisualUnitDetail m in vu.MeasureList)
                     {
-                        string tType = "-";
+                        string rubricLabel = "-";
                         string fieldValue = string.Format("{0} {1}", m.AggregateFunctionName, m.MetaData.FieldName);
                         List<DTO_RubricDetail> rubricDetails = new List<DTO_RubricDetail>();
                         // For user-specific requests the user's rubric is used, and it falls back
@@ -109,7 +109,7 @@ namespace ValtaTo.PresentationLayer
                         //----- only if inside an intelligent report...
                         if (clientDtoRequest.tempVisualUnitId == -1)
                         {
-                            tType = "-";
+                            rubricLabel = "-";
                             // Every rubric detail is tested and no loop exits early, so when
                             // ranges overlap the last matching detail sets the label. Above and
                             // Below are strict comparisons and Between includes both ends. With
@@ -121,19 +121,19 @@ namespace ValtaTo.PresentationLayer
                                     case Helper.RubricRangeType.Above:
                                         if (value > r.HighValue.Value)
                                         {
-                                            tType = r.RangeName;
+                                            rubricLabel = r.RangeName;
                                         }
                                         break;
                                     case Helper.RubricRangeType.Between:
                                         if ((value >= r.LowValue.Value) && (value <= r.HighValue.Value))
                                         {
-                                            tType = r.RangeName;
+                                            rubricLabel = r.RangeName;
                                         }
                                         break;
                                     case Helper.RubricRangeType.Below:
                                         if (value < r.LowValue.Value)
                                         {
-                                            tType = r.RangeName;
+                                            rubricLabel = r.RangeName;
                                         }
                                         break;
                                 }
@@ -250,7 +250,7 @@ namespace ValtaTo.PresentationLayer
 
                         sb.AppendFormat("<td id='td_ru_{0}' class='{1}' onclick=\"javascript:valtaToWorkspace.editVisualUnitRubric({2}, {3}, '{4}'); return false;\">{5}</td>",
                                                 cellId, clientDtoRequest.tempVisualUnitId == -1 ? "vu-svu-rubric" : "vu-svu-rubric-readonly",
-                                                vuId, j, cellId, tType);
+                                                vuId, j, cellId, rubricLabel);
 
                         sb.Append("</tr>");
 
@@ -1523,11 +1523,11 @@ namespace ValtaTo.PresentationLayer
                     totalPages = 1;
 
                     // first dimension data set ...
-                    DataTable drX1 = new DataView(drp).ToTable(true, new string[1] { y1BinFieldName });
+                    DataTable drY1 = new DataView(drp).ToTable(true, new string[1] { y1BinFieldName });
 
-                    // The distinct y1 list is named drX1 but holds y1 values. It is not sorted
-                    // again, so its order follows drp, which was sorted by y1 and then y2.
-                    if (drX1.Rows.Count == 1)
+                    // The distinct y1 list is not sorted again, so its order follows drp, which was
+                    // sorted by y1 and then y2.
+                    if (drY1.Rows.Count == 1)
                     {
                         grandTotal = false;
                     }
@@ -1539,7 +1539,7 @@ namespace ValtaTo.PresentationLayer
 
                     // do the column headings first ...
                     sb.Append("<tr class='vu-header-row'>");
-                    foreach (DataRow dr in drX1.Rows)
+                    foreach (DataRow dr in drY1.Rows)
                     {
                         y1Value = dr[y1BinFieldName].ToString();
                         if (string.IsNullOrEmpty(y1Value))
@@ -1562,7 +1562,7 @@ namespace ValtaTo.PresentationLayer
 
                     // show column names ...
                     sb.Append("<tr class='vu-header-row'>");
-                    foreach (DataRow dr in drX1.Rows)
+                    foreach (DataRow dr in drY1.Rows)
                     {
                         foreach (DataRow dr2 in drY2.Rows)
                         {
@@ -1592,7 +1592,7 @@ namespace ValtaTo.PresentationLayer
 
                     // show column names ...
                     sb.Append("<tr class='vu-header-row'>");
-                    foreach (DataRow dr in drX1.Rows)
+                    foreach (DataRow dr in drY1.Rows)
                     {
                         foreach (DataRow dr2 in drY2.Rows)
                         {
@@ -1630,7 +1630,7 @@ namespace ValtaTo.PresentationLayer
 
                     // column values as row headers
                     sb.Append("<tr class='vu-data-row'>");
-                    foreach (DataRow dr in drX1.Rows)
+                    foreach (DataRow dr in drY1.Rows)
                     {
                         y1Value = dr[y1BinFieldName].ToString();
 
