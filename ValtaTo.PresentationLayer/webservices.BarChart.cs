@@ -153,7 +153,7 @@ namespace ValtaTo.PresentationLayer
                     DataTable dtDistinctCategoryValues = SortDataTable(dvProjectView.ToTable(true, categoryBinFieldName_raw), string.Format("{0} {1}", categoryBinFieldName_raw, GetSortOrder(Helper.SortOrderViewType.Descending, vuDetailCategory)));
                     DataTable dtDistinctSideCategoryValues = SortDataTable(dvProjectView.ToTable(true, sideCategoryBinFieldName_raw), string.Format("{0} {1}", sideCategoryBinFieldName_raw, GetSortOrder(Helper.SortOrderViewType.Descending, vuDetailSideCategory)));
 
-                    bool shouldFlip = false;
+                    bool keepOrder = false;
                     // Orientation rule: when both dimensions are Date or Time, the one with more
                     // distinct values stays the category. A single Date or Time dimension always
                     // becomes the category. Otherwise the dimension with more distinct values
@@ -163,24 +163,23 @@ namespace ValtaTo.PresentationLayer
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                     }
                     else if (categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
                     {
-                        // shouldFlip true keeps XAxisList[0] as the category. Despite the name,
-                        // false is the case that swaps the axes.
-                        shouldFlip = true;
+                        // keepOrder true keeps XAxisList[0] as the category; false swaps the axes.
+                        keepOrder = true;
                     }
                     else if (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
                     {
-                        shouldFlip = false;
+                        keepOrder = false;
                     }
                     else
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                     }
 
@@ -192,15 +191,15 @@ namespace ValtaTo.PresentationLayer
                         IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == ValtaTo.Utilities.Helper.HLDataType.Number);
                         if (!Helper.IsNullOrEmpty(xAxisMeasures))
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                         else
                         {
-                            shouldFlip = false;
+                            keepOrder = false;
                         }
                     }
 
-                    if (shouldFlip)
+                    if (keepOrder)
                     {
                         vuDetailCategory = visualUnit.XAxisList[0];
                         vuDetailSideCategory = visualUnit.YAxisList[0];
@@ -407,28 +406,28 @@ namespace ValtaTo.PresentationLayer
                     DataTable dtDistinctCategoryValues = dvProjectView.ToTable(true, categoryBinFieldName);
                     DataTable dtDistinctSideCategoryValues = dvProjectView.ToTable(true, seriesBinFieldName);
 
-                    bool shouldFlip = false;
+                    bool keepOrder = false;
                     if ((categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time) &&
                         (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time))
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                     }
                     else if (categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
                     {
-                        shouldFlip = true;
+                        keepOrder = true;
                     }
                     else if (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
                     {
-                        shouldFlip = false;
+                        keepOrder = false;
                     }
                     else
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                     }
 
@@ -441,31 +440,31 @@ namespace ValtaTo.PresentationLayer
                         {
                             if (visualUnit.XAxisList[0].MetaDataId == chartSwitch.CategoryMetaDataId)
                             {
-                                shouldFlip = true;
+                                keepOrder = true;
                             }
                             else
                             {
-                                shouldFlip = false;
+                                keepOrder = false;
                             }
                         }
                         else
                         {
                             if (visualUnit.YAxisList[0].MetaDataId == chartSwitch.CategoryMetaDataId)
                             {
-                                shouldFlip = true;
+                                keepOrder = true;
                             }
                             else
                             {
-                                shouldFlip = false;
+                                keepOrder = false;
                             }
                         }
                     }
 
-                    // shouldFlip true keeps list order, so [0] is the category and [1] the series.
+                    // keepOrder true keeps list order, so [0] is the category and [1] the series.
                     // False swaps them.
                     if (visualUnit.XAxisList.Count == 2)
                     {
-                        if (shouldFlip)
+                        if (keepOrder)
                         {
                             vuDetailCategory = visualUnit.XAxisList[0];
                             vuDetailSideCategory = visualUnit.XAxisList[1];
@@ -478,7 +477,7 @@ namespace ValtaTo.PresentationLayer
                     }
                     else
                     {
-                        if (shouldFlip)
+                        if (keepOrder)
                         {
                             vuDetailCategory = visualUnit.YAxisList[0];
                             vuDetailSideCategory = visualUnit.YAxisList[1];
@@ -762,12 +761,12 @@ namespace ValtaTo.PresentationLayer
                     seriesDisplayValue = string.Empty;
 
                     //calc for: the category default and the resulting filter default. 
-                    bool shouldFlip = false;
+                    bool keepOrder = false;
                     // The dimension with more distinct values becomes the chart category, and the
                     // other becomes the filter. Ties keep the X axis dimension as the category.
                     if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSeriesValues.Rows.Count)
                     {
-                        shouldFlip = true;
+                        keepOrder = true;
                     }
                     //Request from the UI requested an explicit orientation
                     if (chartSwitch.CategoryMetaDataId != -1)
@@ -777,15 +776,15 @@ namespace ValtaTo.PresentationLayer
                         IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == ValtaTo.Utilities.Helper.HLDataType.Number);
                         if (!Helper.IsNullOrEmpty(xAxisMeasures))
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                         else
                         {
-                            shouldFlip = false;
+                            keepOrder = false;
                         }
                     }
 
-                    if (shouldFlip)
+                    if (keepOrder)
                     {
                         categoryPassThru = visualUnit.XAxisList[0];
                         seriesPassThru =  visualUnit.YAxisList[0];
