@@ -27,7 +27,7 @@ namespace ValtaTo.PresentationLayer
         /// chart variation type. It always returns true, and displayChart is set only when at least
         /// one data series was added.
         /// </summary>
-        protected bool RunVisualUnitChart_Bar(ClientDtoRequestObject.RunVisualUnitChart clientDtoRequest, ClientDtoResponseObject.RunVisualUnitChart clientDtoResponse, ValtaTo.DataTransferObjects.Response_RunVisualUnitWithId responseRunVisualUnit, ValtaTo.Utilities.Helper.ChartVariationType chartVariationType, DTO_ChartSwitch chartSwitch)
+        protected bool RunVisualUnitChart_Bar(ClientDtoRequestObject.RunVisualUnitChart clientDtoRequest, ClientDtoResponseObject.RunVisualUnitChart clientDtoResponse, Response_RunVisualUnitWithId responseRunVisualUnit, Helper.ChartVariationType chartVariationType, DTO_ChartSwitch chartSwitch)
         {
             DataSet dsVisualUnitData = responseRunVisualUnit.VisualUnitData;
             DTO_VisualUnit visualUnit = responseRunVisualUnit.VisualUnit;
@@ -40,12 +40,12 @@ namespace ValtaTo.PresentationLayer
                 DataTable dtAnalysed = dsVisualUnitData.Tables[0];
                 string fieldName, seriesName, seriesBinFieldName, categoryBinFieldName, categoryRawValue, seriesRawValue;
                 string categoryDisplayValue, seriesDisplayValue;
-                ValtaTo.Utilities.Helper.HLDataType categoryDataType, seriesDataType;
+                Helper.HLDataType categoryDataType, seriesDataType;
 
                 //Chart Unit 1: Single Category, Single Measure
                 //x: [category] , y: measure
                 #region Chart Type 0
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleMeasure)
+                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleMeasure)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     DTO_VisualUnitDetail vuDetailMeasure = visualUnit.MeasureList[0];
@@ -128,7 +128,7 @@ namespace ValtaTo.PresentationLayer
                 //side_x: [category2, filter]
                 //y: measure
                 #region Chart Type 1
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleMeasureSingleSideCategory_Filtered)
+                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleMeasureSingleSideCategory_Filtered)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = visualUnit.XAxisList[0];
                     DTO_VisualUnitDetail vuDetailSideCategory = visualUnit.YAxisList[0];
@@ -158,20 +158,20 @@ namespace ValtaTo.PresentationLayer
                     // distinct values stays the category. A single Date or Time dimension always
                     // becomes the category. Otherwise the dimension with more distinct values
                     // wins, and ties keep the X axis dimension as the category.
-                    if ((categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time) &&
-                        (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time))
+                    if ((categoryDataType == Helper.HLDataType.Date || categoryDataType == Helper.HLDataType.Time) &&
+                        (seriesDataType == Helper.HLDataType.Date || seriesDataType == Helper.HLDataType.Time))
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
                             keepOrder = true;
                         }
                     }
-                    else if (categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
+                    else if (categoryDataType == Helper.HLDataType.Date || categoryDataType == Helper.HLDataType.Time)
                     {
                         // keepOrder true keeps XAxisList[0] as the category; false swaps the axes.
                         keepOrder = true;
                     }
-                    else if (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
+                    else if (seriesDataType == Helper.HLDataType.Date || seriesDataType == Helper.HLDataType.Time)
                     {
                         keepOrder = false;
                     }
@@ -188,7 +188,7 @@ namespace ValtaTo.PresentationLayer
                     // field. The requested id itself is not compared here.
                     if (chartSwitch.CategoryMetaDataId != -1)
                     {
-                        IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == ValtaTo.Utilities.Helper.HLDataType.Number);
+                        IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == Helper.HLDataType.Number);
                         if (!Helper.IsNullOrEmpty(xAxisMeasures))
                         {
                             keepOrder = true;
@@ -363,7 +363,7 @@ namespace ValtaTo.PresentationLayer
                 //x: [category1, category2]
                 //y: measure
                 #region Chart Type 2
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.TwoCategorySingleMeasure)
+                if (chartVariationType == Helper.ChartVariationType.TwoCategorySingleMeasure)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     DTO_VisualUnitDetail vuDetailSideCategory = null;
@@ -407,19 +407,19 @@ namespace ValtaTo.PresentationLayer
                     DataTable dtDistinctSideCategoryValues = dvProjectView.ToTable(true, seriesBinFieldName);
 
                     bool keepOrder = false;
-                    if ((categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time) &&
-                        (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time))
+                    if ((categoryDataType == Helper.HLDataType.Date || categoryDataType == Helper.HLDataType.Time) &&
+                        (seriesDataType == Helper.HLDataType.Date || seriesDataType == Helper.HLDataType.Time))
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
                             keepOrder = true;
                         }
                     }
-                    else if (categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
+                    else if (categoryDataType == Helper.HLDataType.Date || categoryDataType == Helper.HLDataType.Time)
                     {
                         keepOrder = true;
                     }
-                    else if (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
+                    else if (seriesDataType == Helper.HLDataType.Date || seriesDataType == Helper.HLDataType.Time)
                     {
                         keepOrder = false;
                     }
@@ -621,10 +621,10 @@ namespace ValtaTo.PresentationLayer
                 //x: [category]
                 //y: measure1, measure2, measure3, ...
                 #region Chart Types 6, 8, 10, 12
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategoryMultipleMeasures_UseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategoryMultipleMeasures_DoNotUseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_UseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_DoNotUseCursor)
+                if (chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_UseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_DoNotUseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_UseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_DoNotUseCursor)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     categoryBinFieldName = string.Empty;
@@ -733,10 +733,10 @@ namespace ValtaTo.PresentationLayer
                 //side_x: [filter]
                 //y: measure1, measure2, measure3, ...
                 #region Chart Types 7, 9, 11, 13
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_UseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_DoNotUseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_UseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_DoNotUseCursor)
+                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_UseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_DoNotUseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_UseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_DoNotUseCursor)
                 {
                     string seriesRawValueSelected = string.Empty;
                     seriesRawValue = string.Empty;
@@ -773,7 +773,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         // An explicit switch keeps the X axis as the category only when it holds a
                         // Number field. Otherwise the Y axis becomes the category.
-                        IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == ValtaTo.Utilities.Helper.HLDataType.Number);
+                        IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == Helper.HLDataType.Number);
                         if (!Helper.IsNullOrEmpty(xAxisMeasures))
                         {
                             keepOrder = true;
