@@ -27,7 +27,7 @@ namespace ValtaTo.PresentationLayer
         /// chart variation type. It always returns true, and displayChart is set only when at least
         /// one data series was added.
         /// </summary>
-        protected bool RunVisualUnitChart_Bar(ClientDtoRequestObject.RunVisualUnitChart clientDtoRequest, ClientDtoResponseObject.RunVisualUnitChart clientDtoResponse, ValtaTo.DataTransferObjects.Response_RunVisualUnitWithId responseRunVisualUnit, ValtaTo.Utilities.Helper.ChartVariationType chartVariationType, DTO_ChartSwitch chartSwitch)
+        protected bool RunVisualUnitChart_Bar(ClientDtoRequestObject.RunVisualUnitChart clientDtoRequest, ClientDtoResponseObject.RunVisualUnitChart clientDtoResponse, Response_RunVisualUnitWithId responseRunVisualUnit, Helper.ChartVariationType chartVariationType, DTO_ChartSwitch chartSwitch)
         {
             DataSet dsVisualUnitData = responseRunVisualUnit.VisualUnitData;
             DTO_VisualUnit visualUnit = responseRunVisualUnit.VisualUnit;
@@ -40,12 +40,12 @@ namespace ValtaTo.PresentationLayer
                 DataTable dtAnalysed = dsVisualUnitData.Tables[0];
                 string fieldName, seriesName, seriesBinFieldName, categoryBinFieldName, categoryRawValue, seriesRawValue;
                 string categoryDisplayValue, seriesDisplayValue;
-                ValtaTo.Utilities.Helper.HLDataType categoryDataType, seriesDataType;
+                Helper.HLDataType categoryDataType, seriesDataType;
 
                 //Chart Unit 1: Single Category, Single Measure
                 //x: [category] , y: measure
                 #region Chart Type 0
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleMeasure)
+                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleMeasure)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     DTO_VisualUnitDetail vuDetailMeasure = visualUnit.MeasureList[0];
@@ -79,7 +79,7 @@ namespace ValtaTo.PresentationLayer
                         // rows go to the chart. The category list, the data points and the
                         // drill-through list all stop at the same row, so they stay the same
                         // length.
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -128,7 +128,7 @@ namespace ValtaTo.PresentationLayer
                 //side_x: [category2, filter]
                 //y: measure
                 #region Chart Type 1
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleMeasureSingleSideCategory_Filtered)
+                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleMeasureSingleSideCategory_Filtered)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = visualUnit.XAxisList[0];
                     DTO_VisualUnitDetail vuDetailSideCategory = visualUnit.YAxisList[0];
@@ -153,34 +153,33 @@ namespace ValtaTo.PresentationLayer
                     DataTable dtDistinctCategoryValues = SortDataTable(dvProjectView.ToTable(true, categoryBinFieldName_raw), string.Format("{0} {1}", categoryBinFieldName_raw, GetSortOrder(Helper.SortOrderViewType.Descending, vuDetailCategory)));
                     DataTable dtDistinctSideCategoryValues = SortDataTable(dvProjectView.ToTable(true, sideCategoryBinFieldName_raw), string.Format("{0} {1}", sideCategoryBinFieldName_raw, GetSortOrder(Helper.SortOrderViewType.Descending, vuDetailSideCategory)));
 
-                    bool shouldFlip = false;
+                    bool keepOrder = false;
                     // Orientation rule: when both dimensions are Date or Time, the one with more
                     // distinct values stays the category. A single Date or Time dimension always
                     // becomes the category. Otherwise the dimension with more distinct values
                     // wins, and ties keep the X axis dimension as the category.
-                    if ((categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time) &&
-                        (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time))
+                    if ((categoryDataType == Helper.HLDataType.Date || categoryDataType == Helper.HLDataType.Time) &&
+                        (seriesDataType == Helper.HLDataType.Date || seriesDataType == Helper.HLDataType.Time))
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                     }
-                    else if (categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
+                    else if (categoryDataType == Helper.HLDataType.Date || categoryDataType == Helper.HLDataType.Time)
                     {
-                        // shouldFlip true keeps XAxisList[0] as the category. Despite the name,
-                        // false is the case that swaps the axes.
-                        shouldFlip = true;
+                        // keepOrder true keeps XAxisList[0] as the category; false swaps the axes.
+                        keepOrder = true;
                     }
-                    else if (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
+                    else if (seriesDataType == Helper.HLDataType.Date || seriesDataType == Helper.HLDataType.Time)
                     {
-                        shouldFlip = false;
+                        keepOrder = false;
                     }
                     else
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                     }
 
@@ -189,18 +188,18 @@ namespace ValtaTo.PresentationLayer
                     // field. The requested id itself is not compared here.
                     if (chartSwitch.CategoryMetaDataId != -1)
                     {
-                        IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == ValtaTo.Utilities.Helper.HLDataType.Number);
+                        IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == Helper.HLDataType.Number);
                         if (!Helper.IsNullOrEmpty(xAxisMeasures))
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                         else
                         {
-                            shouldFlip = false;
+                            keepOrder = false;
                         }
                     }
 
-                    if (shouldFlip)
+                    if (keepOrder)
                     {
                         vuDetailCategory = visualUnit.XAxisList[0];
                         vuDetailSideCategory = visualUnit.YAxisList[0];
@@ -245,7 +244,7 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drDistinct in dtDistinctCategoryValues.Rows)
                     {
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -279,7 +278,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drCategory in dtDistinctCategoryValues.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter <= 200)
+                            if (totalRowCounter <= Helper.MaxXAxisCategories)
                             {
                                 categoryRaw = drCategory[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -353,9 +352,9 @@ namespace ValtaTo.PresentationLayer
 
                     // Unlike the single-category branch, the shown count is fixed at 200 in the
                     // message, the most categories emitted.
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName);
                     }
                 }
                 #endregion
@@ -364,7 +363,7 @@ namespace ValtaTo.PresentationLayer
                 //x: [category1, category2]
                 //y: measure
                 #region Chart Type 2
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.TwoCategorySingleMeasure)
+                if (chartVariationType == Helper.ChartVariationType.TwoCategorySingleMeasure)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     DTO_VisualUnitDetail vuDetailSideCategory = null;
@@ -407,28 +406,28 @@ namespace ValtaTo.PresentationLayer
                     DataTable dtDistinctCategoryValues = dvProjectView.ToTable(true, categoryBinFieldName);
                     DataTable dtDistinctSideCategoryValues = dvProjectView.ToTable(true, seriesBinFieldName);
 
-                    bool shouldFlip = false;
-                    if ((categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time) &&
-                        (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time))
+                    bool keepOrder = false;
+                    if ((categoryDataType == Helper.HLDataType.Date || categoryDataType == Helper.HLDataType.Time) &&
+                        (seriesDataType == Helper.HLDataType.Date || seriesDataType == Helper.HLDataType.Time))
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                     }
-                    else if (categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Date || categoryDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
+                    else if (categoryDataType == Helper.HLDataType.Date || categoryDataType == Helper.HLDataType.Time)
                     {
-                        shouldFlip = true;
+                        keepOrder = true;
                     }
-                    else if (seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Date || seriesDataType == ValtaTo.Utilities.Helper.HLDataType.Time)
+                    else if (seriesDataType == Helper.HLDataType.Date || seriesDataType == Helper.HLDataType.Time)
                     {
-                        shouldFlip = false;
+                        keepOrder = false;
                     }
                     else
                     {
                         if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSideCategoryValues.Rows.Count)
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                     }
 
@@ -441,31 +440,31 @@ namespace ValtaTo.PresentationLayer
                         {
                             if (visualUnit.XAxisList[0].MetaDataId == chartSwitch.CategoryMetaDataId)
                             {
-                                shouldFlip = true;
+                                keepOrder = true;
                             }
                             else
                             {
-                                shouldFlip = false;
+                                keepOrder = false;
                             }
                         }
                         else
                         {
                             if (visualUnit.YAxisList[0].MetaDataId == chartSwitch.CategoryMetaDataId)
                             {
-                                shouldFlip = true;
+                                keepOrder = true;
                             }
                             else
                             {
-                                shouldFlip = false;
+                                keepOrder = false;
                             }
                         }
                     }
 
-                    // shouldFlip true keeps list order, so [0] is the category and [1] the series.
+                    // keepOrder true keeps list order, so [0] is the category and [1] the series.
                     // False swaps them.
                     if (visualUnit.XAxisList.Count == 2)
                     {
-                        if (shouldFlip)
+                        if (keepOrder)
                         {
                             vuDetailCategory = visualUnit.XAxisList[0];
                             vuDetailSideCategory = visualUnit.XAxisList[1];
@@ -478,7 +477,7 @@ namespace ValtaTo.PresentationLayer
                     }
                     else
                     {
-                        if (shouldFlip)
+                        if (keepOrder)
                         {
                             vuDetailCategory = visualUnit.YAxisList[0];
                             vuDetailSideCategory = visualUnit.YAxisList[1];
@@ -519,7 +518,7 @@ namespace ValtaTo.PresentationLayer
                     foreach (DataRow drDistinct in dtDistinctCategoryValues.Rows)
                     {
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -550,7 +549,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drCategory in dtDistinctCategoryValues.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter <= 200)
+                            if (totalRowCounter <= Helper.MaxXAxisCategories)
                             {
                                 categoryRaw = drCategory[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -611,9 +610,9 @@ namespace ValtaTo.PresentationLayer
                         rowCounterSeries = rowCounterSeries + 1;
                     }
 
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName);
                     }
                 }
                 #endregion
@@ -622,10 +621,10 @@ namespace ValtaTo.PresentationLayer
                 //x: [category]
                 //y: measure1, measure2, measure3, ...
                 #region Chart Types 6, 8, 10, 12
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategoryMultipleMeasures_UseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategoryMultipleMeasures_DoNotUseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_UseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_DoNotUseCursor)
+                if (chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_UseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_DoNotUseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_UseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_DoNotUseCursor)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     categoryBinFieldName = string.Empty;
@@ -652,7 +651,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         #region Category Scan
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -686,7 +685,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drAnalyzed in dtAnalysed_Sorted.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter <= 200)
+                            if (totalRowCounter <= Helper.MaxXAxisCategories)
                             {
                                 categoryRaw = drAnalyzed[categoryBinFieldName].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -722,9 +721,9 @@ namespace ValtaTo.PresentationLayer
                     // category count.
                     clientDtoResponse.totalRows = dtAnalysed_Sorted.Rows.Count;
 
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName);
                     }
                 }
                 #endregion
@@ -734,10 +733,10 @@ namespace ValtaTo.PresentationLayer
                 //side_x: [filter]
                 //y: measure1, measure2, measure3, ...
                 #region Chart Types 7, 9, 11, 13
-                if (chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_UseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_DoNotUseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_UseCursor ||
-                    chartVariationType == ValtaTo.Utilities.Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_DoNotUseCursor)
+                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_UseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_DoNotUseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_UseCursor ||
+                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_DoNotUseCursor)
                 {
                     string seriesRawValueSelected = string.Empty;
                     seriesRawValue = string.Empty;
@@ -762,30 +761,30 @@ namespace ValtaTo.PresentationLayer
                     seriesDisplayValue = string.Empty;
 
                     //calc for: the category default and the resulting filter default. 
-                    bool shouldFlip = false;
+                    bool keepOrder = false;
                     // The dimension with more distinct values becomes the chart category, and the
                     // other becomes the filter. Ties keep the X axis dimension as the category.
                     if (dtDistinctCategoryValues.Rows.Count >= dtDistinctSeriesValues.Rows.Count)
                     {
-                        shouldFlip = true;
+                        keepOrder = true;
                     }
                     //Request from the UI requested an explicit orientation
                     if (chartSwitch.CategoryMetaDataId != -1)
                     {
                         // An explicit switch keeps the X axis as the category only when it holds a
                         // Number field. Otherwise the Y axis becomes the category.
-                        IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == ValtaTo.Utilities.Helper.HLDataType.Number);
+                        IEnumerable<DTO_VisualUnitDetail> xAxisMeasures = visualUnit.XAxisList.Where(x => x.MetaData.DataType == Helper.HLDataType.Number);
                         if (!Helper.IsNullOrEmpty(xAxisMeasures))
                         {
-                            shouldFlip = true;
+                            keepOrder = true;
                         }
                         else
                         {
-                            shouldFlip = false;
+                            keepOrder = false;
                         }
                     }
 
-                    if (shouldFlip)
+                    if (keepOrder)
                     {
                         categoryPassThru = visualUnit.XAxisList[0];
                         seriesPassThru =  visualUnit.YAxisList[0];
@@ -906,7 +905,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         #region Category Scan
                         //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                        if (totalRowCounter <= 200)
+                        if (totalRowCounter <= Helper.MaxXAxisCategories)
                         {
                             categoryRaw = drDistinct[categoryBinFieldName_xAxis].ToString();
                             if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -934,7 +933,7 @@ namespace ValtaTo.PresentationLayer
                         foreach (DataRow drAnalyzed in dtAnalysed_Sorted.Rows)
                         {
                             //For charts, we must limit total columns shown to avoid Row Poisition Metric mismatch
-                            if (totalRowCounter <= 200)
+                            if (totalRowCounter <= Helper.MaxXAxisCategories)
                             {
                                 categoryRaw = drAnalyzed[categoryBinFieldName_xAxis].ToString();
                                 if (string.IsNullOrEmpty(categoryRaw)) categoryRaw = "(unknown)";
@@ -976,9 +975,9 @@ namespace ValtaTo.PresentationLayer
                     // totalRows counts only rows inside the active filter, not the whole result.
                     clientDtoResponse.totalRows = dtAnalysed_Sorted.Rows.Count;
 
-                    if (clientDtoResponse.totalRows > 200)
+                    if (clientDtoResponse.totalRows > Helper.MaxXAxisCategories)
                     {
-                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", 200, clientDtoResponse.totalRows, categoryBinFieldName_xAxis);
+                        clientDtoResponse.maxCategoriesMessage = string.Format("Only first {0} of {1} <strong>{2}</strong> values are displayed.", Helper.MaxXAxisCategories, clientDtoResponse.totalRows, categoryBinFieldName_xAxis);
                     }
                 }
                 #endregion
