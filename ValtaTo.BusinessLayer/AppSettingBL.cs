@@ -13,7 +13,7 @@ namespace ValtaTo.BusinessLayer
     public class AppSettingBL
     {
         /// <summary>
-        /// The value of the named setting. An unknown name leaves the status at Fail and the value
+        /// The value of the named setting. An unknown name leaves the status at Failure and the value
         /// null.
         /// </summary>
         public Response_GetAppSetting GetAppSetting(Request_GetAppSetting request)

@@ -86,14 +86,14 @@ namespace ValtaTo.BusinessLayer
                 //The filename must not have any "path" related information
                 request.OriginalFileName = Path.GetFileName(request.OriginalFileName);
 
-                // The temp folder is where the file must already sit, and a Fail status from the
+                // The temp folder is where the file must already sit, and a Failure status from the
                 // setting lookup stops the upload.
                 AppSettingBL appSettingBL = new AppSettingBL();
                 Request_GetAppSetting requestGetAppSetting = new Request_GetAppSetting();
                 requestGetAppSetting.Name = "TempFolder";
                 Response_GetAppSetting responseGetAppSetting = appSettingBL.GetAppSetting(requestGetAppSetting);
 
-                if (responseGetAppSetting.Status.OperationStatus == MessageStatus.StatusType.Fail)
+                if (responseGetAppSetting.Status.OperationStatus == MessageStatus.StatusType.Failure)
                 {
                     return response;
                 }
@@ -103,7 +103,7 @@ namespace ValtaTo.BusinessLayer
                 requestGetListener.ListenerId = request.ListenerId;
                 Response_GetListener responseGetListener = listenerBL.GetListener(requestGetListener, userContext);
 
-                if (responseGetListener.Status.OperationStatus == MessageStatus.StatusType.Fail)
+                if (responseGetListener.Status.OperationStatus == MessageStatus.StatusType.Failure)
                 {
                     return response;
                 }
@@ -242,7 +242,7 @@ namespace ValtaTo.BusinessLayer
                 requestGetListener.ListenerId = request.ListenerId;
                 Response_GetListener responseGetListener = listenerBL.GetListener(requestGetListener, userContext);
 
-                if (responseGetListener.Status.OperationStatus == MessageStatus.StatusType.Fail)
+                if (responseGetListener.Status.OperationStatus == MessageStatus.StatusType.Failure)
                 {
                     return response;
                 }

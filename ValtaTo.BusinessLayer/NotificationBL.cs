@@ -51,7 +51,7 @@ namespace ValtaTo.BusinessLayer
 
                 response.NotificationCount = notificationObj.GetNewNotificationCount(signedInUserId);
 
-                response.Status.OperationStatus = MessageStatus.StatusType.SUCCESS;
+                response.Status.OperationStatus = MessageStatus.StatusType.Success;
             }
             catch (Exception ex)
             {
@@ -239,7 +239,7 @@ namespace ValtaTo.BusinessLayer
                 {
                     response.NotificationMessages = notificationData;    
 
-                    response.Status.OperationStatus = MessageStatus.StatusType.SUCCESS;
+                    response.Status.OperationStatus = MessageStatus.StatusType.Success;
                 }
             }
             catch (Exception ex)

@@ -588,7 +588,7 @@ namespace ValtaTo.BusinessLayer
 
         /// <summary>
         /// Validates the new password (keys Password, ReenterPassword) and stores it, salted and
-        /// hashed, for the one user in the data set; no user leaves the status at Fail.
+        /// hashed, for the one user in the data set; no user leaves the status at Failure.
         /// </summary>
         private void ChangePassword(DataSet user, string password, string reenterPassword, ServiceResponse response)
         {
@@ -733,7 +733,7 @@ namespace ValtaTo.BusinessLayer
             {
                 MetaDataBL metaDataBL = new MetaDataBL();
                 Response_GetMetaDataUserAttributesList responseFields = metaDataBL.GetMetaDataUserAttributesList(new Request_GetMetaDataUserAttributesList());
-                if (responseFields.Status.OperationStatus == MessageStatus.StatusType.Fail)
+                if (responseFields.Status.OperationStatus == MessageStatus.StatusType.Failure)
                 {
                     return response;
                 }

@@ -2,23 +2,14 @@ namespace ValtaTo.DataTransferObjects
 {
     /// <summary>
     /// Outcome of a service call: the status, one operation message and the messages by field.
-    /// A new status is Fail until a call sets it.
+    /// A new status is Failure until a call sets it.
     /// </summary>
     public class MessageStatus
     {
-        /// <summary>
-        /// Each spelling names one of two values: the failure names are all Fail and the success
-        /// names are all Success.
-        /// </summary>
         public enum StatusType
         {
-            Fail = 0,
-            Failure = Fail,
-            Error = Fail,
+            Failure = 0,
             Success = 1,
-            SUCCESS = Success,
-            success = Success,
-            Ok = Success,
         }
 
         public StatusType OperationStatus { get; set; }
@@ -27,7 +18,7 @@ namespace ValtaTo.DataTransferObjects
 
         public MessageStatus()
         {
-            OperationStatus = StatusType.Fail;
+            OperationStatus = StatusType.Failure;
             OperationResult = new MessageResult();
             MessageResults = new MessageResults();
         }

@@ -61,7 +61,7 @@ namespace ValtaTo.PresentationLayer
                 Response_ContactSupport response = client.ContactSupport(request);
                 // Any status other than Error is treated as success and swaps the form for the
                 // success panel.
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Error)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Failure)
                 {
                     this.StatusMessage.Visible = true;
                     this.StatusMessage.Text = "Sorry, operation failed. Please correct the errors below and try again.";

@@ -69,7 +69,7 @@ namespace ValtaTo.PresentationLayer
             Response_GetInvitees responseGetInvitees = serviceClient.GetInvitees(requestGetInvitees);
 
             // Check the response
-            if (responseGetInvitees.Status.OperationStatus == MessageStatus.StatusType.success)
+            if (responseGetInvitees.Status.OperationStatus == MessageStatus.StatusType.Success)
             {
                 // Build the rows
                 if (responseGetInvitees.Invitees.Count > 0)
@@ -167,7 +167,7 @@ namespace ValtaTo.PresentationLayer
                 Response_SendInvite responseSendEmail = serviceClient.SendInvite(requestSendEmail);
 
                 // Handle response
-                if (responseSendEmail.Status.OperationStatus == MessageStatus.StatusType.success)
+                if (responseSendEmail.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     // Success
                     clientDtoResponse.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;

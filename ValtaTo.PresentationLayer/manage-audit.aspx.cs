@@ -44,7 +44,7 @@ namespace ValtaTo.PresentationLayer
 
                 Request_GetAllUsers requestGetAllUsers = new Request_GetAllUsers();
                 Response_GetAllUsers responseGetAllUsers = serviceClient.GetAllUsers(requestGetAllUsers);
-                if (responseGetAllUsers.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (responseGetAllUsers.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     DataSet users = responseGetAllUsers.Users;
                     users.Tables[0].Columns.Add(
@@ -90,7 +90,7 @@ namespace ValtaTo.PresentationLayer
                 requestGetAuditData.PageNumber = clientDtoRequest.pageNumber;
                 requestGetAuditData.PageSize = clientDtoRequest.pageSize;
                 Response_GetAuditData responseGetAuditData = serviceClient.GetAuditData(requestGetAuditData);
-                if (responseGetAuditData.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (responseGetAuditData.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     DataSet auditData = responseGetAuditData.AuditData;
                     auditDataAsHtml.Append("<table id='table_audit' class='admin-table audit-table'>");

@@ -444,7 +444,7 @@ namespace ValtaTo.PresentationLayer
 				client.AssertContext();
 
 				Response_GetMetaDataMeasureList response = client.GetMetaDataMeasureList(new Request_GetMetaDataMeasureList());
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.measureList = response.MetaDataList;
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -469,7 +469,7 @@ namespace ValtaTo.PresentationLayer
 				client.AssertContext();
 
 				Response_GetMetaDataDimensionList response = client.GetMetaDataDimensionList(new Request_GetMetaDataDimensionList());
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.dimensionList = response.MetaDataList;
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -494,7 +494,7 @@ namespace ValtaTo.PresentationLayer
 				client.AssertContext();
 
 				Response_GetMetaDataFilterableList response = client.GetMetaDataFilterableList(new Request_GetMetaDataFilterableList());
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.filterableList = response.MetaDataList;
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -522,7 +522,7 @@ namespace ValtaTo.PresentationLayer
 				request.DataType = Helper.EnumParse<Helper.HLDataType>(clientDtoRequest.hlDataType);
 
 				Response_GetMetaDataAggregateList response = client.GetMetaDataAggregateList(request);
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.aggregateList = response.AggregateList;
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -550,7 +550,7 @@ namespace ValtaTo.PresentationLayer
 				request.MetaDataId = clientDtoRequest.metaDataId;
 
 				Response_GetMetaDataBinList response = client.GetMetaDataBinList(request);
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.binList = response.BinList;
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -579,7 +579,7 @@ namespace ValtaTo.PresentationLayer
 				request.FilterValueText = clientDtoRequest.filterValueText;
 
 				Response_GetMetaDataValueList response = client.GetMetaDataValueList(request);
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					// The service returns every matching value, so the total is the list's count
 					responseData.totalValuesCount = response.ValueList.Count;
@@ -610,7 +610,7 @@ namespace ValtaTo.PresentationLayer
 				request.FilterValues = clientDtoRequest.filterValues;
 
 				Response_GetFilterSearchListMetaDataValue response = client.GetFilterSearchListMetaDataValue(request);
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.metaDataValues = response.ValueList;
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -638,7 +638,7 @@ namespace ValtaTo.PresentationLayer
 				request.FindText = clientDtoRequest.findText;
 
 				Response_GetProviders response = client.GetProviders(request);
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					// The service returns every match, so the total is the list's count
 					responseData.totalProvidersCount = response.Providers.Count;
@@ -671,7 +671,7 @@ namespace ValtaTo.PresentationLayer
 				request.UserStatus = clientDtoRequest.userStatus;
 
 				Response_GetUsers_UserStatus response = client.GetUsers_UserStatus(request);
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					StringBuilder sbResult = new StringBuilder();
 
@@ -764,7 +764,7 @@ namespace ValtaTo.PresentationLayer
 				request.Attributes = clientDtoRequest.attributes == null ? null : clientDtoRequest.attributes.ToDictionary(a => a.metaDataId, a => a.metaDataValueIds);
 
 				responseData.status = client.EditUser(request).Status;
-				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
 				}
@@ -791,7 +791,7 @@ namespace ValtaTo.PresentationLayer
 				request.UserId = clientDtoRequest.userId;
 
 				responseData.status = client.RejectUser(request).Status;
-				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
 				}
@@ -818,7 +818,7 @@ namespace ValtaTo.PresentationLayer
 				request.UserId = clientDtoRequest.userId;
 
 				responseData.status = client.DeleteUser(request).Status;
-				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
 				}
@@ -851,7 +851,7 @@ namespace ValtaTo.PresentationLayer
 				request.ReenterPassword = clientDtoRequest.reenterPassword;
 
 				responseData.status = client.ChangeUserPassword(request).Status;
-				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
 				}
@@ -875,7 +875,7 @@ namespace ValtaTo.PresentationLayer
 				client.AssertContext();
 
 				Response_GetUserRoles response = client.GetUserRoles(new Request_GetUserRoles());
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.userRolesData = response.UserRoles.Tables[0];
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -900,7 +900,7 @@ namespace ValtaTo.PresentationLayer
 				client.AssertContext();
 
 				Response_GetUserGroups response = client.GetUserGroups(new Request_GetUserGroups());
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.userGroupsData = response.UserGroups.Tables[0];
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -925,7 +925,7 @@ namespace ValtaTo.PresentationLayer
 				client.AssertContext();
 
 				Response_GetUserAttributes response = client.GetUser_Attributes(new Request_GetUserAttributes());
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.userAttributesFieldList = response.UserAttributesFieldList;
 					responseData.userAttributesValueList = response.UserAttributesValueList;
@@ -958,7 +958,7 @@ namespace ValtaTo.PresentationLayer
 				request.UserId = clientDtoRequest.UserId;
 
 				Response_GetUserAttributes response = client.GetUser_Attributes(request);
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.userSavedAttributes = response.UserSavedAttributes;
 					if (response.ProviderId != -1)
@@ -998,7 +998,7 @@ namespace ValtaTo.PresentationLayer
 				request.EmailListenerActivity = clientDtoRequest.emailListenerActivity;
 
 				responseData.status = client.ChangeSettingsEmailNotifications(request).Status;
-				if (responseData.status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (responseData.status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
 				}
@@ -1022,7 +1022,7 @@ namespace ValtaTo.PresentationLayer
 				client.AssertContext();
 
 				Response_GetNotifications response = client.GetNotifications(new Request_GetNotifications());
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					responseData.notificationMessages = response.NotificationMessages;
 					responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -1053,7 +1053,7 @@ namespace ValtaTo.PresentationLayer
 				request.RoleId = clientDtoRequest.roleId;
 
 				Response_GetRoleDashBoards_Details response = client.GetRoleDashBoards_Details(request);
-				if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+				if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
 				{
 					StringBuilder sbResult = new StringBuilder();
 

@@ -33,7 +33,7 @@ namespace ValtaTo.PresentationLayer
 
         /// <summary>
         /// Returns the first table of the user's visual unit settings for one dashboard. If the
-        /// status is not Ok, or on any exception, the default response is serialized without a
+        /// status is not Success, or on any exception, the default response is serialized without a
         /// success code.
         /// </summary>
         [WebMethod]
@@ -50,7 +50,7 @@ namespace ValtaTo.PresentationLayer
 
                 Response_GetUserVisualUnitsInfo response = client.GetUserVisualUnitsInfo(request);
 
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.userVisualUnitsInfo = response.UserVisualUnit.Tables[0];
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -87,7 +87,7 @@ namespace ValtaTo.PresentationLayer
 
                 Response_GetDashBoardVisualUnits response = client.GetDashBoardVisualUnits(request);
 
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.visualUnitsInfo = response.DashBoardVUs.Tables[0];
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -120,7 +120,7 @@ namespace ValtaTo.PresentationLayer
 
                 Response_SetUserVisualUnit_Collapsed response = client.SetUserVisualUnit_Collapsed(request);
 
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     // The updated unit settings are returned so the client can refresh that unit's
                     // state.
@@ -157,7 +157,7 @@ namespace ValtaTo.PresentationLayer
 
                 Response_GetDashBoardNotes response = client.GetDashBoardNotes(request);
 
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     // This is the current user
                     int userId = response.UserId;
@@ -268,7 +268,7 @@ namespace ValtaTo.PresentationLayer
 
                 Response_AddNewDashBoardNote response = client.AddNewDashBoardNote(request);
 
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     // id takes on the role of noteId for DELETING it if that's the case
                     string noteId = Helper.ConvertToString(response.DashBoardNoteId);
@@ -282,7 +282,7 @@ namespace ValtaTo.PresentationLayer
                     // method still reports success.
                     requestUserData.OtherUserId = client.SignedInUserContext.SignedInUserId;
                     Response_GetUserData responseUserData = client.GetUser(requestUserData);
-                    if (responseUserData.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                    if (responseUserData.Status.OperationStatus == MessageStatus.StatusType.Success)
                     {
                         userName = responseUserData.UserObject.FirstName + " " + responseUserData.UserObject.LastName;
                     }
@@ -317,7 +317,7 @@ namespace ValtaTo.PresentationLayer
                 }
                 else
                 {
-                    // On a non-Ok status, the service's status object is passed back so the client
+                    // On a non-Success status, the service's status object is passed back so the client
                     // can show why the add failed. A thrown exception instead leaves both status
                     // and statusCode at their defaults.
                     responseData.status = response.Status;
@@ -332,7 +332,7 @@ namespace ValtaTo.PresentationLayer
         }
 
         /// <summary>
-        /// Reports success only when the service returns Ok. The client must remove the row itself
+        /// Reports success only when the service returns Success. The client must remove the row itself
         /// after a successful response.
         /// </summary>
         [WebMethod]
@@ -350,7 +350,7 @@ namespace ValtaTo.PresentationLayer
 
                 Response_DeleteDashBoardNote response = client.DeleteDashBoardNote(request);
 
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -393,7 +393,7 @@ namespace ValtaTo.PresentationLayer
                 int UserId = -1;
                 // If the user lookup fails, the dictionary stays empty and every unit's author
                 // falls back to "- unknown -". The unit list itself is still returned.
-                if (responseAllUsers.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (responseAllUsers.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     foreach (DataRow row in Helper.GetDataSetRows(responseAllUsers.Users))
                     {
@@ -409,7 +409,7 @@ namespace ValtaTo.PresentationLayer
                 int VisualUnitId;
                 ClientDto.BriefVisualUnitInfo VUInfo;
 
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     foreach (DataRow row in Helper.GetDataSetRows(response.VisualUnits))
                     {
@@ -504,7 +504,7 @@ namespace ValtaTo.PresentationLayer
                 {
                     Request_GetAllDashBoards request = new Request_GetAllDashBoards();
                     Response_GetAllDashBoards response = client.GetAllDashBoards(request);
-                    if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                    if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                     {
                         responseData.currentDashBoardId = currentDashBoardId;
                         responseData.userDashBoards = response.DashBoards.Tables[0];
@@ -515,7 +515,7 @@ namespace ValtaTo.PresentationLayer
                 {
                     Request_GetUserDashBoards request = new Request_GetUserDashBoards();
                     Response_GetUserDashBoards response = client.GetUserDashBoards(request);
-                    if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                    if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                     {
                         responseData.currentDashBoardId = currentDashBoardId;
                         responseData.userDashBoards = response.DashBoards.Tables[0];
@@ -549,7 +549,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardId = clientDtoRequest.dashBoardId;
 
                 Response_GetUsers_Share response = client.GetUsers_Share(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     DataSet dataSetUsers = response.Users;
 
@@ -676,7 +676,7 @@ namespace ValtaTo.PresentationLayer
                 }
                 else
                 {
-                    // On a non-Ok status, the service status is passed through and userDataAsHtml
+                    // On a non-Success status, the service status is passed through and userDataAsHtml
                     // stays unset.
                     responseData.status = response.Status;
                 }
@@ -706,7 +706,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardId = clientDtoRequest.dashBoardId;
 
                 Response_ShareDashBoardUser response = client.ShareDashBoardUser(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -739,7 +739,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardId = clientDtoRequest.dashBoardId;
 
                 Response_RemoveShareDashBoardUser response = client.RemoveShareDashBoardUser(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -772,7 +772,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardIds = clientDtoRequest.dashBoardIds;
 
                 Response_ReorderUserDashBoards response = client.ReorderUserDashBoards(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -800,7 +800,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardDescription = clientDtoRequest.dashBoardDescription;
 
                 Response_AddNewDashBoard response = client.AddNewDashBoard(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.dashBoardGuid = response.DashBoardGuid;
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -835,7 +835,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardDescription = clientDtoRequest.dashBoardDescription;
 
                 Response_EditDashBoard response = client.EditDashBoard(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -866,7 +866,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardId = clientDtoRequest.dashBoardId;
 
                 Response_GetDashBoard response = client.GetDashBoard(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.dashBoardName = Helper.GetDataSetFieldValue(response.DashBoard, "Name");
                     responseData.dashBoardDescription = Helper.GetDataSetFieldValue(response.DashBoard, "Description");
@@ -899,7 +899,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardId = clientDtoRequest.dashBoardId;
 
                 Response_GetDashBoard response = client.GetDashBoard(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok && Helper.GetDataSetRowCount(response.DashBoard) > 0
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success && Helper.GetDataSetRowCount(response.DashBoard) > 0
                     && HelperUI.SetUserPreference(typeof(int), Helper.UserPreference.DashBoardId, clientDtoRequest.dashBoardId, client))
                 {
                     responseData.dashBoardGuid = Helper.GetDataSetFieldValue(response.DashBoard, "DashBoardGuid");
@@ -931,7 +931,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardId = clientDtoRequest.dashBoardId;
 
                 Response_GetUsers_Share response = client.GetUsers_Share(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     // Users who do not hold the dashboard have no ShareType.
                     responseData.deleteUserDashBoardsCount = Helper.GetDataSetRows(response.Users).Cast<DataRow>().Count(row => !string.IsNullOrEmpty(Helper.GetDataRowFieldValue(row, "ShareType")));
@@ -960,7 +960,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardId = clientDtoRequest.dashBoardId;
 
                 Response_DeleteDashBoard response = client.DeleteDashBoard(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -988,7 +988,7 @@ namespace ValtaTo.PresentationLayer
                 request.VisualUnitId = clientDtoRequest.visualUnitId;
 
                 Response_AddVisualUnitToDashBoard response = client.AddVisualUnitToDashBoard(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     string visualUnitInfoAsHtml;
                     responseData.isSingleVU = GetVisualUnitInfoAsHtml(clientDtoRequest.visualUnitId, client, out visualUnitInfoAsHtml);
@@ -1039,7 +1039,7 @@ namespace ValtaTo.PresentationLayer
                 request.VisualUnitId = clientDtoRequest.visualUnitId;
 
                 Response_RemoveVisualUnitFromDashBoard response = client.RemoveVisualUnitFromDashBoard(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -1069,7 +1069,7 @@ namespace ValtaTo.PresentationLayer
                 request.DashBoardId = clientDtoRequest.dashBoardId;
 
                 Response_GetDashBoardVisualUnits response = client.GetDashBoardVisualUnits(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     StringBuilder sbResult = new StringBuilder();
                     foreach (DataRow row in Helper.GetDataSetRows(response.DashBoardVUs))
@@ -1105,7 +1105,7 @@ namespace ValtaTo.PresentationLayer
                 request.VisualUnitIds = clientDtoRequest.visualUnitIds;
 
                 Response_ReorderDashBoardVUs response = client.ReorderDashBoardVUs(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -1135,7 +1135,7 @@ namespace ValtaTo.PresentationLayer
                 Request_CreateVisualUnit request = new Request_CreateVisualUnit();
 
                 Response_CreateVisualUnit response = client.CreateVisualUnit(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     string visualUnitInfoAsHtml;
                     responseData.newVisualUnitId = response.TempVisualUnitId;
@@ -1171,7 +1171,7 @@ namespace ValtaTo.PresentationLayer
                 request.ViewerType = Helper.EnumParse<Helper.VisualUnitViewerType>(clientDtoRequest.viewerType);
 
                 Response_RunVisualUnitWithId response = client.RunVisualUnitWithId(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     Helper.ChartVariationType chartVariationType = 0;
                     List<Helper.VisualUnitViewerType> availableChartTypeList = GetAvailableChartTypes(response.VisualUnit, ref chartVariationType);
@@ -1241,7 +1241,7 @@ namespace ValtaTo.PresentationLayer
                 request.ViewerType = Helper.EnumParse<Helper.VisualUnitViewerType>(clientDtoRequest.viewerType);
 
                 Response_RunVisualUnitWithParams response = client.RunVisualUnitWithParams(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     Helper.ChartVariationType chartVariationType = 0;
                     List<Helper.VisualUnitViewerType> availableChartTypeList = GetAvailableChartTypes(request.VisualUnit, ref chartVariationType);
@@ -1299,7 +1299,7 @@ namespace ValtaTo.PresentationLayer
                 request.VisualUnitId = clientDtoRequest.visualUnitId;
 
                 Response_GetVisualUnit response = client.GetVisualUnit(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.vuParams = response.VisualUnit;
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -1331,7 +1331,7 @@ namespace ValtaTo.PresentationLayer
                 request.VisualUnitId = clientDtoRequest.visualUnitId;
 
                 Response_CheckEditVisualUnit response = client.CheckEditVisualUnit(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.usersUsingVUs = response.UsersUsingVUs;
                     responseData.dashBoardsUsingVUs = response.DashBoardsUsingVUs;
@@ -1388,12 +1388,12 @@ namespace ValtaTo.PresentationLayer
                                                       clientDtoRequest.measures, clientDtoRequest.filterable, clientDtoRequest.dimensionRow, clientDtoRequest.dimensionCol);
 
                 Response_EditSaveVisualUnit response = client.EditSaveVisualUnit(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     Request_GetVisualUnit requestGetVisualUnit = new Request_GetVisualUnit();
                     requestGetVisualUnit.VisualUnitId = clientDtoRequest.id;
                     Response_GetVisualUnit responseGetVisualUnit = client.GetVisualUnit(requestGetVisualUnit);
-                    if (responseGetVisualUnit.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                    if (responseGetVisualUnit.Status.OperationStatus == MessageStatus.StatusType.Success)
                     {
                         responseData.vuDetails = responseGetVisualUnit.VisualUnit;
                         responseData.tooltipContent = homeFunctions.BuildVisualUnitTooltipHelp(clientDtoRequest.id, responseGetVisualUnit.VisualUnit, client);
@@ -1429,7 +1429,7 @@ namespace ValtaTo.PresentationLayer
                                                       clientDtoRequest.measures, clientDtoRequest.filterable, clientDtoRequest.dimensionRow, clientDtoRequest.dimensionCol);
 
                 Response_SaveAsNewVisualUnit response = client.SaveAsNewVisualUnit(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     string visualUnitInfoAsHtml;
                     responseData.newVisualUnitId = response.NewVisualUnitId;
@@ -1467,7 +1467,7 @@ namespace ValtaTo.PresentationLayer
                                                       clientDtoRequest.measures, clientDtoRequest.filterable, clientDtoRequest.dimensionRow, clientDtoRequest.dimensionCol);
 
                 Response_ExploreVisualUnit response = client.ExploreVisualUnit(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.tempVisualUnitId = response.TempVisualUnitId;
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
@@ -1501,13 +1501,13 @@ namespace ValtaTo.PresentationLayer
                 request.Mode = Helper.DeleteMode.Check;
 
                 Response_DeleteVisualUnit response = client.DeleteVisualUnit(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     request.Mode = Helper.DeleteMode.Delete;
                     response = client.DeleteVisualUnit(request);
                 }
 
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -1539,7 +1539,7 @@ namespace ValtaTo.PresentationLayer
                 request.ViewerType = Helper.EnumParse<Helper.VisualUnitViewerType>(clientDtoRequest.viewerType);
 
                 Response_ChangeVUDefaults response = client.ChangeVUDefaults(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -1574,7 +1574,7 @@ namespace ValtaTo.PresentationLayer
                 request.UserRubricRanges = clientDtoRequest.userRubricRanges.Select(r => new DTO_RubricDetail() { RangeName = r.rangeName, RangeType = Helper.EnumParse<Helper.RubricRangeType>(r.rangeType), LowValue = r.lowValue, HighValue = r.highValue }).ToList();
 
                 Response_SaveVURubric response = client.SaveVURubric(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -1609,7 +1609,7 @@ namespace ValtaTo.PresentationLayer
                 request.TargetValue = clientDtoRequest.targetValue.GetValueOrDefault();
 
                 Response_SaveVUTarget response = client.SaveVUTarget(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -1638,7 +1638,7 @@ namespace ValtaTo.PresentationLayer
                 request.DrillThruSetId = clientDtoRequest.drillThruSetId;
 
                 Response_SetDrillThruSetDefaultForMeasure response = client.SetDrillThruSetDefaultForMeasure(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -1666,7 +1666,7 @@ namespace ValtaTo.PresentationLayer
                 request.Toggle = clientDtoRequest.toggle;
 
                 Response_ToggleVUInEmailNotifications response = client.ToggleVUInEmailNotifications(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     responseData.statusCode = ClientDtoResponseObject.ClientDtoStatusCode.success;
                 }
@@ -1699,7 +1699,7 @@ namespace ValtaTo.PresentationLayer
                 request.FillerOrderKey = Helper.ConvertToInt32(clientDtoRequest.fillerOrderKey);
 
                 Response_PatientLookup response = client.PatientLookup(request);
-                if (response.Status.OperationStatus == MessageStatus.StatusType.Ok)
+                if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     StringBuilder sbResult = new StringBuilder();
 

@@ -122,7 +122,7 @@ namespace ValtaTo.ServiceLayer
 
         /// <summary>
         /// The request is ignored and the full role list is returned. The response is built here
-        /// rather than in the business layer, and SUCCESS is set whenever GetRoles returns without
+        /// rather than in the business layer, and Success is set whenever GetRoles returns without
         /// throwing. Setting Status.OperationStatus assumes the response constructor has already
         /// created Status.
         /// </summary>
@@ -131,12 +131,12 @@ namespace ValtaTo.ServiceLayer
             RoleBL bl = new RoleBL();
             Response_GetUserRoles response = new Response_GetUserRoles();
             response.UserRoles = bl.GetRoles();
-            response.Status.OperationStatus = MessageStatus.StatusType.SUCCESS;
+            response.Status.OperationStatus = MessageStatus.StatusType.Success;
             return response;
         }
 
         /// <summary>
-        /// Same pattern as GetUserRoles: the request is ignored, and SUCCESS is set whenever
+        /// Same pattern as GetUserRoles: the request is ignored, and Success is set whenever
         /// GetGroups returns without throwing.
         /// </summary>
         public Response_GetUserGroups GetUserGroups(Request_GetUserGroups request)
@@ -144,7 +144,7 @@ namespace ValtaTo.ServiceLayer
             GroupBL bl = new GroupBL();
             Response_GetUserGroups response = new Response_GetUserGroups();
             response.UserGroups = bl.GetGroups();
-            response.Status.OperationStatus = MessageStatus.StatusType.SUCCESS;
+            response.Status.OperationStatus = MessageStatus.StatusType.Success;
             return response;
         }
 
@@ -522,14 +522,14 @@ namespace ValtaTo.ServiceLayer
 
         /// <summary>
         /// The request is ignored and GetAllVisualUnits is called with no user context, so every
-        /// caller gets the same list. SUCCESS is set whenever that call returns without throwing.
+        /// caller gets the same list. Success is set whenever that call returns without throwing.
         /// </summary>
         public Response_GetAllVisualUnits GetAllVisualUnits(Request_GetAllVisualUnits request)
         {
             VisualUnitBL bl = new VisualUnitBL();
             Response_GetAllVisualUnits response = new Response_GetAllVisualUnits();
             response.VisualUnits = bl.GetAllVisualUnits();
-            response.Status.OperationStatus = MessageStatus.StatusType.SUCCESS;
+            response.Status.OperationStatus = MessageStatus.StatusType.Success;
             return response;
         }
 
@@ -653,7 +653,7 @@ namespace ValtaTo.ServiceLayer
         }
 
         /// <summary>
-        /// Returns SUCCESS only when SignedInUserId is above zero, SignedInUserType is not NA and
+        /// Returns Success only when SignedInUserId is above zero, SignedInUserType is not NA and
         /// userObject is set; in every other case it throws, so no other status is ever returned.
         /// For example, an id of 0 with a valid type still throws.
         /// </summary>
@@ -665,7 +665,7 @@ namespace ValtaTo.ServiceLayer
                 // fails.
                 if ((SignedInUserContext.SignedInUserId > 0 && SignedInUserContext.SignedInUserType != Helper.UserType.NA) && SignedInUserContext.userObject != null)
                 {
-                    return MessageStatus.StatusType.SUCCESS;
+                    return MessageStatus.StatusType.Success;
                 }
             }
             Exception exception = new Exception("User Context Invalid, Maybe Your Session Has Expired.");

@@ -17,7 +17,7 @@ namespace ValtaTo.Tests
     public class AccountsTests
     {
         private const MessageStatus.StatusType Success = MessageStatus.StatusType.Success;
-        private const MessageStatus.StatusType Fail = MessageStatus.StatusType.Fail;
+        private const MessageStatus.StatusType Failure = MessageStatus.StatusType.Failure;
 
         private static string NewEmailAddress()
         {
@@ -52,13 +52,13 @@ namespace ValtaTo.Tests
             string emailAddress = NewEmailAddress();
             Register(emailAddress);
             Response_UserRegister taken = Register(emailAddress);
-            Assert.Equal(Fail, taken.Status.OperationStatus);
+            Assert.Equal(Failure, taken.Status.OperationStatus);
             Assert.Equal("EmailAddressAlreadyRegistered", taken.Status.OperationResult.Field);
             Assert.Equal("Registered", taken.UserStatus);
 
             Response_UserRegister invalid = new ServiceClient().UserRegister(new Request_UserRegister { EmailAddress = "not-an-address", FirstName = "",
                 LastName = "User", Password = "secret1", ReenterPassword = "secret2", RoleId = -1, AgreeTOS = false });
-            Assert.Equal(Fail, invalid.Status.OperationStatus);
+            Assert.Equal(Failure, invalid.Status.OperationStatus);
             Assert.Equal(new[] { "AgreeTOS", "EmailAddress", "FirstName", "ReenterPassword", "Role" }, invalid.Status.MessageResults.Keys.OrderBy(k => k));
         }
 
@@ -78,7 +78,7 @@ namespace ValtaTo.Tests
             string emailAddress = NewEmailAddress();
             Register(emailAddress);
             Response_UserSignIn notApproved = new ServiceClient().UserSignIn(new Request_UserSignIn { EmailAddress = emailAddress, Password = "secret1" });
-            Assert.Equal(Fail, notApproved.Status.OperationStatus);
+            Assert.Equal(Failure, notApproved.Status.OperationStatus);
             Assert.Equal("UserStatus", notApproved.Status.OperationResult.Field);
         }
 
@@ -89,7 +89,7 @@ namespace ValtaTo.Tests
             Response_GetAppSetting known = new ServiceClient().GetAppSetting(new Request_GetAppSetting { Name = "ApplicationName" });
             Assert.Equal(Success, known.Status.OperationStatus);
             Assert.Equal("ValtaTo", known.Value);
-            Assert.Equal(Fail, new ServiceClient().GetAppSetting(new Request_GetAppSetting { Name = "NoSuchSetting" }).Status.OperationStatus);
+            Assert.Equal(Failure, new ServiceClient().GetAppSetting(new Request_GetAppSetting { Name = "NoSuchSetting" }).Status.OperationStatus);
         }
 
         [Fact]
@@ -130,7 +130,7 @@ namespace ValtaTo.Tests
         {
             File.WriteAllText(Path.Combine(Directory.CreateDirectory("/tmp/valtato/temp").FullName, "exams.txt"), "a,b\n");
             Response_UploadFile wrongType = SignedIn.As(SignedIn.Root).UploadFile(new Request_UploadFile { ListenerId = 2, OriginalFileName = "exams.txt" });
-            Assert.Equal(Fail, wrongType.Status.OperationStatus);
+            Assert.Equal(Failure, wrongType.Status.OperationStatus);
             Assert.Contains("Allowed file extension: .csv", wrongType.Status.OperationResult.Message);
         }
     }

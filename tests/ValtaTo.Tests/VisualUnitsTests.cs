@@ -70,7 +70,7 @@ namespace ValtaTo.Tests
         public void PatientLookup_IsRefusedToAUserWithoutTheRight()
         {
             Response_PatientLookup lookup = SignedIn.As(SignedIn.Basic).PatientLookup(new Request_PatientLookup { PatientMRN = "MRN000001" });
-            Assert.Equal(MessageStatus.StatusType.Fail, lookup.Status.OperationStatus);
+            Assert.Equal(MessageStatus.StatusType.Failure, lookup.Status.OperationStatus);
             Assert.Null(lookup.PatientData);
         }
 
