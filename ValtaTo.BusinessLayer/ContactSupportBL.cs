@@ -337,21 +337,21 @@ namespace ValtaTo.BusinessLayer
 
                 strBody.Append("<p style=\"line-height: 18px; padding: 8px 0 8px 0; margin: 0;\">");
                 // Each user-supplied field is encoded before it goes into the HTML body.
-                strBody.AppendFormat("Full Name: {0}<br />", ValtaTo.Utilities.Helper.Encode(this.FullName, Helper.EncodeType.TextEncode));
+                strBody.AppendFormat("Full Name: {0}<br />", ValtaTo.Utilities.Helper.Encode(this.FullName, Helper.EncodeType.HTMLEncode));
 
-                strBody.AppendFormat("Email Address: {0}<br />", ValtaTo.Utilities.Helper.Encode(this.EmailAddress, Helper.EncodeType.TextEncode));
+                strBody.AppendFormat("Email Address: {0}<br />", ValtaTo.Utilities.Helper.Encode(this.EmailAddress, Helper.EncodeType.HTMLEncode));
 
-                strBody.AppendFormat("Phone Number: {0}<br />", ValtaTo.Utilities.Helper.Encode(this.PhoneNumber, Helper.EncodeType.TextEncode));
+                strBody.AppendFormat("Phone Number: {0}<br />", ValtaTo.Utilities.Helper.Encode(this.PhoneNumber, Helper.EncodeType.HTMLEncode));
 
                 strBody.AppendFormat("Organization: {0}",
-                    ValtaTo.Utilities.Helper.Encode(this.Organization, Helper.EncodeType.TextEncode));
+                    ValtaTo.Utilities.Helper.Encode(this.Organization, Helper.EncodeType.HTMLEncode));
                 strBody.Append("</p>");
 
                 // The message is encoded before ConvertBreaks runs, so ConvertBreaks works on text
                 // that is already encoded.
                 strBody.AppendFormat("<p style=\"line-height: 18px; padding: 8px 0 8px 0; margin: 0;\">" +
                     "Message: <br />{0}</p>",
-                    ValtaTo.Utilities.Helper.ConvertBreaks(ValtaTo.Utilities.Helper.Encode(this.Message, Helper.EncodeType.TextEncode)));
+                    ValtaTo.Utilities.Helper.ConvertBreaks(ValtaTo.Utilities.Helper.Encode(this.Message, Helper.EncodeType.HTMLEncode)));
 
                 strBody.Append("<p style=\"font-size: 12px; color: #706666; margin-bottom: 0;\">");
                 strBody.Append("Note: This email was automatically generated. Please do not respond to this email address.");

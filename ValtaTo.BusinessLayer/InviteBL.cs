@@ -146,10 +146,10 @@ namespace ValtaTo.BusinessLayer
         {
             string inviter = userContext.userObject.FirstName + " " + userContext.userObject.LastName;
             StringBuilder strMessage = new StringBuilder();
-            strMessage.AppendFormat("{0} has invited you to ValtaTo.", Helper.Encode(inviter, Helper.EncodeType.TextEncode));
+            strMessage.AppendFormat("{0} has invited you to ValtaTo.", Helper.Encode(inviter, Helper.EncodeType.HTMLEncode));
             if (!String.IsNullOrEmpty(emailMessage))
             {
-                strMessage.AppendFormat("<br /><br />{0}", Helper.ConvertBreaks(Helper.Encode(emailMessage, Helper.EncodeType.TextEncode)));
+                strMessage.AppendFormat("<br /><br />{0}", Helper.ConvertBreaks(Helper.Encode(emailMessage, Helper.EncodeType.HTMLEncode)));
             }
             strMessage.AppendFormat("<br /><br /><a href='{0}/account/register.aspx'>Register</a> to join.",
                 Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));

@@ -957,15 +957,15 @@ namespace ValtaTo.BusinessLayer
                 strBody.Append("<html>");
                 strBody.Append("<head>");
                 strBody.Append("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" />");
-                strBody.AppendFormat("<title>{0}</title>", Helper.Encode(subject, Helper.EncodeType.TextEncode));
+                strBody.AppendFormat("<title>{0}</title>", Helper.Encode(subject, Helper.EncodeType.HTMLEncode));
                 strBody.Append("</head>");
                 strBody.Append("<body>");
                 strBody.Append("<div style=\"border: solid 1px #C0E0F9; width: 600px; font-size: 14px; font-family: Helvetica, Arial, 'Lucida Sans'\">");
                 strBody.Append("<div style=\"padding: 10px;\">");
                 strBody.Append("<div style=\"font-size: 18px; color: #1F75CC; font-weight: bold; border-bottom: dotted 1px #BBC0F0; padding-bottom: 8px;\">");
-                strBody.Append(Helper.Encode(subject, Helper.EncodeType.TextEncode));
+                strBody.Append(Helper.Encode(subject, Helper.EncodeType.HTMLEncode));
                 strBody.Append("</div>");
-                strBody.AppendFormat("<p style=\"line-height: 18px; padding: 8px 0 8px 0; margin: 0;\">Dear {0},</p>", Helper.Encode(fullName, Helper.EncodeType.TextEncode));
+                strBody.AppendFormat("<p style=\"line-height: 18px; padding: 8px 0 8px 0; margin: 0;\">Dear {0},</p>", Helper.Encode(fullName, Helper.EncodeType.HTMLEncode));
                 strBody.AppendFormat("<p style=\"line-height: 18px; padding: 8px 0 8px 0; margin: 0;\">{0}</p>", message);
                 strBody.Append("<p style=\"font-size: 12px; color: #706666; margin-bottom: 0;\">");
                 strBody.Append("Note: This email was automatically generated. Please do not respond to this email address.");

@@ -44,7 +44,7 @@ namespace ValtaTo.PresentationLayer
                                                                   + " <span class='dashboard-menu-divider'>&bull;</span> <span id='vu_tooltip_info_link_{2}' class='tooltip-info-link'>info</span>"
                                                                   + "<span class='hide'>{3}</span>",
                                                                         visualUnitId,
-                                                                        Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.html),
+                                                                        Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.HTMLEncode),
                                                                         visualUnitId,
                                                                         BuildVisualUnitTooltipHelp(visualUnitId, response_GetVisualUnit.VisualUnit, serviceClient));
 
@@ -63,7 +63,7 @@ namespace ValtaTo.PresentationLayer
                         // STATUS MESSAGE
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_info_params_wrapper_{0}' class='dashboard-vu-summary-info-wrapper hide'>", visualUnitId);
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_info_params_{0}' class='dashboard-vu-summary-info-svu float-left'><span id='visual_unit_name_params_{1}' class='dashboard-vu-summary-header'>{2}</span></div>",
-                                                            visualUnitId, visualUnitId, Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.html));
+                                                            visualUnitId, visualUnitId, Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.HTMLEncode));
 
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_actions_params_{0}' class='dashboard-vu-summary-action-svu float-right'></div>", visualUnitId);
 
@@ -175,7 +175,7 @@ namespace ValtaTo.PresentationLayer
                                                                   + " <span class='dashboard-menu-divider'>&bull;</span> <span id='vu_tooltip_info_link_{2}' class='tooltip-info-link'>info</span>"
                                                                   + "<span class='hide'>{3}</span>",
                                                                         visualUnitId, 
-                                                                        Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.html),
+                                                                        Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.HTMLEncode),
                                                                         visualUnitId, 
                                                                         BuildVisualUnitTooltipHelp(visualUnitId, response_GetVisualUnit.VisualUnit, serviceClient)
                                                                    );
@@ -195,7 +195,7 @@ namespace ValtaTo.PresentationLayer
                         // START - 'report' info - when viewing/editing dimensions/measures
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_info_params_wrapper_{0}' class='dashboard-vu-info-wrapper hide'>", visualUnitId);
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_info_params_{0}' class='dashboard-vu-info float-left'><span id='visual_unit_name_params_{1}' class='dashboard-vu-header'>{2}</span></div>",
-                                                            visualUnitId, visualUnitId, Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.html));
+                                                            visualUnitId, visualUnitId, Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.HTMLEncode));
 
                         sbVisualUnitInfo.AppendFormat("<div id='dashboard_vu_actions_params_{0}' class='float-right dashboard-vu-action'></div>", visualUnitId);
 
@@ -261,7 +261,7 @@ namespace ValtaTo.PresentationLayer
             {
                 createdByUserName = Helper.Encode(string.Format("{0} {1}",
                                                         response_GetUserData.UserObject.FirstName,
-                                                        response_GetUserData.UserObject.LastName), Helper.EncodeType.html);
+                                                        response_GetUserData.UserObject.LastName), Helper.EncodeType.HTMLEncode);
             }
 
             // start - tooltip
@@ -273,7 +273,7 @@ namespace ValtaTo.PresentationLayer
             sbTTHtml.Append("<div class='strong sub-info'>Description:</div> ");
             if (!string.IsNullOrEmpty(dtoVisualUnit.Description))
             {
-                sbTTHtml.AppendFormat("<div class='description'>{0}</div>", Helper.Encode(dtoVisualUnit.Description, Helper.EncodeType.html));
+                sbTTHtml.AppendFormat("<div class='description'>{0}</div>", Helper.Encode(dtoVisualUnit.Description, Helper.EncodeType.HTMLEncode));
             }
             else
             {
@@ -289,7 +289,7 @@ namespace ValtaTo.PresentationLayer
                 sbTTHtml.Append("<ul>");
                 foreach (DTO_VisualUnitDetail dtoMeasure in dtoVisualUnit.MeasureList)
                 {
-                    sbTTHtml.AppendFormat("<li>{0} {1}</li>", Helper.Encode(dtoMeasure.AggregateFunction.ToString(), Helper.EncodeType.html), Helper.Encode(dtoMeasure.MetaData.FieldName, Helper.EncodeType.html));
+                    sbTTHtml.AppendFormat("<li>{0} {1}</li>", Helper.Encode(dtoMeasure.AggregateFunction.ToString(), Helper.EncodeType.HTMLEncode), Helper.Encode(dtoMeasure.MetaData.FieldName, Helper.EncodeType.HTMLEncode));
                 }
                 sbTTHtml.Append("</ul>");
             }
@@ -319,7 +319,7 @@ namespace ValtaTo.PresentationLayer
                             break;
                     }
 
-                    sbTTHtml.AppendFormat("<li>{0} &ndash; {1}</li>", Helper.Encode(dtoFilterable.MetaData.FieldName, Helper.EncodeType.html), Helper.Encode(dtoFilterable.FilterDisplayText, Helper.EncodeType.html));
+                    sbTTHtml.AppendFormat("<li>{0} &ndash; {1}</li>", Helper.Encode(dtoFilterable.MetaData.FieldName, Helper.EncodeType.HTMLEncode), Helper.Encode(dtoFilterable.FilterDisplayText, Helper.EncodeType.HTMLEncode));
                 }
                 sbTTHtml.Append("</ul>");
             }
@@ -343,11 +343,11 @@ namespace ValtaTo.PresentationLayer
                     {
                         if (dtoDimension.MetaDataBin.Id != 0)
                         {
-                            sbTTHtml.AppendFormat("<li>{0} (binned by {1})</li>", Helper.Encode(dtoDimension.MetaData.FieldName, Helper.EncodeType.html), Helper.Encode(dtoDimension.MetaDataBin.Name, Helper.EncodeType.html));
+                            sbTTHtml.AppendFormat("<li>{0} (binned by {1})</li>", Helper.Encode(dtoDimension.MetaData.FieldName, Helper.EncodeType.HTMLEncode), Helper.Encode(dtoDimension.MetaDataBin.Name, Helper.EncodeType.HTMLEncode));
                         }
                         else
                         {
-                            sbTTHtml.AppendFormat("<li>{0}</li>", Helper.Encode(dtoDimension.MetaData.FieldName, Helper.EncodeType.html));
+                            sbTTHtml.AppendFormat("<li>{0}</li>", Helper.Encode(dtoDimension.MetaData.FieldName, Helper.EncodeType.HTMLEncode));
                         }
                     }
                     sbTTHtml.Append("</ul>");
@@ -369,11 +369,11 @@ namespace ValtaTo.PresentationLayer
                     {
                         if (dtoDimension.MetaDataBin.Id != 0)
                         {
-                            sbTTHtml.AppendFormat("<li>{0} (binned by {1})</li>", Helper.Encode(dtoDimension.MetaData.FieldName, Helper.EncodeType.html), Helper.Encode(dtoDimension.MetaDataBin.Name, Helper.EncodeType.html));
+                            sbTTHtml.AppendFormat("<li>{0} (binned by {1})</li>", Helper.Encode(dtoDimension.MetaData.FieldName, Helper.EncodeType.HTMLEncode), Helper.Encode(dtoDimension.MetaDataBin.Name, Helper.EncodeType.HTMLEncode));
                         }
                         else
                         {
-                            sbTTHtml.AppendFormat("<li>{0}</li>", Helper.Encode(dtoDimension.MetaData.FieldName, Helper.EncodeType.html));
+                            sbTTHtml.AppendFormat("<li>{0}</li>", Helper.Encode(dtoDimension.MetaData.FieldName, Helper.EncodeType.HTMLEncode));
                         }
                     }
                     sbTTHtml.Append("</ul>");
@@ -442,8 +442,8 @@ namespace ValtaTo.PresentationLayer
                         sbVisualUnitInfo.Append("<img src='../images/drag-handle.png?v=2012-4' alt='Move' class='vu-reorder-drag-img' />");
 
                         sbVisualUnitInfo.AppendFormat("<div class='vu-reorder-name'>{0}</div> <div class='vu-reorder-desc'>{1}</div>",
-                                                            Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.html),
-                                                            Helper.Encode(response_GetVisualUnit.VisualUnit.Description, Helper.EncodeType.html));
+                                                            Helper.Encode(response_GetVisualUnit.VisualUnit.Name, Helper.EncodeType.HTMLEncode),
+                                                            Helper.Encode(response_GetVisualUnit.VisualUnit.Description, Helper.EncodeType.HTMLEncode));
 
                         sbVisualUnitInfo.Append("</div>");
                         sbVisualUnitInfo.Append("</li>");

@@ -81,9 +81,9 @@ namespace ValtaTo.PresentationLayer
                         inviteesHtml.Append("<tr class='admin-row-data'>");
                         // Every value from the service is HTML-encoded before it goes into the
                         // markup, because the whole table is later set as InnerHtml.
-                        inviteesHtml.AppendFormat("<td>{0} {1}</td>", Helper.Encode(dtoInvitee.FirstName, Helper.EncodeType.EncodeAllHTMLEx), Helper.Encode(dtoInvitee.LastName, Helper.EncodeType.EncodeAllHTMLEx));
-                        inviteesHtml.AppendFormat("<td>{0}</td>", Helper.Encode(dtoInvitee.EmailAddress, Helper.EncodeType.EncodeAllHTMLEx));
-                        inviteesHtml.AppendFormat("<td>{0}</td>", Helper.Encode(dtoInvitee.Status, Helper.EncodeType.EncodeAllHTMLEx));
+                        inviteesHtml.AppendFormat("<td>{0} {1}</td>", Helper.Encode(dtoInvitee.FirstName, Helper.EncodeType.HTMLEncode), Helper.Encode(dtoInvitee.LastName, Helper.EncodeType.HTMLEncode));
+                        inviteesHtml.AppendFormat("<td>{0}</td>", Helper.Encode(dtoInvitee.EmailAddress, Helper.EncodeType.HTMLEncode));
+                        inviteesHtml.AppendFormat("<td>{0}</td>", Helper.Encode(dtoInvitee.Status, Helper.EncodeType.HTMLEncode));
                         // The "Invited On" column shows LastUpdatedOn, so a re-invite moves the
                         // date shown for that row.
                         inviteesHtml.AppendFormat("<td>{0}</td>", Helper.GetDateTimeFormattedFull(Helper.ConvertToDateTime(dtoInvitee.LastUpdatedOn)));

@@ -108,10 +108,10 @@ namespace ValtaTo.PresentationLayer
                             auditDataAsHtml.AppendFormat("<td>{0}</td>",
                                 Helper.GetDateTimeFormattedActual(Helper.ConvertToDateTime_AllowNull(Helper.GetDataRowFieldValue(row, "AuditedOn"))));
                             auditDataAsHtml.AppendFormat("<td>{0} {1}</td>",
-                                Helper.Encode(Helper.GetDataRowFieldValue(row, "FirstName"), Helper.EncodeType.HtmlEncode),
-                                Helper.Encode(Helper.GetDataRowFieldValue(row, "LastName"), Helper.EncodeType.HtmlEncode));
+                                Helper.Encode(Helper.GetDataRowFieldValue(row, "FirstName"), Helper.EncodeType.HTMLEncode),
+                                Helper.Encode(Helper.GetDataRowFieldValue(row, "LastName"), Helper.EncodeType.HTMLEncode));
                             auditDataAsHtml.AppendFormat("<td>{0}</td>", Helper.GetDataRowFieldValue(row, "AuditType"));
-                            auditDataAsHtml.AppendFormat("<td>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(row, "AuditMessage"), Helper.EncodeType.HtmlEncode));
+                            auditDataAsHtml.AppendFormat("<td>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(row, "AuditMessage"), Helper.EncodeType.HTMLEncode));
                             auditDataAsHtml.Append("</tr>");
                         }
                     }

@@ -80,9 +80,9 @@ namespace ValtaTo.PresentationLayer
                             sbListeners.AppendFormat("<tr id='row_listener_{0}' class='admin-row-data'>", dtoListener.Id);
 
                             sbListeners.AppendFormat("<td><span class='large'>{0}</span><br/><span class='smaller sub-info'>{1}</span></td>",
-                                                                        Helper.Encode(dtoListener.Name, Helper.EncodeType.html),
-                                                                        Helper.Encode(dtoListener.Guid, Helper.EncodeType.html));
-                            sbListeners.AppendFormat("<td>{0}</td>", Helper.Encode(dtoListener.Type, Helper.EncodeType.html));
+                                                                        Helper.Encode(dtoListener.Name, Helper.EncodeType.HTMLEncode),
+                                                                        Helper.Encode(dtoListener.Guid, Helper.EncodeType.HTMLEncode));
+                            sbListeners.AppendFormat("<td>{0}</td>", Helper.Encode(dtoListener.Type, Helper.EncodeType.HTMLEncode));
                             sbListeners.AppendFormat("<td>{0}</td>", (LOCAL_IsInUseInd ? "Yes" : "No"));
                             if (string.IsNullOrEmpty(dtoListener.LastDataLoadProcess.Status))
                             {
@@ -91,7 +91,7 @@ namespace ValtaTo.PresentationLayer
                             else
                             {
                                 sbListeners.AppendFormat("<td><span class='large'>{0}</span><br/><span class='smaller sub-info'>{1}</span></td>",
-                                                                        Helper.Encode(dtoListener.LastDataLoadProcess.Status, Helper.EncodeType.html),
+                                                                        Helper.Encode(dtoListener.LastDataLoadProcess.Status, Helper.EncodeType.HTMLEncode),
                                                                         Helper.GetDateTimeFormattedActual(dtoListener.LastDataLoadProcess.StartedOn));
                             }
 
@@ -227,16 +227,16 @@ namespace ValtaTo.PresentationLayer
 
                             if (string.IsNullOrEmpty(LOCAL_UserName))
                             {
-                                sbUploadedFiles.AppendFormat("<td>Id: {0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(rowUploadedFile, "UserId"), Helper.EncodeType.html));
+                                sbUploadedFiles.AppendFormat("<td>Id: {0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(rowUploadedFile, "UserId"), Helper.EncodeType.HTMLEncode));
                             }
                             else
                             {
-                                sbUploadedFiles.AppendFormat("<td>{0}</td>", Helper.Encode(LOCAL_UserName, Helper.EncodeType.html));
+                                sbUploadedFiles.AppendFormat("<td>{0}</td>", Helper.Encode(LOCAL_UserName, Helper.EncodeType.HTMLEncode));
                             }
 
                             sbUploadedFiles.AppendFormat("<td><span class='large'>{0}</span><br/><span class='smaller sub-info'>{1}</span></td>",
-                                                            Helper.Encode(Helper.GetDataRowFieldValue(rowUploadedFile, "OriginalFileName"), Helper.EncodeType.html),
-                                                            Helper.Encode(Helper.GetDataRowFieldValue(rowUploadedFile, "LoadFileName"), Helper.EncodeType.html));
+                                                            Helper.Encode(Helper.GetDataRowFieldValue(rowUploadedFile, "OriginalFileName"), Helper.EncodeType.HTMLEncode),
+                                                            Helper.Encode(Helper.GetDataRowFieldValue(rowUploadedFile, "LoadFileName"), Helper.EncodeType.HTMLEncode));
 
                             sbUploadedFiles.AppendFormat("<td>{0}</td>",
                                                             Helper.GetDateTimeFormattedActual(Helper.ConvertToDateTime_AllowNull(Helper.GetDataRowFieldValue(rowUploadedFile, "EndedOn"))));
@@ -258,7 +258,7 @@ namespace ValtaTo.PresentationLayer
                             {
                                 // always means it was done processing at the end of our process (with error or success) ...
 
-                                sbUploadedFiles.AppendFormat("<td>{0}</td>", Helper.Encode(LOCAL_UploadFileStatus, Helper.EncodeType.html));
+                                sbUploadedFiles.AppendFormat("<td>{0}</td>", Helper.Encode(LOCAL_UploadFileStatus, Helper.EncodeType.HTMLEncode));
 
                                 sbUploadedFiles.Append("<td>");
                                 // *** NO DELETES!!! ***

@@ -690,10 +690,10 @@ namespace ValtaTo.PresentationLayer
 
 						// <tr id='row_user_{0}'>
 						sbResult.AppendFormat("<tr id='row_user_{0}'>", Helper.ConvertToInt32(Helper.GetDataRowFieldValue(dataUser, "Id")));
-						sbResult.AppendFormat("<td class='user-name'>{0} {1}</td>", Helper.Encode(user.FirstName, Helper.EncodeType.HtmlEncodeAll), Helper.Encode(user.LastName, Helper.EncodeType.HtmlEncodeAll));
-						sbResult.AppendFormat("<td class='user-email'>{0}</td>", Helper.Encode(user.EmailAddress, Helper.EncodeType.HtmlEncodeAll));
-						sbResult.AppendFormat("<td class='user-organization'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "OrganizationName"), Helper.EncodeType.HtmlEncodeAll));
-						sbResult.AppendFormat("<td class='user-npi'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "NationalProviderID"), Helper.EncodeType.HtmlEncodeAll));
+						sbResult.AppendFormat("<td class='user-name'>{0} {1}</td>", Helper.Encode(user.FirstName, Helper.EncodeType.HTMLEncode), Helper.Encode(user.LastName, Helper.EncodeType.HTMLEncode));
+						sbResult.AppendFormat("<td class='user-email'>{0}</td>", Helper.Encode(user.EmailAddress, Helper.EncodeType.HTMLEncode));
+						sbResult.AppendFormat("<td class='user-organization'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "OrganizationName"), Helper.EncodeType.HTMLEncode));
+						sbResult.AppendFormat("<td class='user-npi'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "NationalProviderID"), Helper.EncodeType.HTMLEncode));
 						sbResult.Append("</tr>");
 					}
 
@@ -1064,8 +1064,8 @@ namespace ValtaTo.PresentationLayer
 					{
 						// <tr id='row_role_dashboard_{0}'>
 						sbResult.AppendFormat("<tr id='row_role_dashboard_{0}'>", Helper.ConvertToInt32(Helper.GetDataRowFieldValue(dataDashBoard, "DashBoardId")));
-						sbResult.AppendFormat("<td class='role-dashboard-name'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataDashBoard, "Name"), Helper.EncodeType.HtmlEncodeAll));
-						sbResult.AppendFormat("<td class='role-dashboard-description'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataDashBoard, "Description"), Helper.EncodeType.HtmlEncodeAll));
+						sbResult.AppendFormat("<td class='role-dashboard-name'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataDashBoard, "Name"), Helper.EncodeType.HTMLEncode));
+						sbResult.AppendFormat("<td class='role-dashboard-description'>{0}</td>", Helper.Encode(Helper.GetDataRowFieldValue(dataDashBoard, "Description"), Helper.EncodeType.HTMLEncode));
 						sbResult.Append("</tr>");
 					}
 

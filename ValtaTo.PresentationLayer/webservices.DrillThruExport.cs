@@ -84,8 +84,8 @@ namespace ValtaTo.PresentationLayer
                             IEnumerable<DTO_VisualUnitDetail> dtoVUDetails = dtoVU.MeasureList.Where(i => i.IsSelected);
                             if (!Helper.IsNullOrEmpty(dtoVUDetails))
                             {
-                                stringBuilderDrillThruInfo.AppendFormat("<span class='label'>Value</span>: <span class='value'>{0}</span>", Helper.Encode(clientDtoRequest.cellValue, Helper.EncodeType.HtmlEncoded));
-                                stringBuilderDrillThruInfo.AppendFormat("<span class='label'>Measure</span>: <span class='value'>{0} {1}</span>", dtoVUDetails.First().AggregateFunction.ToString(), Helper.Encode(dtoVUDetails.First().MetaData.FieldName, Helper.EncodeType.HtmlEncoded));
+                                stringBuilderDrillThruInfo.AppendFormat("<span class='label'>Value</span>: <span class='value'>{0}</span>", Helper.Encode(clientDtoRequest.cellValue, Helper.EncodeType.HTMLEncode));
+                                stringBuilderDrillThruInfo.AppendFormat("<span class='label'>Measure</span>: <span class='value'>{0} {1}</span>", dtoVUDetails.First().AggregateFunction.ToString(), Helper.Encode(dtoVUDetails.First().MetaData.FieldName, Helper.EncodeType.HTMLEncode));
                             }
 
                             foreach (ClientDto.DrillThruDimDP drillThruDimensionDataPoint in clientDtoRequest.drillThruDP.dimDPs)
@@ -93,14 +93,14 @@ namespace ValtaTo.PresentationLayer
                                 IEnumerable<DTO_VisualUnitDetail> dtoVUDetailsForXAxis = dtoVU.XAxisList.Where(i => i.MetaDataId == drillThruDimensionDataPoint.mdId);
                                 if (!Helper.IsNullOrEmpty(dtoVUDetailsForXAxis))
                                 {
-                                    stringBuilderDrillThruInfo.AppendFormat("<span class='label'>{0}</span>: <span class='value'>{1}</span>", Helper.Encode(dtoVUDetailsForXAxis.First().MetaData.FieldName, Helper.EncodeType.HtmlEncoded), Helper.Encode(drillThruDimensionDataPoint.val, Helper.EncodeType.HtmlEncoded));
+                                    stringBuilderDrillThruInfo.AppendFormat("<span class='label'>{0}</span>: <span class='value'>{1}</span>", Helper.Encode(dtoVUDetailsForXAxis.First().MetaData.FieldName, Helper.EncodeType.HTMLEncode), Helper.Encode(drillThruDimensionDataPoint.val, Helper.EncodeType.HTMLEncode));
                                 }
                                 else
                                 {
                                     IEnumerable<DTO_VisualUnitDetail> dtoVUDetailsForYAxis = dtoVU.YAxisList.Where(i => i.MetaDataId == drillThruDimensionDataPoint.mdId);
                                     if (!Helper.IsNullOrEmpty(dtoVUDetailsForYAxis))
                                     {
-                                        stringBuilderDrillThruInfo.AppendFormat("<span class='label'>{0}</span>: <span class='value'>{1}</span>", Helper.Encode(dtoVUDetailsForYAxis.First().MetaData.FieldName, Helper.EncodeType.HtmlEncoded), Helper.Encode(drillThruDimensionDataPoint.val, Helper.EncodeType.HtmlEncoded));
+                                        stringBuilderDrillThruInfo.AppendFormat("<span class='label'>{0}</span>: <span class='value'>{1}</span>", Helper.Encode(dtoVUDetailsForYAxis.First().MetaData.FieldName, Helper.EncodeType.HTMLEncode), Helper.Encode(drillThruDimensionDataPoint.val, Helper.EncodeType.HTMLEncode));
                                     }
                                 }
                             }
@@ -135,7 +135,7 @@ namespace ValtaTo.PresentationLayer
                                 {
                                     continue;
                                 }
-                                stringBuilderTable.AppendFormat("<td class='left'>{0}</td>", Helper.Encode(column.ColumnName, Helper.EncodeType.HtmlEncoded));
+                                stringBuilderTable.AppendFormat("<td class='left'>{0}</td>", Helper.Encode(column.ColumnName, Helper.EncodeType.HTMLEncode));
                             }
                             columnIndex++;
                         }
@@ -167,12 +167,12 @@ namespace ValtaTo.PresentationLayer
                                         {
                                             if (column.ColumnName.Equals("MRN"))
                                             {
-                                                stringBuilderTable.AppendFormat("<td class='left'><a href='javascript:void(0);' onclick=\"javascript:valtaToWorkspace.openPatientLookupDialog('mrn', '{0}', {1});\">{2}</a></td>", Helper.Encode(HttpUtility.JavaScriptStringEncode(row["PatientKey"].ToString()), Helper.EncodeType.HtmlEncoded), allowPatientLookup.ToString(), Helper.Encode(row[column.ColumnName].ToString(), Helper.EncodeType.HtmlEncoded));
+                                                stringBuilderTable.AppendFormat("<td class='left'><a href='javascript:void(0);' onclick=\"javascript:valtaToWorkspace.openPatientLookupDialog('mrn', '{0}', {1});\">{2}</a></td>", Helper.Encode(HttpUtility.JavaScriptStringEncode(row["PatientKey"].ToString()), Helper.EncodeType.HTMLEncode), allowPatientLookup.ToString(), Helper.Encode(row[column.ColumnName].ToString(), Helper.EncodeType.HTMLEncode));
                                                 displayedHyperLinkForPatientOrAccession = true;
                                             }
                                             else if (column.ColumnName.Equals("Accession Number"))
                                             {
-                                                stringBuilderTable.AppendFormat("<td class='left'><a href='javascript:void(0);' onclick=\"javascript:valtaToWorkspace.openPatientLookupDialog('acc', '{0}', {1});\">{2}</a></td>", Helper.Encode(HttpUtility.JavaScriptStringEncode(row["FillerOrderKey"].ToString()), Helper.EncodeType.HtmlEncoded), allowPatientLookup.ToString(), Helper.Encode(row[column.ColumnName].ToString(), Helper.EncodeType.HtmlEncoded));
+                                                stringBuilderTable.AppendFormat("<td class='left'><a href='javascript:void(0);' onclick=\"javascript:valtaToWorkspace.openPatientLookupDialog('acc', '{0}', {1});\">{2}</a></td>", Helper.Encode(HttpUtility.JavaScriptStringEncode(row["FillerOrderKey"].ToString()), Helper.EncodeType.HTMLEncode), allowPatientLookup.ToString(), Helper.Encode(row[column.ColumnName].ToString(), Helper.EncodeType.HTMLEncode));
                                                 displayedHyperLinkForPatientOrAccession = true;
                                             }
                                         }
@@ -194,7 +194,7 @@ namespace ValtaTo.PresentationLayer
                                             }
                                             else
                                             {
-                                                stringBuilderTable.AppendFormat("<td class='left'>{0}</td>", Helper.Encode(Helper.FormatDisplayString(row[column.ColumnName].ToString(), 80, "..."), Helper.EncodeType.HtmlEncoded));
+                                                stringBuilderTable.AppendFormat("<td class='left'>{0}</td>", Helper.Encode(Helper.FormatDisplayString(row[column.ColumnName].ToString(), 80, "..."), Helper.EncodeType.HTMLEncode));
                                             }
                                         }
                                     }
@@ -241,7 +241,7 @@ namespace ValtaTo.PresentationLayer
                                         stringBuilderDrillThruDisplayDropDown.AppendFormat("<select id='vu_drill_thru_set_{0}' onchange=\"javascript:valtaToWorkspaceVU.changeDrillThruSet(this, {1}); return false;\">", vuId, vuId);
                                         foreach (DTO_DrillThruSetForPresentation dtoDrillThruSetForPresentation in serviceResponseGetDrillThruSets.DrillThruSets)
                                         {
-                                            stringBuilderDrillThruDisplayDropDown.AppendFormat("<option value='{0}' {1}>{2}</option>", dtoDrillThruSetForPresentation.Id, dtoDrillThruSetForPresentation.Id == drillThruSetIdSelectedForMeasure ? "selected" : "", Helper.Encode(dtoDrillThruSetForPresentation.SetName, Helper.EncodeType.HtmlEncoded));
+                                            stringBuilderDrillThruDisplayDropDown.AppendFormat("<option value='{0}' {1}>{2}</option>", dtoDrillThruSetForPresentation.Id, dtoDrillThruSetForPresentation.Id == drillThruSetIdSelectedForMeasure ? "selected" : "", Helper.Encode(dtoDrillThruSetForPresentation.SetName, Helper.EncodeType.HTMLEncode));
                                         }
                                         stringBuilderDrillThruDisplayDropDown.Append("</select>");
                                     }

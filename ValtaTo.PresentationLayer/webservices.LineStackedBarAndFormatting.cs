@@ -230,7 +230,7 @@ namespace ValtaTo.PresentationLayer
         /// </summary>
         protected string GetFormattedMeasureName(DTO_VisualUnitDetail vuDetail)
         {
-            return Helper.Encode(string.Format("{0} {1}", vuDetail.AggregateFunctionName, vuDetail.MetaData.FieldName), Helper.EncodeType.HtmlEncoded);
+            return Helper.Encode(string.Format("{0} {1}", vuDetail.AggregateFunctionName, vuDetail.MetaData.FieldName), Helper.EncodeType.HTMLEncode);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace ValtaTo.PresentationLayer
             {
                 dataPoint = dateValue.TimeOfDay == TimeSpan.Zero ? dateValue.ToString("MM/dd/yyyy") : Helper.GetDateTimeFormattedActual(dateValue);
             }
-            return htmlEncode ? Helper.Encode(dataPoint, Helper.EncodeType.HtmlEncoded) : dataPoint;
+            return htmlEncode ? Helper.Encode(dataPoint, Helper.EncodeType.HTMLEncode) : dataPoint;
         }
 
         /// <summary>
@@ -382,7 +382,7 @@ namespace ValtaTo.PresentationLayer
         /// </summary>
         protected string GetSortedColumnForDisplay(int vuId, bool isDimension, string displayText, string sortColumnName, ClientDtoRequestObject.RunVisualUnitWithId clientDtoRequest)
         {
-            string sortedColumnForDisplay = isDimension ? Helper.Encode(displayText, Helper.EncodeType.HtmlEncoded) : displayText;
+            string sortedColumnForDisplay = isDimension ? Helper.Encode(displayText, Helper.EncodeType.HTMLEncode) : displayText;
             if (clientDtoRequest.sortColumn == sortColumnName)
             {
                 sortedColumnForDisplay += clientDtoRequest.sortOrder == "DESC" ? " &#9660;" : " &#9650;";
@@ -446,7 +446,7 @@ namespace ValtaTo.PresentationLayer
         /// </summary>
         protected string GetFormattedDrillColName(Helper.HLDataType dataType, DataColumn column)
         {
-            return Helper.Encode(column.ColumnName, Helper.EncodeType.HtmlEncoded);
+            return Helper.Encode(column.ColumnName, Helper.EncodeType.HTMLEncode);
         }
 
         /// <summary>
@@ -483,7 +483,7 @@ namespace ValtaTo.PresentationLayer
             {
                 dataPoint = Helper.FormatDisplayString(dataPoint, 80, "...");
             }
-            return Helper.Encode(dataPoint, Helper.EncodeType.HtmlEncoded);
+            return Helper.Encode(dataPoint, Helper.EncodeType.HTMLEncode);
         }
 
         #endregion

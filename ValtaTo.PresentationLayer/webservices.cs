@@ -195,10 +195,10 @@ namespace ValtaTo.PresentationLayer
                             // single-quoted title attribute, and the relative date goes into the
                             // div body. Both must stay free of quote characters for the markup to
                             // stay well formed.
-                            sbResult.AppendFormat("<td class='db-note-name'><div>{0}</div><div class='smaller sub-info' title='{1}'>{2}</div></td>", Helper.Encode(userName, Helper.EncodeType.HtmlEncodeAll), createdOnFull, createdOnDiff);
+                            sbResult.AppendFormat("<td class='db-note-name'><div>{0}</div><div class='smaller sub-info' title='{1}'>{2}</div></td>", Helper.Encode(userName, Helper.EncodeType.HTMLEncode), createdOnFull, createdOnDiff);
 
                             // Line breaks of the encoded note are replaced with <br />
-                            sbResult.AppendFormat("<td class='db-note-note'>{0}</td>", Helper.ConvertBreaks(Helper.Encode(row["Note"].ToString(), Helper.EncodeType.HtmlEncodeAll)));
+                            sbResult.AppendFormat("<td class='db-note-note'>{0}</td>", Helper.ConvertBreaks(Helper.Encode(row["Note"].ToString(), Helper.EncodeType.HTMLEncode)));
 
                             // Only the author of a note can delete it
                             if (Helper.ConvertToInt32(row["UserId"]) == userId)
@@ -299,10 +299,10 @@ namespace ValtaTo.PresentationLayer
                     // <tr id="row_dashboard_note_5">
                     createdNote.AppendFormat("<tr id='row_dashboard_note_{0}'>", noteId);
 
-                    createdNote.AppendFormat("<td class='db-note-name'><div>{0}</div><div class='smaller sub-info' title='{1}'>{2}</div></td>", Helper.Encode(userName, Helper.EncodeType.HtmlEncodeAll), createdOnFull, createdOnDiff);
+                    createdNote.AppendFormat("<td class='db-note-name'><div>{0}</div><div class='smaller sub-info' title='{1}'>{2}</div></td>", Helper.Encode(userName, Helper.EncodeType.HTMLEncode), createdOnFull, createdOnDiff);
 
                     // Need to replace line breaks with <br />, now done in ConvertBreaks() method
-                    createdNote.AppendFormat("<td class='db-note-note'>{0}</td>", Helper.ConvertBreaks(Helper.Encode(clientDtoRequest.dashBoardNote, Helper.EncodeType.HtmlEncodeAll)));
+                    createdNote.AppendFormat("<td class='db-note-note'>{0}</td>", Helper.ConvertBreaks(Helper.Encode(clientDtoRequest.dashBoardNote, Helper.EncodeType.HTMLEncode)));
 
                     // The author of the new note can delete it
                     createdNote.AppendFormat("<td class='db-note-actions'><a id='link_delete_dashboard_note_{0}' href='javascript:void(0);' onclick='javascript:valtaToWorkspace.showDeleteDashBoardNoteDialog({1}); return false;'>Delete</a></td>", noteId, noteId);
@@ -662,8 +662,8 @@ namespace ValtaTo.PresentationLayer
 
                         // <div class="share-dashboard-list-header">FirstName LastName</div>
                         sbResult.AppendFormat("<div class='share-dashboard-list-header'>{0} {1}</div>", 
-                                              Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "FirstName"), Helper.EncodeType.HtmlEncodeAll), 
-                                              Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "LastName"), Helper.EncodeType.HtmlEncodeAll));
+                                              Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "FirstName"), Helper.EncodeType.HTMLEncode), 
+                                              Helper.Encode(Helper.GetDataRowFieldValue(dataUser, "LastName"), Helper.EncodeType.HTMLEncode));
 
                         // </li>
                         sbResult.Append("</li>");
@@ -1709,7 +1709,7 @@ namespace ValtaTo.PresentationLayer
                     sbResult.Append("<tr class='patient-lookup-header'>");
                     foreach (DataColumn column in Helper.GetDataSetColumns(response.PatientData))
                     {
-                        sbResult.AppendFormat("<td>{0}</td>", Helper.Encode(column.ColumnName, Helper.EncodeType.HtmlEncoded));
+                        sbResult.AppendFormat("<td>{0}</td>", Helper.Encode(column.ColumnName, Helper.EncodeType.HTMLEncode));
                     }
                     sbResult.Append("</tr>");
 
@@ -1718,7 +1718,7 @@ namespace ValtaTo.PresentationLayer
                         sbResult.Append("<tr class='patient-lookup-row'>");
                         foreach (object value in row.ItemArray)
                         {
-                            sbResult.AppendFormat("<td>{0}</td>", Helper.Encode(value.ToString(), Helper.EncodeType.HtmlEncoded));
+                            sbResult.AppendFormat("<td>{0}</td>", Helper.Encode(value.ToString(), Helper.EncodeType.HTMLEncode));
                         }
                         sbResult.Append("</tr>");
                     }

@@ -79,12 +79,6 @@ namespace ValtaTo.Utilities
         {
             HTMLEncode = 1,
             URLEncode = 2,
-            html = HTMLEncode,
-            HtmlEncode = HTMLEncode,
-            HtmlEncodeAll = HTMLEncode,
-            HtmlEncoded = HTMLEncode,
-            EncodeAllHTMLEx = HTMLEncode,
-            TextEncode = HTMLEncode,
         }
 
         public enum DecodeType
