@@ -80,7 +80,7 @@ namespace ValtaTo.PresentationLayer
                           //call the service method
                           Request_UploadFile requestUploadFile = new Request_UploadFile();
                           // The listener id comes from a hidden form field on the posting page.
-                          requestUploadFile.ListenerId = Helper.ConvertToInt32(Helper.GetRequestFieldValue("hidden_listener_id", Helper.RequestMethodType.Form));
+                          requestUploadFile.ListenerId = Helper.ConvertToInt32(Helper.GetRequestFieldValue("hidden_listener_id", Helper.RequestMethodType.FormPost));
                           requestUploadFile.OriginalFileName = filename;
                           Response_UploadFile responseUploadFile = serviceClient.UploadFile(requestUploadFile);
                           if (responseUploadFile.Status.OperationStatus == MessageStatus.StatusType.Success)

@@ -151,7 +151,6 @@ namespace ValtaTo.Utilities
             Dynamic = 1,
             QueryString = 2,
             FormPost = 4,
-            Form = FormPost,
         }
 
         public static string GetRequestFieldValue(string fieldName, RequestMethodType requestMethodType)

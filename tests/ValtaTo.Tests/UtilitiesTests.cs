@@ -39,7 +39,7 @@ namespace ValtaTo.Tests
         {
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1:8080/?f=query", "f=query"), new HttpResponse(new StringWriter()));
             Assert.Equal("query", Helper.GetRequestFieldValue("f", Helper.RequestMethodType.Dynamic));
-            Assert.Equal(string.Empty, Helper.GetRequestFieldValue("f", Helper.RequestMethodType.Form));
+            Assert.Equal(string.Empty, Helper.GetRequestFieldValue("f", Helper.RequestMethodType.FormPost));
             HttpContext.Current = null;
         }
 
