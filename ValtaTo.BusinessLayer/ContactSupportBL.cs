@@ -312,7 +312,7 @@ namespace ValtaTo.BusinessLayer
             try
             {
                 // If send emails are disabled, just return
-                if (!Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SendEmails_Flag)))
+                if (!Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpSendEmail)))
                 {
                     return bResult;
                 }
@@ -368,30 +368,30 @@ namespace ValtaTo.BusinessLayer
                 // sent.
                 sendEmail.SmtpServerPort = Convert.ToInt32(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerPort));
                 sendEmail.AppSmtpClient.Credentials = new NetworkCredential(
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpAuthUserName),    // SMTP user name
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpAuthUserPass));   // SMTP user password
-                sendEmail.AppSmtpClient.EnableSsl = Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerSSL));
+                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerAuthUserName),    // SMTP user name
+                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerAuthUserPassword));   // SMTP user password
+                sendEmail.AppSmtpClient.EnableSsl = Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerEnableSSL));
 
 
                 sendEmail.FromEmailAddress = new MailAddress(
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_FromEmailAddress),
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_FromDisplayName)
+                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpFromEmailAddress),
+                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpFromEmailLabel)
                     );
 
                 // When development testing is on, the email goes to the test address instead of
                 // the support address.
-                if (Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.DevelopmentEmailTesting)))
+                if (Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpUseTestAccount)))
                 {
                     sendEmail.ToEmailAddress = new MailAddress(
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_DevTestEmailAddress),
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_DevDisplayName)
+                        Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpTestEmailAddress),
+                        Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpTestEmailLabel)
                         );
                 }
                 else
                 {
                     sendEmail.ToEmailAddress = new MailAddress(
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_ToEmailAddress),
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_ToDisplayName)
+                        Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpToEmailAddress),
+                        Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpToEmailLabel)
                         );
 
                 }

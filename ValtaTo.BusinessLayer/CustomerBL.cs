@@ -51,7 +51,7 @@ namespace ValtaTo.BusinessLayer
                 CustomerDAL customerDAL = new CustomerDAL();
                 ListenerDAL listenerDAL = new ListenerDAL();
 
-                DataSet listeners = customerDAL.GetListeners(Helper.GetConfigurationAppSetting(Helper.AppSetting.CustomerGuid), request.Available);
+                DataSet listeners = customerDAL.GetListeners(Helper.GetConfigurationAppSetting(Helper.AppSetting.AppCustomerGuid), request.Available);
 
                 // Each listener costs two more queries, one for its default program and one for
                 // its latest load, so the call count grows with the number of listeners.

@@ -152,7 +152,7 @@ namespace ValtaTo.BusinessLayer
                 strMessage.AppendFormat("<br /><br />{0}", Helper.ConvertBreaks(Helper.Encode(emailMessage, Helper.EncodeType.HTMLEncode)));
             }
             strMessage.AppendFormat("<br /><br /><a href='{0}/account/register.aspx'>Register</a> to join.",
-                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
 
             return UserBL.SendUserEmail(invitee.EmailAddress, invitee.FirstName + " " + invitee.LastName,
                 "ValtaTo - Invitation from " + inviter, strMessage.ToString());

@@ -436,7 +436,7 @@ namespace ValtaTo.BusinessLayer
         private bool SendConfirmRegistrationEmail(string emailAddress, string fullName, string confirmGuid)
         {
             string confirmUrl = string.Format("{0}/account/confirm-registration.aspx?id={1}",
-                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot), confirmGuid);
+                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL), confirmGuid);
             return SendUserEmail(emailAddress, fullName, "ValtaTo - Confirm Registration",
                 string.Format("Thank you for registering with ValtaTo. Please confirm your email address by opening this link: <a href=\"{0}\">{0}</a>",
                     Helper.Encode(confirmUrl, Helper.EncodeType.HTMLEncode)));
@@ -475,7 +475,7 @@ namespace ValtaTo.BusinessLayer
                 if (response.Status.OperationStatus == MessageStatus.StatusType.Success)
                 {
                     string resetUrl = string.Format("{0}/account/reset-password.aspx?id={1}",
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot), resetGuid);
+                        Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL), resetGuid);
                     SendUserEmail(Helper.GetDataSetFieldValue(user, "EmailAddress"),
                         Helper.GetDataSetFieldValue(user, "FirstName") + " " + Helper.GetDataSetFieldValue(user, "LastName"),
                         "ValtaTo - Reset Password",
@@ -851,7 +851,7 @@ namespace ValtaTo.BusinessLayer
                 if (response.Status.OperationStatus == MessageStatus.StatusType.Success && request.UserNewStatus == (int)Helper.UserStatus.Approved
                     && Helper.ConvertToInt32(Helper.GetDataSetFieldValue(user, "Status")) != (int)Helper.UserStatus.Approved)
                 {
-                    string signInUrl = string.Format("{0}/account/signin.aspx", Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                    string signInUrl = string.Format("{0}/account/signin.aspx", Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                     SendUserEmail(Helper.GetDataSetFieldValue(user, "EmailAddress"),
                         Helper.GetDataSetFieldValue(user, "FirstName") + " " + Helper.GetDataSetFieldValue(user, "LastName"),
                         "ValtaTo - Registration Approved",
@@ -947,7 +947,7 @@ namespace ValtaTo.BusinessLayer
             try
             {
                 // If send emails are disabled, just return
-                if (!Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SendEmails_Flag)))
+                if (!Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpSendEmail)))
                 {
                     return bResult;
                 }
@@ -979,21 +979,21 @@ namespace ValtaTo.BusinessLayer
                 sendEmail.SmtpServerName = Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerName);
                 sendEmail.SmtpServerPort = Convert.ToInt32(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerPort));
                 sendEmail.AppSmtpClient.Credentials = new NetworkCredential(
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpAuthUserName),    // SMTP user name
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpAuthUserPass));   // SMTP user password
-                sendEmail.AppSmtpClient.EnableSsl = Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerSSL));
+                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerAuthUserName),    // SMTP user name
+                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerAuthUserPassword));   // SMTP user password
+                sendEmail.AppSmtpClient.EnableSsl = Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpServerEnableSSL));
 
                 sendEmail.FromEmailAddress = new MailAddress(
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_FromEmailAddress),
-                    Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_FromDisplayName));
+                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpFromEmailAddress),
+                    Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpFromEmailLabel));
 
                 // When development testing is on, the email goes to the test address instead of
                 // the user's.
-                if (Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.DevelopmentEmailTesting)))
+                if (Helper.ConvertToBool(Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpUseTestAccount)))
                 {
                     sendEmail.ToEmailAddress = new MailAddress(
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_DevTestEmailAddress),
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.Support_DevDisplayName));
+                        Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpTestEmailAddress),
+                        Helper.GetConfigurationAppSetting(Helper.AppSetting.SmtpTestEmailLabel));
                 }
                 else
                 {

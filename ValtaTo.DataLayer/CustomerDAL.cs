@@ -22,7 +22,7 @@ namespace ValtaTo.DataLayer
 		
 		public CustomerDAL()
 		{
-            this.CustomerDbConnName = Helper.GetConfigurationAppSetting(Helper.AppSetting.Connection_String_Customer);
+            this.CustomerDbConnName = Helper.GetConfigurationAppSetting(Helper.AppSetting.AppCustomerDatabaseName);
 		}
 
         /// <summary>

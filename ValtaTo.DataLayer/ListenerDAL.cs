@@ -23,7 +23,7 @@ namespace ValtaTo.DataLayer
 
 		public ListenerDAL()
 		{
-            this.CustomerDbConnName = Helper.GetConfigurationAppSetting(Helper.AppSetting.Connection_String_Customer);
+            this.CustomerDbConnName = Helper.GetConfigurationAppSetting(Helper.AppSetting.AppCustomerDatabaseName);
 		}
 
         /// <summary>

@@ -113,10 +113,10 @@ namespace ValtaTo.PresentationLayer
                     }
 
                     // Footer related settings.
-                    this.link_home_footer.HRef = String.Format("{0}?ref=footer", Helper.GetConfigurationAppSetting(Helper.AppSetting.LandingURL));
-                    this.link_about.HRef = String.Format("{0}/pages/about-us.aspx?ref=footer", Helper.GetConfigurationAppSetting(Helper.AppSetting.LandingURL));
-                    this.link_tos.HRef = String.Format("{0}/pages/terms-of-service.aspx?ref=footer", Helper.GetConfigurationAppSetting(Helper.AppSetting.LandingURL));
-                    this.link_contact.HRef = String.Format("{0}/pages/contact-us.aspx?ref=footer", Helper.GetConfigurationAppSetting(Helper.AppSetting.LandingURL));
+                    this.link_home_footer.HRef = String.Format("{0}?ref=footer", Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
+                    this.link_about.HRef = String.Format("{0}/pages/about-us.aspx?ref=footer", Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
+                    this.link_tos.HRef = String.Format("{0}/pages/terms-of-service.aspx?ref=footer", Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
+                    this.link_contact.HRef = String.Format("{0}/pages/contact-us.aspx?ref=footer", Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
 
                     // Now retrieve GoogleAnalytics setting.
                     Request_GetAppSetting request_get_app_setting = new Request_GetAppSetting();

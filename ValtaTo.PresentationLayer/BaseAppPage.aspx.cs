@@ -31,7 +31,7 @@ namespace ValtaTo.PresentationLayer
                     "; URL=" + redirectURL
                 );
 
-                if (Helper.GetConfigurationAppSetting(Helper.AppSetting.Environment) == "live")
+                if (Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationStatus) == "live")
                 {
                     // check for new browser session
                     if (Session.IsNewSession && !string.IsNullOrEmpty(Helper.GetCookie("ValtaTo_SessionKey")))

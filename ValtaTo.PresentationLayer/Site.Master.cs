@@ -25,16 +25,16 @@ namespace ValtaTo.PresentationLayer
             if (!Page.IsPostBack)
             {
                 // Set the page here
-                this.link_home_logo.HRef = string.Format("{0}?ref=logo", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.applicationUrl));
+                this.link_home_logo.HRef = string.Format("{0}?ref=logo", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
                 // Each home link gets its own ref value (logo, header or footer) so visits can be
                 // told apart by which link was used.
-                this.link_home_header.HRef = string.Format("{0}?ref=header", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.applicationUrl));
-                this.link_home_footer.HRef = string.Format("{0}?ref=footer", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.applicationUrl));
+                this.link_home_header.HRef = string.Format("{0}?ref=header", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
+                this.link_home_footer.HRef = string.Format("{0}?ref=footer", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
                 // The about, terms and contact paths are appended to the application URL, which
                 // therefore should not end with a slash.
-                this.link_about.HRef = string.Format("{0}/pages/about-us.aspx?ref=footer", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.applicationUrl));
-                this.link_tos.HRef = string.Format("{0}/pages/terms-of-service.aspx?ref=footer", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.applicationUrl));
-                this.link_contact.HRef = string.Format("{0}/pages/contact-us.aspx?ref=footer", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.applicationUrl));
+                this.link_about.HRef = string.Format("{0}/pages/about-us.aspx?ref=footer", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
+                this.link_tos.HRef = string.Format("{0}/pages/terms-of-service.aspx?ref=footer", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
+                this.link_contact.HRef = string.Format("{0}/pages/contact-us.aspx?ref=footer", ValtaTo.Utilities.Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
 
                 // Links are set before this try, so a failing settings call only affects the
                 // analytics flag.

@@ -38,7 +38,7 @@ namespace ValtaTo.PresentationLayer
                 {
                     status_message.Visible = true;
                     status_message.InnerHtml = string.Format("Sorry, confirming the registration failed: the link is not valid or has been used already. You can <a href='{0}/account/send-confirm-registration.aspx'>request us</a> to send another confirm registration email.",
-                        Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                        Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                 }
                 else
                 {

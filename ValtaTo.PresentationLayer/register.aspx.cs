@@ -24,7 +24,7 @@ namespace ValtaTo.PresentationLayer
             {
                 if (!Page.IsPostBack)
                 {
-                    link_tos.HRef = string.Format("{0}/pages/terms-of-service.aspx", Helper.GetConfigurationAppSetting(Helper.AppSetting.PublicSiteRoot));
+                    link_tos.HRef = string.Format("{0}/pages/terms-of-service.aspx", Helper.GetConfigurationAppSetting(Helper.AppSetting.MainWebsiteFullURL));
                     label_terms_of_service.Attributes["for"] = check_terms_of_service.ClientID;
 
                     ServiceClient serviceClient = new ServiceClient();
@@ -101,31 +101,31 @@ namespace ValtaTo.PresentationLayer
                         if (userStatus is "Registered")
                         {
                             status_message.InnerHtml += string.Format("<br /><br />Your email address is not confirmed yet. Please confirm your registration by clicking on the confirmation link in the email that was sent to you. If you have not received the email, you can <a href='{0}/account/send-confirm-registration.aspx'>request us</a> to send another confirm registration email.",
-                                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                         }
 
                         else if (userStatus is "Confirmed")
                         {
                             status_message.InnerHtml += string.Format("<br /><br />You have confirmed your registration, but waiting for ValtaTo administrator's approval. Please wait for few days and if you have not received any approval email by then, please <a href='{0}/pages/contact-support.aspx'>contact support</a>.",
-                                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                         }
 
                         else if (userStatus is "Approved")
                         {
                             status_message.InnerHtml += string.Format("<br /><br />Your registration is already confirmed and approved. You can <a href='{0}/account/signin.aspx'>sign in</a> to use the application.",
-                                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                         }
 
                         else if (userStatus is "Rejected")
                         {
                             status_message.InnerHtml += string.Format("<br /><br />Your registration has been received, but has been rejected by ValtaTo administrator. <a href='{0}/pages/contact-support.aspx'>Contact support</a> to get more information and to rectify the problem.",
-                                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                         }
 
                         else if (userStatus is "Deleted")
                         {
                             status_message.InnerHtml += string.Format("<br /><br />Your account has been deleted by ValtaTo administrator. <a href='{0}/pages/contact-support.aspx'>Contact support</a> to get more information and to rectify the problem.",
-                                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                         }
                     }
 

@@ -39,7 +39,7 @@ namespace ValtaTo.PresentationLayer
                     {
                         status_message.Visible = true;
                         status_message.InnerHtml = string.Format("Sorry, this reset password link is not valid or has been used already. You can <a href='{0}/account/reset-password.aspx'>request us</a> to send another reset password email.",
-                            Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                            Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                     }
                     else
                     {

@@ -59,7 +59,7 @@ namespace ValtaTo.PresentationLayer
                         else if (userStatus is "Approved")
                         {
                             status_message.InnerHtml += string.Format("<br /><br />Your registration is already confirmed and approved. You can <a href='{0}/account/signin.aspx'>sign in</a> to use the application.",
-                                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                         }
                         else if (userStatus is "Rejected")
                         {
@@ -72,8 +72,8 @@ namespace ValtaTo.PresentationLayer
                         else
                         {
                             status_message.InnerHtml += string.Format("Email address not found. <br /><br />If you are certain that you have registered, please <a href='{0}/pages/contact-support.aspx'>contact support</a> and we will find your details. Otherwise, you can <a href='{1}/account/register.aspx'>register</a> for a new account.",
-                                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot),
-                                Helper.GetConfigurationAppSetting(Helper.AppSetting.SiteRoot));
+                                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL),
+                                Helper.GetConfigurationAppSetting(Helper.AppSetting.ApplicationFullURL));
                         }
                     }
 
