@@ -157,7 +157,7 @@ namespace ValtaTo.BusinessLayer
             Response_GetMetaDataValueList response = new Response_GetMetaDataValueList();
             try
             {
-                response.ValueList = new MetaDataDAL().GetMetaDataValueList(request.MetaDataId, Helper.HLMetaDataValueType.ReturnPersonalizedValue, request.FilterValueText)
+                response.ValueList = new MetaDataDAL().GetMetaDataValueList(request.MetaDataId, Helper.HLMetaDataValueType.UserSetting, request.FilterValueText)
                     .Select(v => new DTO_MetaDataValue() { Id = v.Id, MetaDataId = v.MetaDataId, DisplayText = v.DisplayText, Value = v.Value })
                     .ToList();
                 response.Status.OperationStatus = ValtaTo.DataTransferObjects.MessageStatus.StatusType.Success;

@@ -397,7 +397,7 @@ namespace ValtaTo.DataLayer
             // Adds one synthetic row with Id 900001 and DisplayOrder 0 only when the field has
             // ShowUserSettingsFilter = 'Y'. With DisplayOrder 0 it sorts ahead of any real value
             // whose order is above 0. UNION removes duplicate rows across both parts.
-            if (metaDataValueType == Helper.HLMetaDataValueType.ReturnPersonalizedValue)
+            if (metaDataValueType == Helper.HLMetaDataValueType.UserSetting)
             {
                 sql += @" UNION 
                         SELECT 900001 as Id, M.Datatype, '- personalized via user setting -' as DisplayText, 

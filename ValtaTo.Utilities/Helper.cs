@@ -1304,7 +1304,6 @@ namespace ValtaTo.Utilities
             Default = 0,
             Filter = 1,
             UserSetting = 2,
-            ReturnPersonalizedValue = UserSetting,
         }
 
         public enum HLOperation
