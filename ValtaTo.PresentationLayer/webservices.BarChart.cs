@@ -45,7 +45,7 @@ namespace ValtaTo.PresentationLayer
                 //Chart Unit 1: Single Category, Single Measure
                 //x: [category] , y: measure
                 #region Chart Type 0
-                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleMeasure)
+                if (chartVariationType == Helper.ChartVariationType.C_1M_1X_or_1Y)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     DTO_VisualUnitDetail vuDetailMeasure = visualUnit.MeasureList[0];
@@ -128,7 +128,7 @@ namespace ValtaTo.PresentationLayer
                 //side_x: [category2, filter]
                 //y: measure
                 #region Chart Type 1
-                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleMeasureSingleSideCategory_Filtered)
+                if (chartVariationType == Helper.ChartVariationType.C_1M_1X_and_1Y)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = visualUnit.XAxisList[0];
                     DTO_VisualUnitDetail vuDetailSideCategory = visualUnit.YAxisList[0];
@@ -363,7 +363,7 @@ namespace ValtaTo.PresentationLayer
                 //x: [category1, category2]
                 //y: measure
                 #region Chart Type 2
-                if (chartVariationType == Helper.ChartVariationType.TwoCategorySingleMeasure)
+                if (chartVariationType == Helper.ChartVariationType.C_1M_2X_or_2Y)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     DTO_VisualUnitDetail vuDetailSideCategory = null;
@@ -621,10 +621,10 @@ namespace ValtaTo.PresentationLayer
                 //x: [category]
                 //y: measure1, measure2, measure3, ...
                 #region Chart Types 6, 8, 10, 12
-                if (chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_UseCursor ||
-                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_DoNotUseCursor ||
-                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_UseCursor ||
-                    chartVariationType == Helper.ChartVariationType.SingleCategoryMultipleMeasures_Clustered_DoNotUseCursor)
+                if (chartVariationType == Helper.ChartVariationType.C_2M_1X_or_1Y ||
+                    chartVariationType == Helper.ChartVariationType.C_3M_1X_or_1Y ||
+                    chartVariationType == Helper.ChartVariationType.C_4M_1X_or_1Y ||
+                    chartVariationType == Helper.ChartVariationType.C_5M_1X_or_1Y)
                 {
                     DTO_VisualUnitDetail vuDetailCategory = null;
                     categoryBinFieldName = string.Empty;
@@ -733,10 +733,10 @@ namespace ValtaTo.PresentationLayer
                 //side_x: [filter]
                 //y: measure1, measure2, measure3, ...
                 #region Chart Types 7, 9, 11, 13
-                if (chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_UseCursor ||
-                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_DoNotUseCursor ||
-                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_UseCursor ||
-                    chartVariationType == Helper.ChartVariationType.SingleCategorySingleFilterMultipleMeasures_Clustered_DoNotUseCursor)
+                if (chartVariationType == Helper.ChartVariationType.C_2M_1X_and_1Y ||
+                    chartVariationType == Helper.ChartVariationType.C_3M_1X_and_1Y ||
+                    chartVariationType == Helper.ChartVariationType.C_4M_1X_and_1Y ||
+                    chartVariationType == Helper.ChartVariationType.C_5M_1X_and_1Y)
                 {
                     string seriesRawValueSelected = string.Empty;
                     seriesRawValue = string.Empty;

@@ -39,14 +39,14 @@ namespace ValtaTo.PresentationLayer
 				case 1:
 					if (dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 1)
 					{
-						chartVariationType = ChartVariationType.OneDimOneMeasure1Break;
+						chartVariationType = ChartVariationType.C_1M_1X_and_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 						availableChartTypeList.Add(VisualUnitViewerType.LineChart);
 					}
 					else if ((dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 0)
 							|| (dtoVisualUnit.XAxisList.Count == 0 && dtoVisualUnit.YAxisList.Count == 1))
 					{
-						chartVariationType = ChartVariationType.OneDimOneMeasure0Breaks;
+						chartVariationType = ChartVariationType.C_1M_1X_or_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.Piechart);
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 						availableChartTypeList.Add(VisualUnitViewerType.LineChart);
@@ -54,18 +54,18 @@ namespace ValtaTo.PresentationLayer
 					else if ((dtoVisualUnit.XAxisList.Count == 2 && dtoVisualUnit.YAxisList.Count == 0)
 							|| (dtoVisualUnit.XAxisList.Count == 0 && dtoVisualUnit.YAxisList.Count == 2))
 					{
-						chartVariationType = ChartVariationType.TwoDimOneMeasure0Breaks;
+						chartVariationType = ChartVariationType.C_1M_2X_or_2Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 						availableChartTypeList.Add(VisualUnitViewerType.LineChart);
 					}
 					else if (dtoVisualUnit.XAxisList.Count == 2 && dtoVisualUnit.YAxisList.Count == 1)
 					{
-						chartVariationType = ChartVariationType.TwoDimOneMeasure1Break;
+						chartVariationType = ChartVariationType.C_1M_2X_and_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.StackedBarChart);
 					}
 					else if (dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 2)
 					{
-						chartVariationType = ChartVariationType.TwoDimOneMeasure2Breaks;
+						chartVariationType = ChartVariationType.C_1M_1X_and_2Y;
 						availableChartTypeList.Add(VisualUnitViewerType.StackedBarChart);
 					}
 					break;
@@ -74,13 +74,13 @@ namespace ValtaTo.PresentationLayer
 				case 2:
 					if (dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 1)
 					{
-						chartVariationType = ChartVariationType.OneDimTwoMeasures1Break;
+						chartVariationType = ChartVariationType.C_2M_1X_and_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 					}
 					else if ((dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 0)
 							|| (dtoVisualUnit.XAxisList.Count == 0 && dtoVisualUnit.YAxisList.Count == 1))
 					{
-						chartVariationType = ChartVariationType.OneDimTwoMeasures0Breaks;
+						chartVariationType = ChartVariationType.C_2M_1X_or_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 					}
 					break;
@@ -89,13 +89,13 @@ namespace ValtaTo.PresentationLayer
 				case 3:
 					if (dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 1)
 					{
-						chartVariationType = ChartVariationType.OneDimThreeMeasures1Break;
+						chartVariationType = ChartVariationType.C_3M_1X_and_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 					}
 					else if ((dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 0)
 							|| (dtoVisualUnit.XAxisList.Count == 0 && dtoVisualUnit.YAxisList.Count == 1))
 					{
-						chartVariationType = ChartVariationType.OneDimThreeMeasures0Breaks;
+						chartVariationType = ChartVariationType.C_3M_1X_or_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 					}
 					break;
@@ -104,13 +104,13 @@ namespace ValtaTo.PresentationLayer
 				case 4:
 					if (dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 1)
 					{
-						chartVariationType = ChartVariationType.OneDimFourMeasures1Break;
+						chartVariationType = ChartVariationType.C_4M_1X_and_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 					}
 					else if ((dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 0)
 							|| (dtoVisualUnit.XAxisList.Count == 0 && dtoVisualUnit.YAxisList.Count == 1))
 					{
-						chartVariationType = ChartVariationType.OneDimFourMeasures0Breaks;
+						chartVariationType = ChartVariationType.C_4M_1X_or_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 					}
 					break;
@@ -119,13 +119,13 @@ namespace ValtaTo.PresentationLayer
 				case 5:
 					if (dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 1)
 					{
-						chartVariationType = ChartVariationType.OneDimFiveMeasures1Break;
+						chartVariationType = ChartVariationType.C_5M_1X_and_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 					}
 					else if ((dtoVisualUnit.XAxisList.Count == 1 && dtoVisualUnit.YAxisList.Count == 0)
 							|| (dtoVisualUnit.XAxisList.Count == 0 && dtoVisualUnit.YAxisList.Count == 1))
 					{
-						chartVariationType = ChartVariationType.OneDimFiveMeasures0Breaks;
+						chartVariationType = ChartVariationType.C_5M_1X_or_1Y;
 						availableChartTypeList.Add(VisualUnitViewerType.ColumnChart);
 					}
 					break;

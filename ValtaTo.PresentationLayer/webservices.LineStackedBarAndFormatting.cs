@@ -37,8 +37,8 @@ namespace ValtaTo.PresentationLayer
                 //x: [category, group], side_x: [series]  or  x: [category], side_x: [group, series]
                 //y: measure
                 #region Chart Types 3, 4
-                if (chartVariationType == Helper.ChartVariationType.TwoDimOneMeasure1Break ||
-                    chartVariationType == Helper.ChartVariationType.TwoDimOneMeasure2Breaks)
+                if (chartVariationType == Helper.ChartVariationType.C_1M_2X_and_1Y ||
+                    chartVariationType == Helper.ChartVariationType.C_1M_1X_and_2Y)
                 {
                     DataTable dtAnalysed = dsVisualUnitData.Tables[0];
                     DTO_VisualUnitDetail vuDetailCategory = visualUnit.XAxisList[0];
